@@ -1,0 +1,22 @@
+using System.Windows.Forms;
+using QTPlugin;
+using PritaNix.ToolBar;
+
+namespace PritaNix {
+	/// <summary>
+	/// Values come from member order, so inserting a member shifts every later value exchanged
+	/// between windows.
+	/// </summary>
+	internal enum ButtonBarSyncCommand {
+		EnableGroupButton,
+		EnableRecentTabButton,
+		EnableLauncherButton,
+		EnableRecentFileButton,
+		RecreateItems,
+		BarSettingChanged,
+		BarSettingChangedProcess,
+		RefreshMediaButton,
+		SearchBoxWidthChanged,
+		SearchBoxACUpdated
+	}
+}

@@ -1,0 +1,16 @@
+using System.Windows.Forms;
+using QTPlugin;
+using PritaNix.ToolBar;
+
+namespace PritaNix {
+	/// <summary>
+	/// Values are implicit from zero; reordering members changes their numbers.
+	/// </summary>
+	internal enum ButtonCommandType {
+		BuiltIn,
+		ScriptingCommand,
+		PlugIn,
+		Script,
+		User
+	}
+}

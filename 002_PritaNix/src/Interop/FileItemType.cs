@@ -1,0 +1,10 @@
+namespace PritaNix.Interop  {
+	/// <summary>
+	/// Implicit values 0 to 2, in order.
+	/// </summary>
+	internal enum FileItemType {
+		TextFile,
+		Folder,
+		Link,
+    }
+}
