@@ -8,7 +8,7 @@ using System.IO;
 using PritaNix.Interop;
 
 namespace PritaNix {
-    internal static class CommandBarHelper {
+    internal static class CommandBarImageHelper {
         #region Internal
         /// <summary>
         /// Sizes 16 and 24 use the matching strips at their native scale. Every other size scales
@@ -42,6 +42,15 @@ namespace PritaNix {
                 }
             }
             return builtinImages;
+        }
+        /// <summary>
+        /// The built-in images at 16 or 24 px; in night mode inverted, to show on dark bars.
+        /// </summary>
+        public static ImageStrip CreateDefaultBuiltinImages(int size, bool fNightMode) {
+            using(var bmp = size == 16 ? Resources_Image.ButtonStrip16 : Resources_Image.ButtonStrip24)
+            using(var bmpMode = fNightMode ? Graphic.CreateInvertImage(bmp) : new Bitmap(bmp)) {
+                return new ImageStrip(bmpMode, size, 1f, Color.Empty);
+            }
         }
         public static ImageStrip CreateImagesFromPath(string path, int size) {
             if(!String.IsNullOrEmpty(path) && File.Exists(path)) {

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using PritaNix.Interop;
+using EvbeTec;
 
 namespace PritaNix {
     using static QExtensionMethods;
@@ -1680,7 +1681,7 @@ namespace PritaNix {
             this.chbGroupExpand = new System.Windows.Forms.CheckBox();
             this.cmbGroupAction = new System.Windows.Forms.ComboBox();
             this.lblGroupAction = new System.Windows.Forms.Label();
-            this.cmbGroupName = new PritaNix.AutoWidthComboBox();
+            this.cmbGroupName = new AutoWidthComboBox();
             this.lblGropName = new System.Windows.Forms.Label();
             this.pnlBuiltIn = new System.Windows.Forms.Panel();
             this.cmbBuiltInCommandID = new System.Windows.Forms.ComboBox();
@@ -1706,7 +1707,7 @@ namespace PritaNix {
             this.tabControlFile = new PritaNix.WheelableTabControl();
             this.tabPage1 = new System.Windows.Forms.TabPage();
             this.pnlFile = new System.Windows.Forms.Panel();
-            this.cmbFileAction = new PritaNix.AutoWidthComboBox();
+            this.cmbFileAction = new AutoWidthComboBox();
             this.lblFileAction = new System.Windows.Forms.Label();
             this.tbFileVerb = new System.Windows.Forms.TextBox();
             this.lblFileVerb = new System.Windows.Forms.Label();

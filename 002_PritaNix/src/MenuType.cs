@@ -1,0 +1,3 @@
+namespace QTPlugin {
+    public enum MenuType { }
+}
