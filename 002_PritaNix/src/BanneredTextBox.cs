@@ -1,6 +1,7 @@
-using System;
-using System.Windows.Forms;
-
 namespace PritaNix {
-    internal class BanneredTextBox : DpiAwareTextBox { }
+    /// <summary>
+    /// The search text box of the option dialog and the bars: a text box with the clear button.
+    /// </summary>
+    internal class BanneredTextBox : TextBoxWithButton {
+    }
 }

@@ -1,6 +1,9 @@
-using System;
 using System.Windows.Forms;
 
 namespace PritaNix {
-    internal sealed class BusyAnimationPanel : Control { }
+    /// <summary>
+    /// Shows the busy animation of the busy form: a picture box plays an animated image by itself.
+    /// </summary>
+    internal sealed class BusyAnimationPanel : PictureBox {
+    }
 }

@@ -1,6 +1,12 @@
-using System;
 using System.Windows.Forms;
 
 namespace PritaNix {
-    internal class DoubleBufferedListBox : ListBox { }
+    /// <summary>
+    /// A list box painted through a buffer, so owner-drawn items don't flicker.
+    /// </summary>
+    internal class DoubleBufferedListBox : ListBox {
+        public DoubleBufferedListBox() {
+            DoubleBuffered = true;
+        }
+    }
 }

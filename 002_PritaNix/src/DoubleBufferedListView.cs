@@ -1,6 +1,12 @@
-using System;
 using System.Windows.Forms;
 
 namespace PritaNix {
-    internal class DoubleBufferedListView : ListView { }
+    /// <summary>
+    /// A list view painted through a buffer, so updates don't flicker.
+    /// </summary>
+    internal class DoubleBufferedListView : ListView {
+        public DoubleBufferedListView() {
+            DoubleBuffered = true;
+        }
+    }
 }

@@ -1,6 +1,14 @@
 using System;
-using System.Windows.Forms;
+using System.Drawing;
 
 namespace PritaNix {
-    internal sealed class DpiChangedEventArgs : EventArgs { }
+    /// <summary>
+    /// A window's DPI change: the DPI before and after, and the bounds the window takes for the
+    /// new DPI.
+    /// </summary>
+    internal sealed class DpiChangedEventArgs : EventArgs {
+        public int OldDpi { get; set; }
+        public int NewDpi { get; set; }
+        public Rectangle NewBounds { get; set; }
+    }
 }

@@ -1,6 +1,12 @@
-using System;
 using System.Windows.Forms;
 
 namespace PritaNix {
-    internal class TreeViewEx : TreeView { }
+    /// <summary>
+    /// A tree view painted through a buffer, so owner-drawn nodes don't flicker.
+    /// </summary>
+    internal class TreeViewEx : TreeView {
+        public TreeViewEx() {
+            DoubleBuffered = true;
+        }
+    }
 }
