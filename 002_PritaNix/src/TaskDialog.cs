@@ -1,6 +1,7 @@
-using System;
-using System.Windows.Forms;
-
 namespace PritaNix {
-    internal static class TaskDialog { }
+    /// <summary>
+    /// The name Interop.cs refers to for task dialogs; no file shows one yet.
+    /// </summary>
+    internal static class TaskDialog {
+    }
 }

@@ -1,6 +1,20 @@
-using System;
 using System.Windows.Forms;
+using QTPlugin;
 
 namespace PritaNix {
-    internal class ToolStripButtonSB : ToolStripButton { }
+    /// <summary>
+    /// A button of the command bar for a command button (ButtonInfo) or a plugin's button, with
+    /// the text it puts in Explorer's status bar.
+    /// </summary>
+    internal class ToolStripButtonSB : ToolStripButton, ICommandButton, IStatusbarTextItem {
+        public ToolStripButtonSB(CommandButtonInfo cbi) {
+            ButtonInfo = cbi;
+        }
+
+        public CommandButtonInfo ButtonInfo { get; set; }
+        public IPluginClient PluginClient { get; set; }
+        public bool ContextMenued { get; set; }
+        public int FullTextWidth { get; set; }
+        public string StatusText { get; set; }
+    }
 }
