@@ -30,7 +30,7 @@ namespace PritaNix {
         private static string imagesSupportedByGDIPlus;
         private static readonly string[] ExtensionsWithOwnIcon = { ".exe", ".lnk", ".ico", ".url", ".cur", ".ani", ".scr", ".cpl", ".msc", ".appref-ms" };
 
-        [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
+        [DllImport("shell32.dll", EntryPoint = "SHDefExtractIconW", CharSet = CharSet.Unicode)]
         private static extern int SHDefExtractIcon(string pszIconFile, int iIndex, int uFlags, out IntPtr phiconLarge, out IntPtr phiconSmall, int nIconSize);
 
         #region Scaling
