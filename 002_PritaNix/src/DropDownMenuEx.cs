@@ -146,7 +146,7 @@ namespace PritaNix {
             if(!Items.Contains(item)) {
                 return;
             }
-            var args = new QCancelEventArgs(item) { DisplayName = item.Text };
+            var args = new QCancelEventArgs(item, item.Text);
             Renaming?.Invoke(this, args);
             if(args.Cancel) {
                 return;

@@ -14,6 +14,8 @@ namespace PritaNix {
             KeyShortcut = keyShortcut;
             Genre = genre;
             WindowStyle = SHOWWINDOW.SHOWNORMAL;
+            // A namespace path ("::{CLSID}") is a virtual folder; anything else is started as a file.
+            Target = path != null && path.StartsWith("::") ? MenuTarget.VirtualFolder : MenuTarget.File;
         }
 
         public string Path { get; set; }
