@@ -594,7 +594,7 @@ namespace PritaNix {
 		/// <summary>
 		/// ヘッダーの全列の幅の合計(最後の列の右端の位置)を返す
 		/// </summary>
-		public int GetLastColumnFarPos(IntPtr hwndHeader) {
+		public static int GetLastColumnFarPos(IntPtr hwndHeader) {
 			if(hwndHeader != IntPtr.Zero) {
 				// Mask 1 is HDI_WIDTH, so only cxy is read for each column.
 				HDITEM item = new HDITEM {

@@ -490,7 +490,7 @@ namespace PritaNix
             {
                 if(msg.Msg == PInvoke.WM_PAINT && QEnvironment.InNightMode)
                 {
-                    int lastColRight = NativeCommonControl.GetLastColumnFarPos(msg.HWnd);
+                    int lastColRight = CompatibleView.GetLastColumnFarPos(msg.HWnd);
                     if(lastColRight != -1)
                     {
                         var wndRect = PInvoke.GetWindowRect(msg.HWnd);
