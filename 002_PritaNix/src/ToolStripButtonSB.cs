@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Windows.Forms;
 using QTPlugin;
 
@@ -16,5 +17,22 @@ namespace PritaNix {
         public bool ContextMenued { get; set; }
         public int FullTextWidth { get; set; }
         public string StatusText { get; set; }
+
+        /// <summary>
+        /// Sized and painted as the bars size and paint their command buttons.
+        /// </summary>
+        public override Size GetPreferredSize(Size constrainingSize) {
+            int fullTextWidth;
+            Size size = ToolStripRendererHelper.GetPreferredSize(base.GetPreferredSize(constrainingSize), this, out fullTextWidth);
+            FullTextWidth = fullTextWidth;
+            return size;
+        }
+
+        protected override void OnPaint(PaintEventArgs e) {
+            ToolStripEx owner = Owner as ToolStripEx;
+            if(!ToolStripRendererHelper.OnPaintToolStripButtonCore(e, this, ButtonInfo, ContextMenued, false, owner != null ? owner.Scaling : DpiManager.SystemScaling)) {
+                base.OnPaint(e);
+            }
+        }
     }
 }

@@ -7,11 +7,11 @@ using QTPlugin;
 namespace PritaNix {
     /// <summary>
     /// The filter box of the command bar: a FilterBox hosted in the bar. A search that no
-    /// SearchStart handler cancels is followed by SearchComplete. On a horizontal bar the box
-    /// is widened or narrowed by dragging its right edge, and ResizeComplete follows the drag.
+    /// SearchStart handler cancels is followed by SearchComplete. On a horizontal bar a grip at
+    /// its left widens the box when dragged left, and ResizeComplete follows the drag.
     /// </summary>
     internal sealed class ToolStripSearchBox : ToolStripControlHost, ICommandButton, IStatusbarTextItem {
-        private const int GripWidth = 4;
+        private const int GripWidth = 6;
         private const int MinimumWidth = 32;
         private readonly FilterBox filterBox;
         private readonly bool fVertical;
@@ -29,8 +29,11 @@ namespace PritaNix {
             this.fVertical = fVertical;
             AutoSize = false;
             Size = new Size(Math.Max(MinimumWidth, width), filterBox.PreferredHeight);
-            // The box stands centred in a row as high as the icons.
+            // The box stands centred in a row as high as the icons, right of its grip.
             Margin = new Padding(0, Math.Max(0, (iconSize - filterBox.PreferredHeight) / 2), 0, 0);
+            if(!fVertical) {
+                Padding = new Padding(GripWidth, 0, 0, 0);
+            }
             if(fNightMode) {
                 filterBox.RefreshThemeColors();
             }
@@ -43,9 +46,6 @@ namespace PritaNix {
             };
             filterBox.Escaped += (s, e) => Escaped?.Invoke(this, e);
             filterBox.AutoCompleteSourceUpdated += (s, e) => AutoCompleteSourceUpdated?.Invoke(this, e);
-            filterBox.MouseDown += filterBox_MouseDown;
-            filterBox.MouseMove += filterBox_MouseMove;
-            filterBox.MouseUp += filterBox_MouseUp;
         }
 
         public CommandButtonInfo ButtonInfo { get; set; }
@@ -78,29 +78,46 @@ namespace PritaNix {
         }
 
         private bool OnGrip(Point pnt) {
-            return !fVertical && pnt.X >= filterBox.ClientSize.Width - GripWidth;
+            return !fVertical && pnt.X < GripWidth;
         }
 
-        private void filterBox_MouseDown(object sender, MouseEventArgs e) {
+        protected override void OnPaint(PaintEventArgs e) {
+            base.OnPaint(e);
+            if(!fVertical) {
+                ToolStripRendererHelper.DrawGrip(e, this, GripWidth);
+            }
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e) {
+            base.OnMouseDown(e);
             if(e.Button == MouseButtons.Left && OnGrip(e.Location)) {
                 xResizeStart = Control.MousePosition.X;
                 widthResizeStart = Width;
-                filterBox.Capture = true;
             }
         }
 
-        private void filterBox_MouseMove(object sender, MouseEventArgs e) {
+        protected override void OnMouseMove(MouseEventArgs mea) {
+            base.OnMouseMove(mea);
             if(xResizeStart != -1) {
-                Width = Math.Max(MinimumWidth, widthResizeStart + Control.MousePosition.X - xResizeStart);
+                Width = Math.Max(MinimumWidth, widthResizeStart - (Control.MousePosition.X - xResizeStart));
             }
-            filterBox.Cursor = xResizeStart != -1 || OnGrip(e.Location) ? Cursors.SizeWE : Cursors.IBeam;
+            if(Owner != null) {
+                Owner.Cursor = xResizeStart != -1 || OnGrip(mea.Location) ? Cursors.SizeWE : Cursors.Default;
+            }
         }
 
-        private void filterBox_MouseUp(object sender, MouseEventArgs e) {
+        protected override void OnMouseUp(MouseEventArgs e) {
+            base.OnMouseUp(e);
             if(xResizeStart != -1) {
                 xResizeStart = -1;
-                filterBox.Capture = false;
                 ResizeComplete?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        protected override void OnMouseLeave(EventArgs e) {
+            base.OnMouseLeave(e);
+            if(Owner != null && xResizeStart == -1) {
+                Owner.Cursor = Cursors.Default;
             }
         }
     }
