@@ -391,9 +391,10 @@ namespace EvbeTecUpdater {
                         return;
                     }
                     pbIcon.Image = SystemIcons.Error.ToBitmap();
-                    buttonOK.Enabled = false;
+                    lblMessage.Text = resStrs[7] + (error != UpdateError.None ? " " + error : "");
                     Phase = UpdatePhase.Error;
                     buttonOK.Enabled = buttonCancel.Enabled = false;
+                    buttonOK2.Enabled = buttonOK2.Visible = true;
                     break;
             }
         }

@@ -13,5 +13,10 @@ public IntPtr dwData;
 /// </summary>
 public int cbData;
 public IntPtr lpData;
+/// <summary>
+/// dwData of the request that RestoreWindow.exe sends 002's message listener window: reopen the
+/// window closed last (ExplorerOpener.Restore). It follows the listener's codes 0x8021-0x8023.
+/// </summary>
+public const int COPYDATA_RESTORE_WINDOW = 0x8024;
     }
 }
