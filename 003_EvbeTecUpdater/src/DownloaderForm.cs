@@ -391,7 +391,8 @@ namespace EvbeTecUpdater {
                         return;
                     }
                     pbIcon.Image = SystemIcons.Error.ToBitmap();
-                    lblMessage.Text = resStrs[7] + (error != UpdateError.None ? " " + error : "");
+                    lblMessage.Text = resStrs[7];
+                    buttonOK.Enabled = false;
                     Phase = UpdatePhase.Error;
                     buttonOK.Enabled = buttonCancel.Enabled = false;
                     buttonOK2.Enabled = buttonOK2.Visible = true;
