@@ -1,3 +1,4 @@
+global using IDLWrapper = PritaNix.ShellItem;
 using System;
 using System.IO;
 using System.Media;
