@@ -50,6 +50,9 @@ namespace PritaNix {
                 DriveMonitor.Initialize();
                 CommandButtonManager.Initialize();
                 UserEvents.Initialize();
+                if(Config.Bool(Scts.CheckUpdate)) {
+                    UpdateChecker.Check(false, Config.Bool(Scts.CheckUpdateNoBeta));
+                }
                 // Installed is set only when every step before it succeeded. An exception skips it
                 // and is logged.
                 Config.Installed = true;

@@ -1,0 +1,7 @@
+namespace PritaNix {
+    internal enum MenuTarget {
+        File,
+        Folder,
+        VirtualFolder,
+    }
+}
