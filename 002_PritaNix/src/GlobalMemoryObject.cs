@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using PritaNix.Interop;
 
@@ -20,7 +21,10 @@ namespace PritaNix {
         public IntPtr HGlobal { get; private set; }
         public IntPtr Pointer { get; private set; }
 
-        public int Size => (int)PInvoke.GlobalSize(HGlobal);
+        public int Size => (int)GlobalSize(HGlobal);
+
+        [DllImport("kernel32.dll")]
+        private static extern UIntPtr GlobalSize(IntPtr hMem);
 
         public void Dispose() {
             if(!disposed) {

@@ -1,3 +1,4 @@
+global using FileOperationSound = PritaNix.OperationSoundPlayer;
 using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;

@@ -387,7 +387,7 @@ internal sealed partial class OptionDialog : DpiAwareForm
             List<IntPtr> list = ComExtensionMethods.ExtractToPidl(shellItemArray);
             if (list.Count == 1)
             {
-                using ShellItem shellItem = new ShellItem(list[0], available: true);
+                using ShellItem shellItem = new ShellItem(list[0], true);
                 tbViewColorPath.Text = shellItem.Path;
             }
             else
@@ -777,7 +777,7 @@ internal sealed partial class OptionDialog : DpiAwareForm
                 byte[] array2 = registryKey.GetValue("DefaultTabLocationExtra3rd") as byte[];
                 if (!ShellMethods.IsIDLNullOrEmpty(array))
                 {
-                    using ShellItem shellItem = new ShellItem(array, available: false);
+                    using ShellItem shellItem = new ShellItem(array, false);
                     // Locations that no longer resolve are ignored and fall back to the root
                     // below.
                     if (shellItem.Available)
@@ -787,7 +787,7 @@ internal sealed partial class OptionDialog : DpiAwareForm
                 }
                 if (!ShellMethods.IsIDLNullOrEmpty(array2))
                 {
-                    using ShellItem shellItem2 = new ShellItem(array2, available: false);
+                    using ShellItem shellItem2 = new ShellItem(array2, false);
                     if (shellItem2.Available)
                     {
                         tbDefaultLocExtraViewLeft.InitializeLocation((ItemIDList)shellItem2);

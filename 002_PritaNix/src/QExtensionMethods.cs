@@ -83,6 +83,15 @@ namespace PritaNix {
             pair = default(KeyValuePair<TKey, TValue>);
             return false;
         }
+        public static bool SUCCEEDED(this int hr) => hr >= 0;
+
+        /// <summary>
+        /// The value as a member of the enum, or defaultValue when the enum has no such member.
+        /// </summary>
+        public static T GetValueSafe<T>(this int value, T defaultValue) where T : struct {
+            return Enum.IsDefined(typeof(T), value) ? (T)Enum.ToObject(typeof(T), value) : defaultValue;
+        }
+
         public static IntPtr ToIntPtr(this bool value) {
             return (IntPtr)(value ? 1 : 0);
         }

@@ -135,7 +135,7 @@ namespace PritaNix
                 pidl = ShellMethods.CreateIDL(this.idl);
                 path = ShellMethods.GetPath(pidl);
                 bool bValidate = false;
-                if (opt != ResolveOption.Nothing) {
+                if (opt != ResolveOption.None) {
                     Resolved = true;
                     if (PathString.IsNetwork(path)) {
                         using (Resolver res = new Resolver()) {
@@ -173,8 +173,8 @@ namespace PritaNix
                 this.path = path;
                 // Resolved is set whenever a resolve option is given, even for paths that are not
                 // network paths and are never sent to the resolver.
-                Resolved = (opt != ResolveOption.Nothing);
-                if (opt != ResolveOption.Nothing && PathString.IsNetwork(this.path)) {
+                Resolved = (opt != ResolveOption.None);
+                if (opt != ResolveOption.None && PathString.IsNetwork(this.path)) {
                     using (Resolver res = new Resolver()) {
                         // A network path is only turned into a pidl through the resolver; if that
                         // fails or gives an empty IDL, the pidl stays zero and only the path is

@@ -22,6 +22,8 @@ namespace PritaNix.Interop {
             }
         }
 
+        public bool IsNull() => comObject == null;
+
         public void Dispose() {
             if(!fDisposed) {
                 fDisposed = true;
