@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using PritaNix;
+using Xunit;
+
+namespace EvbeTec.Tests {
+    /// <summary>
+    /// Needs 002_PritaNix built with FileRenamer (FileRenameCommand, FileRenameTargetInfo,
+    /// ComparableObject, FileTypeCache, RegexLib), QHash with FileHashComputer and HashAlgorithms,
+    /// and QGroupOpener (Resources_String for its texts).
+    /// </summary>
+    public class ShellCoreTests : IDisposable {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "ShellCoreTests_" + Guid.NewGuid().ToString("N"));
+
+        public ShellCoreTests() {
+            Directory.CreateDirectory(dir);
+        }
+
+        public void Dispose() {
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void BatchRenameNumbersAndUppercasesMatchingFilesOnly() {
+            foreach(var name in new[] { "a.txt", "b.txt", "c.log" }) {
+                File.WriteAllText(Path.Combine(dir, name), name);
+            }
+            var command = new FileRenameCommand(FileRenameMode.Replace) {
+                FindString = @"(.*)\.txt", UseRegex = true, ReplaceString = "$U[$1]_??.txt",
+                Targets = FileRenameTargets.File, Consecutive = true, Start = 1, Increment = 1
+            };
+            var done = new ManualResetEventSlim();
+            command.FetchCallback = c => done.Set();
+            new FileRenamer(null, null) { Path = dir }.FetchTargets(command);
+            Assert.True(done.Wait(10000));
+
+            int number = command.Start;
+            var newNames = command.FetchedItems.OrderBy(t => t.Name).Select(t => FileRenamer.CreateSubstitutedName(t.Name, command, ref number));
+            Assert.Equal(new[] { "A_01.txt", "B_02.txt" }, newNames);
+            Assert.Equal("c.log", Assert.Single(command.UnfetchedItems).Name);
+        }
+
+        [Fact]
+        public void FileHashOfAFile() {
+            string path = Path.Combine(dir, "abc.bin");
+            File.WriteAllBytes(path, Encoding.ASCII.GetBytes("abc"));
+            Assert.Equal("900150983CD24FB0D6963F7D28E17F72", FileHashComputer.GetForPath(path, (int)HashAlgorithms.MD5));
+            Assert.Equal("32D153FF", FileHashComputer.GetForPath(path, (int)HashAlgorithms.XXHash32));
+            Assert.Equal("44BC2CF5AD770999", QHash.GetForPathSync(path, (int)HashAlgorithms.XXHash64));
+        }
+
+        [Fact]
+        public void GroupFileListsItsGroupNames() {
+            string path = Path.Combine(dir, "work" + QGroupOpener.EXT_QTG);
+            File.WriteAllText(path, "Projects\r\n\r\n" + new string('x', 129) + "\r\nPhotos\r\n", Encoding.UTF8);
+            Assert.Equal(new[] { "Projects", "Photos" }, QGroupOpener.ReadGroupFiles(new[] { path }, true, IntPtr.Zero));
+        }
+    }
+}
