@@ -19,7 +19,7 @@ namespace PritaNix {
 
         public static LogData Empty => new LogData(null);
 
-        public byte[] IDL { get; private set; }
+        public byte[] IDL { get; set; }
 
         public string Path {
             get {
@@ -30,6 +30,13 @@ namespace PritaNix {
                 }
                 return path;
             }
+        }
+
+        /// <summary>
+        /// Drops the remembered path after the ID list changed, so it is read again.
+        /// </summary>
+        public void ResetPath() {
+            path = null;
         }
 
         public bool IsEmpty => ShellMethods.IsIDLNullOrEmpty(IDL);
