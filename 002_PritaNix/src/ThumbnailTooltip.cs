@@ -1,3 +1,4 @@
+global using PreviewTip = PritaNix.ThumbnailTooltip;
 using PritaNix.Interop;
 using Microsoft.Win32;
 using QTPlugin.Interop;
