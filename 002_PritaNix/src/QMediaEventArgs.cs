@@ -1,11 +1,12 @@
 using System;
+using System.ComponentModel;
 
 namespace PritaNix {
     /// <summary>
     /// The media a preview opens, ends or fails on; a MediaOpened handler may ask it to start
     /// paused.
     /// </summary>
-    internal sealed class QMediaEventArgs : EventArgs {
+    internal sealed class QMediaEventArgs : CancelEventArgs {
         public QMediaEventArgs(string path, Exception exception = null) {
             Path = path;
             Exception = exception;
