@@ -51,7 +51,7 @@ namespace PritaNix
                     }
                 }
 
-                using (var rkButtons = RegistryUtil.OpenUserRoot("Commands", writable: false, createOnFailure: true))
+                using (var rkButtons = RegistryUtil.OpenUserRoot("Commands", writable: false, create: true))
                 {
                     if (rkButtons != null)
                     {

@@ -440,7 +440,7 @@ namespace PritaNix {
                         }
                     }
                     if (!string.IsNullOrEmpty(info.Str)) {
-                        Config.Serialize(info.Str, (ConfigExportOptions)info.Int);
+                        Config.Serialize(info.Str, (ConfigExportParts)info.Int);
                     }
                     return true;
 
@@ -461,7 +461,7 @@ namespace PritaNix {
                         }
                     }
                     // True only when a file path is known and the settings load from it.
-                    return ((!string.IsNullOrEmpty(info.Str)) && Config.Deserialize(info.Str, (ConfigExportOptions)info.Int));
+                    return ((!string.IsNullOrEmpty(info.Str)) && Config.Deserialize(info.Str, (ConfigExportParts)info.Int));
             }
             return false;
         }

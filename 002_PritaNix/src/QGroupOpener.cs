@@ -657,7 +657,7 @@ namespace PritaNix {
                     if(!string.IsNullOrEmpty(path)) {
                         File.Delete(path);
                     }
-                }, true);
+                }, false);
             }
             catch { }
         }

@@ -482,5 +482,34 @@ namespace PritaNix {
         public static BitVectorArray.Section VersatileBar_IconSizeH;
         public static BitVectorArray.Section VersatileBar_IconSizeV;
         public static BitVectorArray.Section VersatileBar_HideCloseButton;
+            /// <summary>
+        /// Sections read by the second option dialog and the versatile bar, declared last so that
+        /// the sections above keep their places.
+        /// </summary>
+        public static BitVectorArray.Section RemoveTabOnCreateWindow;
+        public static BitVectorArray.Section ViewRowStripesOdd;
+        public static BitVectorArray.Section ViewRowStripesEven;
+        public static BitVectorArray.Section BottomTabBarDrawBackColor;
+        public static BitVectorArray.Section AutoHideButtonBar;
+        public static BitVectorArray.Section AutoHideHVBar;
+        public static BitVectorArray.Section AutoHideVerticalVBar;
+        public static BitVectorArray.Section NoHideToolbarsOnStart;
+        public static BitVectorArray.Section VersatileBar_OnceEnabled;
+        public static BitVectorArray.Section VersatileBar_VerticalEnabled;
+        public static BitVectorArray.Section VersatileBar_DrawBackgroundV;
+        public static BitVectorArray.Section VersatileBar_TextImageRelatonH;
+        public static BitVectorArray.Section VersatileBar_TextImageRelatonV;
+        public static BitVectorArray.Section VersatileBar_LockItemsH;
+        public static BitVectorArray.Section VersatileBar_LockItemsV;
+        public static BitVectorArray.Section VersatileBar_EnableSubDirTipH;
+        public static BitVectorArray.Section VersatileBar_EnableSubDirTipV;
+        public static BitVectorArray.Section VersatileBar_NoStartDrag;
+        public static BitVectorArray.Section VersatileBar_NoDropSiblings;
+
+        /// <summary>
+        /// Row (modifier key) and column (gesture) of the option dialog's tab action table.
+        /// </summary>
+        public enum TabActionID { NK, Ctrl, Shft, Alt }
+        public enum TabActionDblMdl { DBL, MDL, Empty_DBL, Empty_MDL }
     }
 }

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using QTPlugin;
 using QTPlugin.Interop;
 using IO = System.IO;
-using Scts = PritaNix.Config.BoolTag;
+using Scts = PritaNix.Scts;
 
 namespace PritaNix.Interop {
     using Forms = System.Windows.Forms;
