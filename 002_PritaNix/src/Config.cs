@@ -567,7 +567,8 @@ namespace PritaNix {
             var root = new XElement("EvbeTec");
             using(RegistryKey rkUser = RegistryUtil.OpenUserRoot(false)) {
                 foreach(var part in exportKeys.Where(p => parts.HasFlag(p.Key))) {
-                    using(RegistryKey rk = part.Value == null ? rkUser : rkUser?.OpenSubKey(part.Value)) {
+                    using(RegistryKey sub = part.Value == null ? null : rkUser?.OpenSubKey(part.Value)) {
+                        RegistryKey rk = part.Value == null ? rkUser : sub;
                         if(rk != null) {
                             root.Add(KeyToXml(new XElement(part.Key.ToString()), rk, part.Value != null));
                         }
@@ -599,10 +600,12 @@ namespace PritaNix {
                     if(xe == null) {
                         continue;
                     }
-                    if(part.Value != null) {
-                        rkUser.DeleteSubKeyTree(part.Value, false);
+                    if(part.Value == null) {
+                        XmlToKey(xe, rkUser);
+                        continue;
                     }
-                    using(RegistryKey rk = part.Value == null ? rkUser : rkUser.CreateSubKey(part.Value)) {
+                    rkUser.DeleteSubKeyTree(part.Value, false);
+                    using(RegistryKey rk = rkUser.CreateSubKey(part.Value)) {
                         XmlToKey(xe, rk);
                     }
                 }
