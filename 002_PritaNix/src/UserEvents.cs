@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BitVectors;
 using Microsoft.Win32;
 using PritaNix.Interop;
 
