@@ -19,7 +19,7 @@ namespace EvbeTec {
         public string DeleteKey { get; set; }
         public int TargetVersion { get; protected set; }
         public string FileSize { get; protected set; }
-        public string Tag { get; protected set; }
+        public string Tag { get; set; }
     }
 
     sealed class ImageFileItem : UserFileItem {

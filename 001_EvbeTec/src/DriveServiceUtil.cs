@@ -127,7 +127,7 @@ namespace EvbeTec {
 
         /// <summary>
         /// Lists every file on each call. Returns true with the id of the first matching copy that
-        /// is kept, otherwise false with id null.
+        /// is kept, otherwise false with id null. keyword is the delete key's hash, as stored.
         /// </summary>
         public static bool FileExists(byte[] buffer, string author, string keyword, bool fImage, out string id) {
             id = null;
@@ -145,7 +145,7 @@ namespace EvbeTec {
                     // A copy by the same author with the same delete key is deleted and the search
                     // continues. Only a copy by someone else, or one with another key, is
                     // reported.
-                    if(file.Author == author && file.DeleteKey == ComputeKeyHash(keyword)) {
+                    if(file.Author == author && file.DeleteKey == keyword) {
                         DriveServiceUtil.Service.Files.Delete(item.Id).Fetch();
                         continue;
                     }

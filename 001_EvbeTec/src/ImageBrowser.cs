@@ -14,6 +14,7 @@ using Microsoft.Win32;
 using Google.Apis.Drive.v2;
 using Google.Apis.Drive.v2.Data;
 using Google.Apis.Upload;
+using PritaNix;
 
 
 namespace EvbeTec
@@ -245,9 +246,9 @@ namespace EvbeTec
             SortOrder order = this.listViewSorter.GetSortOrder(colIndex);
 
             if (order == SortOrder.Ascending)
-                this.lstDisplayed = new List<ImageFileItem>(this.lstSource.OrderBy(item => item.GetSortKey(colIndex)));
+                this.lstDisplayed = new List<ImageFileItem>(this.lstDisplayed.OrderBy(item => item.GetSortKey(colIndex)));
             else
-                this.lstDisplayed = new List<ImageFileItem>(this.lstSource.OrderByDescending(item => item.GetSortKey(colIndex)));
+                this.lstDisplayed = new List<ImageFileItem>(this.lstDisplayed.OrderByDescending(item => item.GetSortKey(colIndex)));
 
             this.listView1.Refresh();
         }
@@ -401,7 +402,6 @@ namespace EvbeTec
             if (fNowChangingComboBoxByCode) return;
             this.listView1.BeginUpdate();
             this.lstDisplayed.Clear();
-            this.listView1.Items.Clear();
             this.pictureBox1.Image = null;
             switch (cmbFilter.SelectedIndex)
             {
@@ -453,7 +453,6 @@ namespace EvbeTec
             listView1.VirtualListSize = 0;
             lstSource.Clear();
             lstDisplayed.Clear();
-            listView1.Items.Clear();
             pictureBox1.Image = null;
             this.statusLabelLeft.Text = MSGSTR_LOADING;
 

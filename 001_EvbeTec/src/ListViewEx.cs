@@ -1,0 +1,6 @@
+using System.Windows.Forms;
+
+namespace EvbeTec {
+    internal class ListViewEx : ListView {
+    }
+}
