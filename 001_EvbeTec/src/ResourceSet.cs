@@ -379,6 +379,8 @@ namespace EvbeTec {
                 length = Resources_String.ResourceManager.GetString(s).Split(';').Length;
                 typeof(ResourceSet).GetField(s).SetValue(this, new string[length]);
             }
+            // Not in ResourceNames2.Items: the converter's targets in it are skipped, not null.
+            DialogButtonBarOption = new string[0];
         }
 
         /// <summary>
