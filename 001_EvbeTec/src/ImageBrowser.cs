@@ -14,7 +14,6 @@ using Microsoft.Win32;
 using Google.Apis.Drive.v2;
 using Google.Apis.Drive.v2.Data;
 using Google.Apis.Upload;
-using PritaNix;
 
 
 namespace EvbeTec
