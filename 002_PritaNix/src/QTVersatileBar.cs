@@ -78,7 +78,7 @@ namespace PritaNix {
         }
 
         static QTVersatileBar() {
-            Initilalizer.DoIt();
+            Initializer.DoIt();
         }
 
         [ComRegisterFunction]
