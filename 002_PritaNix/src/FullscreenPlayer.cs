@@ -1,3 +1,7 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using RenderOptions = System.Windows.Media.RenderOptions;
 namespace PritaNix;
 
 #pragma warning disable

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 namespace PritaNix;
 
 internal sealed class ShellFileNameComparer : IComparer<object>
