@@ -1,5 +1,7 @@
 namespace PritaNix {
     using Microsoft.Win32;
+    using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
+    using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
     using QTPlugin;
     using PritaNix.Interop;
     using System;

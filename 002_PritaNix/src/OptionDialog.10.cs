@@ -1,4 +1,5 @@
 using Microsoft.Win32;
+using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
 using QTPlugin;
 using PritaNix.Handlers;
 using PritaNix.Interop;

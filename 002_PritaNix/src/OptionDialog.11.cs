@@ -10,6 +10,7 @@ using System.Media;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
 using PritaNix.Interop;
 using QTPlugin;
 using Timer = System.Windows.Forms.Timer;

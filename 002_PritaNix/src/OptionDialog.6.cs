@@ -1,6 +1,8 @@
 namespace PritaNix
 {
     using Microsoft.Win32;
+    using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
+    using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
     using PritaNix.Interop;
     using QTPlugin;
     using QTPlugin.Interop;

@@ -11,6 +11,7 @@ namespace PritaNix {
     using PritaNix.Interop;
     using ComTypes = System.Runtime.InteropServices.ComTypes;
     using Microsoft.Win32;
+    using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
     using System.Text;
 
     /// <summary>
