@@ -34,6 +34,7 @@ using WPARAM = System.IntPtr;
 using QTUtility;
 using QTUtility2;
 using PritaNix.Interop;
+using PInvoke = PritaNix.Interop.PInvoke;
 
 namespace PritaNix
 {

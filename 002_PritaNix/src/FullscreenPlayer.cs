@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using PritaNix.Interop;
 using RenderOptions = System.Windows.Media.RenderOptions;
 namespace PritaNix;
 

@@ -12,7 +12,7 @@ namespace PritaNix{
     using System.Windows.Forms;
     using System.Windows.Forms.Design;
     using static QTUtility.PInvoke;
-    using Mouse = Input.Mouse;
+    using Mouse = System.Windows.Input.Mouse;
 
     sealed partial class OptionDialog:DpiAwareForm{
         #region UI Definition

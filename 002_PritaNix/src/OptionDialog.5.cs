@@ -6,7 +6,7 @@ using System.Security;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 using Microsoft.Win32;
-using RegTools = PritaNix.Interop.RegTools;
+using RegTools = PritaNix.RegistryUtil;
 
 namespace PritaNix
 {

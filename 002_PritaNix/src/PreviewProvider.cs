@@ -63,7 +63,7 @@ namespace PritaNix {
                     if(pitem.Available) {
                         var shitemInterface = pitem.ComObject;
                         if(shitemInterface != null && MCR.SUCCEEDED(PInvoke.CoCreateInstance(
-                                ref COMGUIDS.CLSID_LocalThumbnailCache,
+                                COMGUIDS.CLSID_LocalThumbnailCache,
                                 IntPtr.Zero,
                                 CLSCTX.INPROC_SERVER,
                                 COMGUIDS.IID_IThumbnailCache,
@@ -538,7 +538,7 @@ namespace PritaNix {
                 // MultiLanguage
                 object iml = null;
                 try {
-                    if(MCR.SUCCEEDED(PInvoke.CoCreateInstance(ref COMGUIDS.CLSID_CMultiLanguage, IntPtr.Zero, CLSCTX.INPROC_SERVER,
+                    if(MCR.SUCCEEDED(PInvoke.CoCreateInstance(COMGUIDS.CLSID_CMultiLanguage, IntPtr.Zero, CLSCTX.INPROC_SERVER,
                             COMGUIDS.IID_IMultiLanguage2, out iml))) {
                         var impl = iml as IMultiLanguage2;
                         if(impl != null) {

@@ -5,7 +5,7 @@ using System.Security.Permissions;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using PritaNix.Interop;
-using Scripting;
+using static PritaNix.Scripting;
 
 namespace PritaNix {
 	/// <summary>

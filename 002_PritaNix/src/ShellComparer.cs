@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using PritaNix.Interop;
 namespace PritaNix;
 
 internal sealed class ShellFileNameComparer : IComparer<object>

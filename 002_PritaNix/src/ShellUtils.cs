@@ -27,7 +27,7 @@ namespace PritaNix {
                         folderSF = si.ShellFolder;
                     }
                 }
-                else if(shellBrowser != null && shellBrowser.QueryActiveShellView(out activeSV) == S_OK && activeSV is IFolderView) {
+                else if(shellBrowser != null && shellBrowser.QueryActiveShellView(out activeSV) == MCR.S_OK && activeSV is IFolderView) {
                     ((IFolderView)activeSV).GetShellFolder(out folderSF);
                 }
                 if(folderSF != null) {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using ScriptingWindow = Scripting.Window;
+using ScriptingWindow = PritaNix.Scripting.Window;
 namespace PritaNix {
 	/// <summary>
 	/// Turns scripting calls made on one window into command records and sends them through

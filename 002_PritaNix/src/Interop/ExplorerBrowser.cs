@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Media;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using PritaNix.interop;
+using ComTypes = PritaNix.Interop;
 namespace PritaNix.Interop {
     /// <summary>
     /// Hosts the shell's IExplorerBrowser as a child of this control and answers as its site: it

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Media;
-using PritaNix.interop;
+using ComTypes = PritaNix.Interop;
 namespace PritaNix.Interop {
     internal static class ExplorerMenuCommandHelper {
         const int

@@ -8,6 +8,9 @@ namespace PritaNix.Interop  {
 		DefaultOff,
 		StateMask = 0xffff,
 		InitialState = 0x10000,
-		Force = 0x20000
+		Force = 0x20000,
+		// The names the pane visibility answers use for DefaultOn and DefaultOff.
+		Visible = DefaultOn,
+		Force_Hide = DefaultOff
 	}
 }

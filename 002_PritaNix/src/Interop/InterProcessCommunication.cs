@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using RestoreWindow;
 
 namespace PritaNix.Interop {
     internal static class InterProcessCommunication {

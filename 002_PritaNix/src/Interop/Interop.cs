@@ -35,17 +35,17 @@ namespace PritaNix.Interop {
 		/// </summary>
 		const int MAXPARAMCOUNT = 32;
 
-		public int DragEnter( IDataObject pDataObj, int grfKeyState, POINT pt, ref DragDropEffects pdwEffect ) {
+		public int OleDragEnter( IDataObject pDataObj, int grfKeyState, POINT pt, ref DragDropEffects pdwEffect ) {
 			// The data object is released here because it is not kept for later drag events.
 			QMarshal.ReleaseComObject( pDataObj );
 			return W32Error.OK;
 		}
 
-		public int DragOver( int grfKeyState, POINT pt, ref DragDropEffects pdwEffect ) {
+		public int OleDragOver( int grfKeyState, POINT pt, ref DragDropEffects pdwEffect ) {
 			return W32Error.OK;
 		}
 
-		public int DragLeave() {
+		public int OleDragLeave() {
 			return W32Error.OK;
 		}
 
@@ -53,7 +53,7 @@ namespace PritaNix.Interop {
 		/// Collects file-system paths from the dropped items into one quoted, space-separated
 		/// argument string and starts the setter with it.
 		/// </summary>
-		public int DragDrop( IDataObject pDataObj, int grfKeyState, POINT pt, ref DragDropEffects pdwEffect ) {
+		public int OleDrop( IDataObject pDataObj, int grfKeyState, POINT pt, ref DragDropEffects pdwEffect ) {
 
 			object oShi = null;
 			try {

@@ -1,0 +1,13 @@
+namespace PritaNix.Interop {
+    using System;
+
+    internal struct BITMAP {
+        public int bmType;
+        public int bmWidth;
+        public int bmHeight;
+        public int bmWidthBytes;
+        public short bmPlanes;
+        public short bmBitsPixel;
+        public IntPtr bmBits;
+    }
+}

@@ -1,0 +1,6 @@
+namespace PritaNix.Interop {
+    internal struct FOLDERSETTINGS {
+        public FOLDERVIEWMODE ViewMode;
+        public FOLDERFLAGS fFlags;
+    }
+}

@@ -1,0 +1,6 @@
+namespace PritaNix.Interop {
+    internal struct MOUSEHOOKSTRUCTEX {
+        public MOUSEHOOKSTRUCT mhs;
+        public int mouseData;
+    }
+}

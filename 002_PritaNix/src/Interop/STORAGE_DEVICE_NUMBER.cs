@@ -1,0 +1,7 @@
+namespace PritaNix.Interop {
+    internal struct STORAGE_DEVICE_NUMBER {
+        public int DeviceType;
+        public int DeviceNumber;
+        public int PartitionNumber;
+    }
+}
