@@ -1223,5 +1223,12 @@ namespace PritaNix
             return null;
         }
         #endregion
+
+        /// <summary>
+        /// QueryContextMenu with the CMF_ flags as a plain number.
+        /// </summary>
+        public static int QueryContextMenu(this IContextMenu2 contextMenu, IntPtr hmenu, int indexMenu, uint idCmdFirst, uint idCmdLast, uint uFlags) {
+            return contextMenu.QueryContextMenu(hmenu, indexMenu, idCmdFirst, idCmdLast, (CMF)uFlags);
+        }
     }
 }

@@ -419,7 +419,7 @@ namespace PritaNix.Interop {
         public static extern bool SetMenuItemBitmaps(IntPtr hMenu, int uPosition, MenuFlags uFlags, IntPtr hBitmapUnchecked, IntPtr hBitmapChecked);
 
         [DllImport("user32.dll")]
-        public static extern int TrackPopupMenu(IntPtr hMenu, uint uFlags, int x, int y, int nReserved, IntPtr hWnd, IntPtr prcRect);
+        public static extern uint TrackPopupMenu(IntPtr hMenu, uint uFlags, int x, int y, int nReserved, IntPtr hWnd, IntPtr prcRect);
 
         #endregion
 
@@ -558,7 +558,7 @@ namespace PritaNix.Interop {
             return p;
         }
 
-        public static T PtrToStructure<T>(IntPtr ptr) where T : struct {
+        public static T PtrToStructure<T>(IntPtr ptr) {
             return (T)Marshal.PtrToStructure(ptr, typeof(T));
         }
 
