@@ -1,0 +1,46 @@
+namespace QTPlugin {
+    /// <summary>
+    /// The commands of IPluginServer.ExecuteCommand. The eight MoveTab* members must stay in this
+    /// order: the server maps them by their offset from MoveTabLeft.
+    /// </summary>
+    public enum Commands {
+        GoUp,
+        Refresh,
+        Close,
+        CloseAllButCurrent,
+        CloseLeftTabs,
+        CloseRightTabs,
+        CloseAllButThis,
+        CloseWindow,
+        UndoClose,
+        BrowseFolder,
+        ToggleTopMost,
+        FocusOnListView,
+        FocusViewControl,
+        OpenOptionsDialog,
+        OpenCDBurningWizard,
+        OpenPropertyHashDialog,
+        Hash,
+        ShowPropertyDialog,
+        IsExplorerBarVisible,
+        AreTabbarAndCommandbarVisible,
+        AreMenuBarVisible,
+        SetCommandbarVisibility,
+        SetFixed,
+        ModalDialogMode,
+        SetFocusOnFilterBox,
+        RefreshView,
+        DuplicateTab,
+        DuplicateTabNext,
+        MoveTabLeft,
+        MoveTabRight,
+        MoveTabFirst,
+        MoveTabLast,
+        MoveTabToFirstinCurrentGroup,
+        MoveTabToLastinCurrentGroup,
+        MoveTabToNextGroup,
+        MoveTabToPreviousGroup,
+        CreateNewFolder,
+        CreateNewTextFile,
+    }
+}

@@ -1,0 +1,6 @@
+namespace QTPlugin {
+    public enum DisplayStyle {
+        Image,
+        ImageAndText,
+    }
+}
