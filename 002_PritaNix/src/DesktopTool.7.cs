@@ -364,7 +364,7 @@ namespace PritaNix {
 			// プラグイン用コマンド
 			public object InvokeCommand(QCommand command, params object[] args) {
 				try {
-					if(ScriptingHelper.IsValidCommad(command)) {
+					if(ScriptingHelper.IsValidCommad((ScriptingCommand)(int)command)) {
 						// The command is cast through int to ScriptingCommand, so the numeric
 						// values of the two enums must line up. Invalid commands and exceptions
 						// both yield null.

@@ -84,13 +84,13 @@ namespace PritaNix {
                 // Undefined commands return null without raising. A failure is reported through
                 // HandlePluginException and also yields null, so null alone does not tell the two
                 // apart.
-                if(!ScriptingHelper.IsValidCommad(command)) {
+                if(!ScriptingHelper.IsValidCommad((ScriptingCommand)command)) {
                     return null;
                 }
 
                 return DefaultCommandTranslator.TranslateScriptingReturn(
                     new WindowCommandTranslator(new CommandBarScriptingObject(explorerManager, false)).InvokeCommand(
-                        Scripting.Window.Instance(explorerManager.Handle), command,
+                        Scripting.Window.Instance(explorerManager.Handle), (ScriptingCommand)command,
                         TargetView.Plugin, DefaultCommandTranslator.TranslatePluginArgs(args)), explorerManager);
             }
             catch(Exception exception) {
@@ -458,31 +458,31 @@ namespace PritaNix {
 
         public View FocusedView {
             get {
-                View tv;
+                TargetView tv;
                 // Reports the focused view, whichever one holds focus.
                 explorerManager.GetFocusedView(out tv);
 
-                return tv;
+                return (View)tv;
             }
             set {
-                explorerManager.FocusListView(value);
+                explorerManager.FocusListView((TargetView)value);
             }
         }
 
         public byte[] GetIDL(View view) {
-            CustomViewBase cv = explorerManager.GetView(view);
+            CustomViewBase cv = explorerManager.GetView((TargetView)view);
             // When there is no view of that kind, the result is null.
             return cv == null ? null : (byte[])cv.ItemIDList;
         }
 
         public string GetPath(View view) {
-            CustomViewBase cv = explorerManager.GetView(view);
+            CustomViewBase cv = explorerManager.GetView((TargetView)view);
             // When there is no view of that kind, the result is null.
             return cv == null ? null : cv.Path;
         }
 
         public ITab GetSelectedTab(View view = View.Default) {
-            TabBarBase tb = this.explorerManager.Toolbars.GetTabBar(view, false);
+            TabBarBase tb = this.explorerManager.Toolbars.GetTabBar((TargetView)view, false);
             // Without a tab bar, only View.Default falls back to a virtual tab. Other views, and a
             // bar with no active tab, give null.
             if(tb != null) {
@@ -515,7 +515,7 @@ namespace PritaNix {
         }
 
         public ITab[] GetTabs(View view) {
-            TabBarBase tb = explorerManager.Toolbars.GetTabBar(view, false);
+            TabBarBase tb = explorerManager.Toolbars.GetTabBar((TargetView)view, false);
             // Returns null, not an empty array, when the view has no tab bar.
             if(tb != null) {
                 var list = new List<ITab>();
@@ -552,7 +552,7 @@ namespace PritaNix {
         }
 
         public Rectangle GetViewBounds(View view) {
-            CustomViewBase cv = explorerManager.GetView(view);
+            CustomViewBase cv = explorerManager.GetView((TargetView)view);
             // With no view of that kind, the result is Rectangle.Empty. Otherwise it is the list
             // view's window rectangle.
             return cv == null ? Rectangle.Empty : PInvoke.GetWindowRect(cv.ListViewHandle);
@@ -707,7 +707,7 @@ namespace PritaNix {
         public void OnTabChanged(PluginEventInfo info) {
             // Plugin-level events fire only for the default view. Every view's events still reach
             // the view event source when it exists.
-            if(info.TargetView == View.Default && TabChanged != null) {
+            if(info.TargetView == TargetView.Default && TabChanged != null) {
                 TabChanged(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)));
             }
             if(this.viewEventSource != null) {
@@ -716,7 +716,7 @@ namespace PritaNix {
         }
 
         public void OnTabAdded(PluginEventInfo info) {
-            if(info.TargetView == View.Default && TabAdded != null) {
+            if(info.TargetView == TargetView.Default && TabAdded != null) {
                 TabAdded(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)));
             }
             if(this.viewEventSource != null) {
@@ -725,7 +725,7 @@ namespace PritaNix {
         }
 
         public void OnTabRemoved(PluginEventInfo info) {
-            if(info.TargetView == View.Default && TabRemoved != null) {
+            if(info.TargetView == TargetView.Default && TabRemoved != null) {
                 TabRemoved(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)));
             }
             if(this.viewEventSource != null) {
@@ -734,7 +734,7 @@ namespace PritaNix {
         }
 
         public void OnNavigationComplete(PluginEventInfo info) {
-            if(info.TargetView == View.Default && NavigationComplete != null) {
+            if(info.TargetView == TargetView.Default && NavigationComplete != null) {
                 NavigationComplete(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)));
             }
             if(this.viewEventSource != null) {
@@ -743,7 +743,7 @@ namespace PritaNix {
         }
 
         public void OnSelectionChanged(PluginEventInfo info) {
-            if(info.TargetView == View.Default && SelectionChanged != null) {
+            if(info.TargetView == TargetView.Default && SelectionChanged != null) {
                 SelectionChanged(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)));
             }
             if(this.viewEventSource != null) {
@@ -752,7 +752,7 @@ namespace PritaNix {
         }
 
         public void OnMouseEnter(PluginEventInfo info) {
-            if(info.TargetView == View.Default && MouseEnter != null) {
+            if(info.TargetView == TargetView.Default && MouseEnter != null) {
                 MouseEnter(this, EventArgs.Empty);
             }
             if(this.viewEventSource != null) {
@@ -761,7 +761,7 @@ namespace PritaNix {
         }
 
         public void OnPointedTabChanged(PluginEventInfo info) {
-            if(info.TargetView == View.Default && PointedTabChanged != null) {
+            if(info.TargetView == TargetView.Default && PointedTabChanged != null) {
                 PointedTabChanged(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)));
             }
             if(this.viewEventSource != null) {
@@ -770,7 +770,7 @@ namespace PritaNix {
         }
 
         public void OnMouseLeave(PluginEventInfo info) {
-            if(info.TargetView == View.Default && MouseLeave != null) {
+            if(info.TargetView == TargetView.Default && MouseLeave != null) {
                 MouseLeave(this, EventArgs.Empty);
             }
             if(this.viewEventSource != null) {

@@ -110,31 +110,31 @@ namespace PritaNix {
         /// </summary>
         public void OnTabChanged(PluginEventInfo info) {
             if(this.TabChanged != null) {
-                this.TabChanged(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)) { View = info.TargetView });
+                this.TabChanged(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)) { View = (QTPlugin.View)info.TargetView });
             }
         }
 
         public void OnTabAdded(PluginEventInfo info) {
             if(this.TabAdded != null) {
-                this.TabAdded(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)) { View = info.TargetView });
+                this.TabAdded(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)) { View = (QTPlugin.View)info.TargetView });
             }
         }
 
         public void OnTabRemoved(PluginEventInfo info) {
             if(this.TabRemoved != null) {
-                this.TabRemoved(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)) { View = info.TargetView });
+                this.TabRemoved(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)) { View = (QTPlugin.View)info.TargetView });
             }
         }
 
         public void OnNavigationComplete(PluginEventInfo info) {
             if(this.NavigationComplete != null) {
-                this.NavigationComplete(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)) { View = info.TargetView });
+                this.NavigationComplete(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)) { View = (QTPlugin.View)info.TargetView });
             }
         }
 
         public void OnSelectionChanged(PluginEventInfo info) {
             if(this.SelectionChanged != null) {
-                this.SelectionChanged(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)) { View = info.TargetView });
+                this.SelectionChanged(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)) { View = (QTPlugin.View)info.TargetView });
             }
         }
 
@@ -144,25 +144,25 @@ namespace PritaNix {
         /// </summary>
         public void OnMouseEnter(PluginEventInfo info) {
             if(this.MouseEnter != null) {
-                this.MouseEnter(this, new PluginEventArgs(0, new Address()) { View = info.TargetView });
+                this.MouseEnter(this, new PluginEventArgs(0, new Address()) { View = (QTPlugin.View)info.TargetView });
             }
         }
 
         public void OnPointedTabChanged(PluginEventInfo info) {
             if(this.PointedTabChanged != null) {
-                this.PointedTabChanged(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)) { View = info.TargetView });
+                this.PointedTabChanged(this, new PluginEventArgs(info.Index, new Address(info.IDL, info.Path)) { View = (QTPlugin.View)info.TargetView });
             }
         }
 
         public void OnMouseLeave(PluginEventInfo info) {
             if(this.MouseLeave != null) {
-                this.MouseLeave(this, new PluginEventArgs(0, new Address()) { View = info.TargetView });
+                this.MouseLeave(this, new PluginEventArgs(0, new Address()) { View = (QTPlugin.View)info.TargetView });
             }
         }
 
         public void OnActiveViewChanged(PluginEventInfo info) {
             if(this.ActiveViewChanged != null) {
-                this.ActiveViewChanged(this, new PluginEventArgs(0, new Address()) { View = info.TargetView });
+                this.ActiveViewChanged(this, new PluginEventArgs(0, new Address()) { View = (QTPlugin.View)info.TargetView });
             }
         }
     }
