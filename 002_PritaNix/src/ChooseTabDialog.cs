@@ -344,7 +344,7 @@ namespace PritaNix
                     // Reading Handle creates the label's window, so the slow tip can set its text
                     // on that label once it resolves.
                     IntPtr handle = this.labelSourceInfo.Handle;
-                    QConcurrent.GetSlowTip(extendedTip, this.labelSourceInfo);
+                    BackgroundThreadInvoker.GetSlowTip(extendedTip, this.labelSourceInfo);
                     this.toolTip.SetToolTip(this.pictureBoxSourceIcon, shellItem.Path);
                     this.toolTip.SetToolTip(this.labelSourceInfo, shellItem.Path);
                     return;

@@ -29,7 +29,7 @@ namespace PritaNix {
                 Config.InitializeUserInstallation();
 
                 QUIAutomation.StartMessageLoop();
-                QConcurrent.StartMessageLoop();
+                BackgroundThreadInvoker.StartMessageLoop();
 
                 MessageListenerWindow.CreateListenerWindow();
 

@@ -292,7 +292,7 @@ namespace PritaNix {
 				using (Font smallFont = new Font(this.Font.FontFamily, Graphic.GetSmallerFontSize(9f * RelativeScaling, Dpi, 1)))
 					TextRenderer.DrawText(e.Graphics, pathData.strInfo, smallFont, new Rectangle(new Point(XPOS_TEXTS + PADDING_BAR, YPOS_DESCRIPTION), descriptionSize), SystemColors.GrayText, formatFlags);
 			} else if (!pathData.Resolving)
-				QConcurrent.GetSlowTip(pathData, this);
+				BackgroundThreadInvoker.GetSlowTip(pathData, this);
 		}
 
 		protected override void Dispose(bool disposing) {

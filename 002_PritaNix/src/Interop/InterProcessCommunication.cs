@@ -83,6 +83,15 @@ namespace PritaNix.Interop {
             return null;
         }
 
+        /// <summary>
+        /// Messages that an extra view's verbs send its window's ExplorerManager: one ID list
+        /// (raw bytes) or several, to open as tabs in the view given by Option2.
+        /// </summary>
+        public static class DataType {
+            public const int aSingleTab = 3;
+            public const int SeveralTabs = 4;
+        }
+
         private sealed class RestrictedBinder : SerializationBinder {
             private readonly Assembly allowedAssembly;
 
