@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using PritaNix.Interop;
 using QTPlugin;
+using RestoreWindow;
 
 namespace PritaNix {
     /// <summary>
