@@ -18,6 +18,7 @@ namespace EvbeTec.Tests {
         /// does with a message sent to it (SendMessage is the Windows stand-in here).
         /// </summary>
         private static IntPtr Send(int msg, IntPtr lParam) {
+            Config.Initialize(false);
             MessageListenerWindow.CreateListenerWindow();
             var listener = (MessageListenerWindow)NativeWindow.FromHandle(MessageListenerWindow.WindowHandle);
             MethodInfo wndProc = typeof(MessageListenerWindow).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);

@@ -35,6 +35,7 @@ public class TestPlugin : QTPlugin.IPluginClient {
 
         [Fact]
         public void NonCertifiedPluginIsRefusedUnlessThirdPartyPluginsAreAllowed() {
+            Config.Initialize(false);
             string path = BuildPlugin();
             bool fAllowed = Config.Bool(Scts.AllowThirdPartyPlugin);
             using(RegistryKey key = Registry.CurrentUser.CreateSubKey(PLUGINS + @"\Paths")) {
