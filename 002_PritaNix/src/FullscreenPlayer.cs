@@ -1,3 +1,8 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using PritaNix.Interop;
+using RenderOptions = System.Windows.Media.RenderOptions;
 namespace PritaNix;
 
 #pragma warning disable

@@ -1,12 +1,16 @@
-using System.ComponentModel;
+using System;
 
 namespace PritaNix {
-    internal sealed class PluginOptionEventArgs : CancelEventArgs {
-        public PluginOptionEventArgs(PluginViewItem item) {
-            PluginViewItem = item;
+    /// <summary>
+    /// A request of the option dialog's plugin view about one of its items.
+    /// </summary>
+    internal sealed class PluginOptionEventArgs : EventArgs {
+        public PluginOptionEventArgs(PluginViewItem pluginViewItem) {
+            PluginViewItem = pluginViewItem;
         }
 
         public PluginViewItem PluginViewItem { get; private set; }
         public bool HasOption { get; set; }
+        public bool Cancel { get; set; }
     }
 }
