@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace PritaNix {
     /// <summary>
-    /// A path with the shell's info tip for it, which QConcurrent.GetSlowTip fetches off the UI
+    /// A path with the shell's info tip for it, which BackgroundThreadInvoker.GetSlowTip fetches off the UI
     /// thread because it may be slow (network, large folders).
     /// </summary>
     internal sealed class PathData {
