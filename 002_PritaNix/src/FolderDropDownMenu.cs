@@ -24,6 +24,11 @@ namespace PritaNix {
         }
 
         /// <summary>
+        /// The folder whose items the menu shows.
+        /// </summary>
+        public byte[] IDL { get; set; }
+
+        /// <summary>
         /// Follows the items' files until the menu closes: a renamed file renames its item, a
         /// deleted one removes it.
         /// </summary>

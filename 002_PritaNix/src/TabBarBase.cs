@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -18,6 +19,8 @@ namespace PritaNix {
     /// and the plugin view of the tabs. The bar itself says what its tabs show and open.
     /// </summary>
     public abstract class TabBarBase : BandObject {
+        internal ExplorerManager explorerManager;
+        protected IContainer components;
         internal QTabControl tabControl;
         internal TabManagerBase tabManager;
         internal ContextMenuStripEx contextMenuTab, contextMenuBar;
@@ -33,7 +36,15 @@ namespace PritaNix {
 
         internal TabManagerBase TabManager => tabManager;
         internal float Scaling => ExplorerManager.WindowScaling;
-        internal Color HorizontalExplorerBarBackgroundColor => ColorTranslator.FromWin32(Config.ExplorerBarHrztBGColor);
+        internal virtual bool IsVertical => false;
+
+        /// <summary>
+        /// The configured bar colour, else the night-mode or default one, as the command bar.
+        /// </summary>
+        internal Color VerticalExplorerBarBackgroundColor => Config.Bool(Scts.DrawVerticalExplorerBarBgColor) ? Config.ExplorerBarVertBGColor
+            : QEnvironment.InNightMode ? ShellColors.Default : Config.Default.ExplorerBarVertBGColor;
+        internal Color HorizontalExplorerBarBackgroundColor => Config.Bool(Scts.DrawHorizontalExplorerBarBgColor) ? Config.ExplorerBarHrztBGColor
+            : QEnvironment.InNightMode ? ShellColors.Default : Config.Default.ExplorerBarHrztBGColor;
 
         /// <summary>
         /// True while the active tab is locked and locked tabs keep the selection.
@@ -160,6 +171,27 @@ namespace PritaNix {
             QTabItem tab = ActiveTabBase;
             if(tab != null && e.ClickedItem.Tag is int n && n != 0) {
                 OnTabTraveling(tab, n > 0, Math.Abs(n));
+            }
+        }
+
+        /// <summary>
+        /// The tooltip of the back or forward button: the place it goes to.
+        /// </summary>
+        internal string MakeTravelBtnTooltipText(bool fBack) {
+            QTabItem tab = ActiveTabBase;
+            if(tab == null) {
+                return string.Empty;
+            }
+            LogData[] logs = fBack ? tab.NavigationLog.GetLogBack() : tab.NavigationLog.GetLogForward();
+            return MakeTravelBtnTooltipText(fBack, fBack ? (logs.Length > 1 ? logs[1] : null) : (logs.Length > 0 ? logs[0] : null));
+        }
+
+        /// <summary>
+        /// Keeps this bar's band above the default view after the rebar moved it.
+        /// </summary>
+        internal void StayAboveDefaultView() {
+            if(IsHandleCreated) {
+                PInvoke.SetWindowPos(Handle, IntPtr.Zero, 0, 0, 0, 0, SWP.NOMOVE | SWP.NOSIZE | SWP.NOACTIVATE);
             }
         }
 

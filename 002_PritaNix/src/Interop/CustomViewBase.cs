@@ -306,6 +306,30 @@ namespace PritaNix.Interop {
             }
         }
 
+        /// <summary>
+        /// Type-ahead: the next (or previous) item matching what was typed, or all of them.
+        /// </summary>
+        public void SelectIncrementallyPrevNext(bool fNext) {
+            if(incrementalSelector != null) {
+                using(var collection = new ViewIncrementalSelectionCollection(ShellView, ReleaseShellView)) {
+                    if(fNext) {
+                        incrementalSelector.Next(collection);
+                    }
+                    else {
+                        incrementalSelector.Previous(collection);
+                    }
+                }
+            }
+        }
+
+        public void SelectIncrementallyAll() {
+            if(incrementalSelector != null) {
+                using(var collection = new ViewIncrementalSelectionCollection(ShellView, ReleaseShellView)) {
+                    incrementalSelector.SelectAll(collection);
+                }
+            }
+        }
+
         #endregion
 
         #region Filter

@@ -16,7 +16,7 @@ namespace PritaNix.Interop {
             this.shellView = shellView;
             this.fRelease = fRelease;
             folderView = shellView as IFolderView2;
-            folderView?.GetShellFolder(out shellFolder);
+            (shellView as IFolderView)?.GetShellFolder(out shellFolder);
         }
 
         public int Count {
