@@ -547,7 +547,7 @@ namespace PritaNix
 
         public bool PasteInto(OperationLogger.LogSite site = OperationLogger.LogSite.Unknown)
         {
-            return Interop.ShellFileOperation.PasteTo(this, site);
+            return Interop.ShellFileOperation.PasteTo(this, site, null);
         }
 
 

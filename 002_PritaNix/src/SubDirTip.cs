@@ -178,9 +178,9 @@ namespace PritaNix {
         /// Opens the menu of the folder at the point without the tip (tabs and bars); true when it
         /// opened.
         /// </summary>
-        public bool ShowMenu(byte[] idl, Point pnt, bool fParent, bool fAbove, bool fByKey, bool fFocus, SubFolderTipSource tipSource, TargetView view, GroupItemInfo[] groups) {
+        public bool ShowMenu(byte[] idl, Point pnt, bool fParent, bool fAbove, bool fByKey, bool fFocus, SubFolderTipSource tipSource, TargetView view, byte[] idlSelect) {
             idlTip = idl;
-            groupsTip = groups;
+            groupsTip = null;
             if(fParent && idl != null) {
                 using(var si = new ShellItem(idl, false))
                 using(var parent = si.Parent) {
@@ -195,8 +195,37 @@ namespace PritaNix {
             if(fFocus && fByKey) {
                 FocusMenu();
             }
+            SelectItem(idlSelect);
             return true;
         }
+
+        /// <summary>
+        /// The menu of the desktop's items for the root of the address bar, marking the item shown.
+        /// </summary>
+        public void ShowMenuForBreadcrumbsRoot(Point pnt, bool fAbove, SubFolderTipSource tipSource, IntPtr pidlShown) {
+            using(var desktop = ShellItem.Desktop) {
+                ShowMenu(desktop.IDL, pnt, false, fAbove, false, true, tipSource, targetView, ShellMethods.GetIDLData(pidlShown));
+            }
+        }
+
+        private void SelectItem(byte[] idl) {
+            if(idl != null && MenuIsVisible) {
+                menu.Items.OfType<QMenuItem>().FirstOrDefault(item => item.IDL != null && item.IDL.SequenceEqual(idl))?.Select();
+            }
+        }
+
+        /// <summary>
+        /// The view the clicked items open in.
+        /// </summary>
+        public TargetView CurrentTargetView {
+            get { return targetView; }
+            set { targetView = value; }
+        }
+
+        /// <summary>
+        /// The tab whose icon opened the menu.
+        /// </summary>
+        public QTabItemWithView SourceTab { get; set; }
 
         /// <summary>
         /// Opens the menu for the tip placed on a drop target, so the drag can continue into it.

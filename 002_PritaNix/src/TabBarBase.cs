@@ -149,27 +149,80 @@ namespace PritaNix {
         }
 
         internal void travelLogDropDownItem_DropDownOpening(object sender, EventArgs e) {
-            QTabItem tab = ActiveTabBase;
             buttonNavHistoryMenu.DropDown.Items.Clear();
+            buttonNavHistoryMenu.DropDown.Items.AddRange(CreateNavBtnMenuItems(true).ToArray());
+            buttonNavHistoryMenu.DropDown.Items.AddRange(CreateBranchMenu(true, components).ToArray());
+        }
+
+        /// <summary>
+        /// The active tab's history, forward places first; each item's tag is its distance (back
+        /// positive, forward negative, 0 the current place, shown checked with fCurrent).
+        /// </summary>
+        internal List<QMenuItem> CreateNavBtnMenuItems(bool fCurrent) {
+            var items = new List<QMenuItem>();
+            QTabItem tab = ActiveTabBase;
             if(tab == null) {
-                return;
+                return items;
             }
-            var back = tab.NavigationLog.GetLogBack();
-            var forward = tab.NavigationLog.GetLogForward();
+            LogData[] back = tab.NavigationLog.GetLogBack(), forward = tab.NavigationLog.GetLogForward();
             for(int i = forward.Length - 1; i >= 0; i--) {
-                buttonNavHistoryMenu.DropDown.Items.Add(new ToolStripMenuItem(PathString.GetFileName(forward[i].Path) ?? forward[i].Path) { Tag = -(i + 1), ToolTipText = forward[i].Path });
+                items.Add(CreateLogItem(forward[i], -(i + 1)));
             }
-            for(int i = 0; i < back.Length; i++) {
-                buttonNavHistoryMenu.DropDown.Items.Add(new ToolStripMenuItem(PathString.GetFileName(back[i].Path) ?? back[i].Path) { Tag = i, Checked = i == 0, ToolTipText = back[i].Path });
+            for(int i = fCurrent ? 0 : 1; i < back.Length; i++) {
+                QMenuItem item = CreateLogItem(back[i], i);
+                item.Checked = i == 0;
+                items.Add(item);
+            }
+            return items;
+        }
+
+        /// <summary>
+        /// The places left by navigating elsewhere, in a sub-menu; choosing one goes there.
+        /// </summary>
+        internal List<ToolStripItem> CreateBranchMenu(bool fSeparator, IContainer container) {
+            var items = new List<ToolStripItem>();
+            QTabItem tab = ActiveTabBase;
+            LogData[] branches = tab == null ? new LogData[0] : tab.NavigationLog.Branches;
+            if(branches.Length == 0) {
+                return items;
+            }
+            if(fSeparator) {
+                items.Add(new ToolStripSeparator());
+            }
+            var branchItem = new QMenuItem("Branches", MenuGenre.None);
+            for(int i = 0; i < branches.Length; i++) {
+                QMenuItem item = CreateLogItem(branches[i], 0);
+                item.MenuItemArguments = new MenuItemArguments(branches[i].Path, string.Empty, string.Empty, 0, MenuGenre.None) { Index = i };
+                branchItem.DropDownItems.Add(item);
+            }
+            branchItem.DropDownItemClicked += travelLogDropDown_ItemClicked;
+            items.Add(branchItem);
+            return items;
+        }
+
+        private static QMenuItem CreateLogItem(LogData log, int distance) {
+            using(var si = new ShellItem(log.IDL, false)) {
+                return new QMenuItem(si.Available ? si.DisplayName : log.Path, MenuGenre.None) {
+                    Tag = distance,
+                    ToolTipText = log.Path,
+                    IDL = log.IDL,
+                    ImageKey = Graphic.GetImageKey(log.Path, log.IDL, null, null, Graphic.ImageList, false)
+                };
             }
         }
 
         /// <summary>
-        /// A history entry's tag is its distance: positive back, negative forward, 0 the current.
+        /// A history entry goes that many places back or forward; a branch is gone to.
         /// </summary>
         internal void travelLogDropDown_ItemClicked(object sender, ToolStripItemClickedEventArgs e) {
             QTabItem tab = ActiveTabBase;
-            if(tab != null && e.ClickedItem.Tag is int n && n != 0) {
+            if(tab == null) {
+                return;
+            }
+            if(e.ClickedItem is QMenuItem qmi && qmi.MenuItemArguments != null) {
+                InvokeCommand(new CommandInfo(BarCommand.Branch, qmi.MenuItemArguments));
+            }
+            else if(e.ClickedItem.Tag is int n && n != 0) {
                 OnTabTraveling(tab, n > 0, Math.Abs(n));
             }
         }

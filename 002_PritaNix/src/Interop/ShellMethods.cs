@@ -125,8 +125,8 @@ namespace PritaNix.Interop {
             }
         }
 
-        public static bool CompareIDs(IntPtr pidl1, IntPtr pidl2, ComObject<IShellFolder> shellFolder) {
-            return CompareIDs(pidl1, pidl2, shellFolder.Instance);
+        public static bool CompareIDs<T>(IntPtr pidl1, IntPtr pidl2, ComObject<T> shellFolder) where T : class {
+            return CompareIDs(pidl1, pidl2, shellFolder.Instance as IShellFolder);
         }
 
         /// <summary>
@@ -199,8 +199,8 @@ namespace PritaNix.Interop {
             return null;
         }
 
-        public static string GetDisplayName(ComObject<IShellFolder> shellFolder, IntPtr pidl, bool fDisplayName) {
-            return GetDisplayName(shellFolder.Instance, pidl, fDisplayName);
+        public static string GetDisplayName<T>(ComObject<T> shellFolder, IntPtr pidl, bool fDisplayName) where T : class {
+            return GetDisplayName(shellFolder.Instance as IShellFolder, pidl, fDisplayName);
         }
 
         public static bool TryGetAttributes(IntPtr pidl, ref SFGAO attributes) {
