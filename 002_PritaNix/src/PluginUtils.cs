@@ -1,5 +1,6 @@
 using System;
 using QTPlugin;
+using PritaNix.Interop;
 
 namespace PritaNix {
     /// <summary>
