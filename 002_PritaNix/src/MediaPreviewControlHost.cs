@@ -12,7 +12,7 @@ namespace PritaNix {
     /// Forms window, and plays through it: start, pause, skip, speed, volume, the next file of
     /// the folder, and resuming where a file was left.
     /// </summary>
-    internal sealed class MediaPreviewControlHost : ElementHost {
+    internal sealed class MediaPreviewControlHost : ElementHost, IPreviewContent {
         private static readonly Dictionary<string, TimeSpan> dicPositions = new Dictionary<string, TimeSpan>(StringComparer.OrdinalIgnoreCase);
         private readonly MediaPreviewControl control;
         private PreviewInfoBucket bucket;
@@ -107,14 +107,50 @@ namespace PritaNix {
             }
         }
 
-        public void Start(PreviewInfoBucket infoBucket) {
+        /// <summary>
+        /// Starts playing the bucket's file; the bounds are those of the player while it loads.
+        /// </summary>
+        public Rectangle Start(PreviewInfoBucket infoBucket) {
             bucket = infoBucket;
+            FullSized = false;
             Paused = false;
             Error = false;
             control.mediaElement.IsMuted = infoBucket.IsMuted;
             control.Source = infoBucket.Path;
             if(infoBucket.SpeedRatio > 0) {
                 control.mediaElement.SpeedRatio = infoBucket.SpeedRatio;
+            }
+            Rectangle bounds = PreviewHelper.AdjustBounds(this, infoBucket, SizeWhileLoading);
+            Size = bounds.Size;
+            return bounds;
+        }
+
+        public bool FullSized { get; private set; }
+        public bool CanFullScreen => true;
+
+        /// <summary>
+        /// The video's size fitted into the given size (the given size for audio).
+        /// </summary>
+        public Size RecalculateBounds(Size size) {
+            var video = control.VideoSize;
+            return video.Width > 0 && video.Height > 0 ? PreviewHelper.Resize(new Size((int)video.Width, (int)video.Height), size) : size;
+        }
+
+        /// <summary>
+        /// Each step widens the player by 8 pixels, keeping its aspect ratio.
+        /// </summary>
+        public void Widen(int delta, bool fRepeat) {
+            int width = Math.Max(SizeWhileLoading.Width / 4, Width + delta * 8);
+            Size = new Size(width, Width == 0 ? Height : Height * width / Width);
+            control.OnSizeChanged();
+        }
+
+        public void FullSize() {
+            var video = control.VideoSize;
+            if(video.Width > 0 && video.Height > 0) {
+                Size = new Size((int)video.Width, (int)video.Height);
+                FullSized = true;
+                control.OnSizeChanged();
             }
         }
 

@@ -311,6 +311,10 @@ namespace PritaNix {
 
         #region Tab operations
 
+        internal bool InvokeCommand(BarCommand command) {
+            return InvokeCommand(new CommandInfo(command));
+        }
+
         internal bool InvokeCommandBase(CommandInfo info, out bool retval) {
             retval = false;
             QTabItem tab = info.Tab ?? ActiveTabBase;
@@ -603,6 +607,14 @@ namespace PritaNix {
             }
 
             public static TabWrapper CreateTabWrapper(QTabItem tab, TabBarBase tabBar) => new TabWrapper(tab, tabBar, null);
+
+            /// <summary>
+            /// The wrapper of the bar's tab with this ID, or null when it has none.
+            /// </summary>
+            public static TabWrapper CreateTabWrapper(int id, TabBarBase tabBar) {
+                QTabItem tab = tabBar.tabControl.GetTabFromID(id);
+                return tab == null ? null : new TabWrapper(tab, tabBar, null);
+            }
 
             /// <summary>
             /// A tab of no bar, for the main view when no tab bar shows.
