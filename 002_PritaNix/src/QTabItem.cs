@@ -87,6 +87,7 @@ namespace PritaNix {
         /// The view the tab shows, for tabs that have one.
         /// </summary>
         public CustomViewBase AssociatedView => (this as QTabItemWithView)?.View;
+        public TargetView TargetView => AssociatedView?.TargetView ?? TargetView.Default;
 
         public virtual TabStatus Status {
             get { return status; }

@@ -83,6 +83,11 @@ namespace PritaNix {
         public bool MenuIsVisible => menu != null && menu.Visible;
         public bool IsMouseOnMenus => MenuIsVisible && menu.Bounds.Contains(MousePosition);
 
+        /// <summary>
+        /// Where the tip or its menu was last shown.
+        /// </summary>
+        public SubFolderTipSource Source => source;
+
         public bool GetMenuIsVisible(SubFolderTipSource tipSource) {
             return MenuIsVisible && source == tipSource;
         }

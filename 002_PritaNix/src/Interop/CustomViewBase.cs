@@ -365,9 +365,20 @@ namespace PritaNix.Interop {
 
         public SubDirTip CreateSubFolderTip() {
             if(SubDirTip == null || SubDirTip.IsDisposed) {
-                SubDirTip = new SubDirTip(ExplorerHandle, null);
+                SubDirTip tip = SubDirTip = new SubDirTip(ExplorerHandle, null);
+                tip.MenuItemClicked += (s, e) => RaiseTipControlEvent(TipControlEventKind.MenuItemClicked, e);
+                tip.MenuItemRightClicked += (s, e) => RaiseTipControlEvent(TipControlEventKind.MenuItemRightClicked, e);
+                tip.MenuClosed += (s, e) => RaiseTipControlEvent(TipControlEventKind.MenuClosed, e);
+                tip.MouseLeaving += (s, e) => RaiseTipControlEvent(TipControlEventKind.MouseLeaving, e);
             }
             return SubDirTip;
+        }
+
+        private void RaiseTipControlEvent(TipControlEventKind kind, EventArgs e) {
+            TipControlEvent?.Invoke(this, new TipControlEventArgs(kind, SubDirTip.Source, e) {
+                ExecutedIDLs = SubDirTip.ExecutedIDLs,
+                SourceTab = SubDirTip.SourceTab
+            });
         }
 
         public void HideSubDirTip(bool fForce, bool fSubMenu, bool bPreview) {
