@@ -245,9 +245,9 @@ namespace EvbeTec
             SortOrder order = this.listViewSorter.GetSortOrder(colIndex);
 
             if (order == SortOrder.Ascending)
-                this.lstDisplayed = new List<ImageFileItem>(this.lstSource.OrderBy(item => item.GetSortKey(colIndex)));
+                this.lstDisplayed = new List<ImageFileItem>(this.lstDisplayed.OrderBy(item => item.GetSortKey(colIndex)));
             else
-                this.lstDisplayed = new List<ImageFileItem>(this.lstSource.OrderByDescending(item => item.GetSortKey(colIndex)));
+                this.lstDisplayed = new List<ImageFileItem>(this.lstDisplayed.OrderByDescending(item => item.GetSortKey(colIndex)));
 
             this.listView1.Refresh();
         }
@@ -401,7 +401,6 @@ namespace EvbeTec
             if (fNowChangingComboBoxByCode) return;
             this.listView1.BeginUpdate();
             this.lstDisplayed.Clear();
-            this.listView1.Items.Clear();
             this.pictureBox1.Image = null;
             switch (cmbFilter.SelectedIndex)
             {
@@ -453,7 +452,6 @@ namespace EvbeTec
             listView1.VirtualListSize = 0;
             lstSource.Clear();
             lstDisplayed.Clear();
-            listView1.Items.Clear();
             pictureBox1.Image = null;
             this.statusLabelLeft.Text = MSGSTR_LOADING;
 

@@ -3,8 +3,7 @@ using System.Windows.Forms;
 
 namespace PritaNix {
     /// <summary>
-    /// A key seen by Explorer's keyboard hook: the key, and whether it is an auto-repeat of a key
-    /// held down.
+    /// A key the window's keyboard hook saw going down or up.
     /// </summary>
     internal sealed class KeyHookEventArgs : EventArgs {
         public KeyHookEventArgs(Keys keyCode, bool fRepeat) {

@@ -1,6 +1,21 @@
-using System;
-using System.Windows.Forms;
-
 namespace PritaNix {
-    enum MenuGenre { Application, CommandBarBuilin, CommandBarContextMenu, DesktopContents, Group, GroupManagement, GroupSubItem, None, RecentFile, RecentlyClosedTab, SubDirTip, SubDirTip_QTG, SubDirTip_QTGRootItem, VersatileBar }
+    /// <summary>
+    /// Which menu an item belongs to, which decides what clicking, renaming or removing it does.
+    /// </summary>
+    internal enum MenuGenre {
+        None,
+        Group,
+        GroupSubItem,
+        GroupManagement,
+        RecentlyClosedTab,
+        Application,
+        RecentFile,
+        DesktopContents,
+        SubDirTip,
+        SubDirTip_QTG,
+        SubDirTip_QTGRootItem,
+        VersatileBar,
+        CommandBarBuilin,
+        CommandBarContextMenu,
+    }
 }

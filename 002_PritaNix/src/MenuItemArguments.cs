@@ -1,12 +1,14 @@
+using System;
 using PritaNix.Interop;
 
 namespace PritaNix {
     /// <summary>
-    /// What a launcher or group menu item starts: path, arguments and working directory (the
-    /// Original ones keep the values before their tokens were replaced), with its shortcut key,
-    /// icon and how the program is run.
+    /// What a launcher, recent file or versatile bar item runs: path, arguments and working
+    /// directory. Token replacement changes those three; the Original ones keep the stored values.
     /// </summary>
     internal sealed class MenuItemArguments {
+        public string[] arrRecentFileData;
+
         public MenuItemArguments(string path, string argument, string workingDirectory, int keyShortcut, MenuGenre genre) {
             Path = OriginalPath = path;
             Argument = OriginalArgument = argument;
@@ -14,7 +16,6 @@ namespace PritaNix {
             KeyShortcut = keyShortcut;
             Genre = genre;
             WindowStyle = SHOWWINDOW.SHOWNORMAL;
-            // A namespace path ("::{CLSID}") is a virtual folder; anything else is started as a file.
             Target = path != null && path.StartsWith("::") ? MenuTarget.VirtualFolder : MenuTarget.File;
         }
 
@@ -26,36 +27,20 @@ namespace PritaNix {
         public string OriginalWorkingDirectory { get; set; }
         public int KeyShortcut { get; set; }
         public MenuGenre Genre { get; private set; }
+        public MenuTarget Target { get; set; }
         public string DisplayName { get; set; }
         public string IconResource { get; set; }
-        public MenuTarget Target { get; set; }
-
-        /// <summary>
-        /// The place of the item in its list.
-        /// </summary>
-        public int Index { get; set; }
-
-        /// <summary>
-        /// A placeholder with nothing to start.
-        /// </summary>
-        public bool IsEmpty { get; set; }
-
-        /// <summary>
-        /// The registry key the launcher item is stored under.
-        /// </summary>
         public string RegistryKeyPath { get; set; }
-
-        /// <summary>
-        /// Started by a script: the window style and waiting come from the script.
-        /// </summary>
-        public bool Scripting { get; set; }
+        public bool IsEmpty { get; set; }
+        public bool TokenReplaced { get; set; }
         public SHOWWINDOW WindowStyle { get; set; }
         public bool WaitOnReturn { get; set; }
-        public bool TokenReplaced { get; set; }
+        public bool Scripting { get; set; }
 
         /// <summary>
-        /// A navigation history item that lies back (not forward) from the current location.
+        /// The place in a travel or branch menu; IsBack for the back side of the travel log.
         /// </summary>
+        public int Index { get; set; }
         public bool IsBack { get; set; }
 
         /// <summary>
@@ -68,10 +53,5 @@ namespace PritaNix {
             WorkingDirectory = OriginalWorkingDirectory;
             TokenReplaced = false;
         }
-
-        /// <summary>
-        /// The recent file entry the item was made from, as RecentFileManager keeps it.
-        /// </summary>
-        public string[] arrRecentFileData;
     }
 }

@@ -1,6 +1,7 @@
-using System;
-using System.Windows.Forms;
-
 namespace PritaNix {
-    enum MenuTarget { File, Folder, VirtualFolder }
+    internal enum MenuTarget {
+        File,
+        Folder,
+        VirtualFolder,
+    }
 }

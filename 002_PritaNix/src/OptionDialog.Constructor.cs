@@ -1,10 +1,10 @@
 using System;
 
 namespace PritaNix {
-    internal sealed partial class OptionDialog {
+    internal sealed partial class OptionDialog : DpiAwareForm {
         /// <summary>
-        /// Builds the dialog and fills every page from Config. pluginManager is the one of the
-        /// window that opens the dialog; callBack hears what the dialog changed.
+        /// The dialog of a window (ExplorerManager.OpenOptionDialog): its plugins fill the plugin
+        /// pages and the callback hears of Apply, OK and the plugin option requests.
         /// </summary>
         public OptionDialog(PluginManager pluginManager, Action<OptionDialogCallbackInfo> callBack) {
             this.pluginManager = pluginManager;

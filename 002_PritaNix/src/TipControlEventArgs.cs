@@ -3,25 +3,20 @@ using System.Collections.Generic;
 
 namespace PritaNix {
     /// <summary>
-    /// An event of a subfolder menu (tip) passed on to the bar that owns it: its kind, the tip
-    /// it came from, the menu's own event arguments and the items it acted on.
+    /// An event of a view's sub-folder tip: what happened, where the tip was shown, the menu's
+    /// own event args, and the folders chosen.
     /// </summary>
     internal sealed class TipControlEventArgs : EventArgs {
-        public TipControlEventArgs(TipControlEventKind kind, SubFolderTipSource source, EventArgs innerEventArgs, List<byte[]> executedIDLs) {
+        public TipControlEventArgs(TipControlEventKind kind, SubFolderTipSource source, EventArgs innerEventArgs) {
             Kind = kind;
             Source = source;
             InnerEventArgs = innerEventArgs;
-            ExecutedIDLs = executedIDLs;
         }
 
         public TipControlEventKind Kind { get; private set; }
         public SubFolderTipSource Source { get; private set; }
         public EventArgs InnerEventArgs { get; private set; }
-        public List<byte[]> ExecutedIDLs { get; private set; }
-
-        /// <summary>
-        /// The tab whose menu it is, when the tip was opened from a tab.
-        /// </summary>
+        public IList<byte[]> ExecutedIDLs { get; set; }
         public QTabItemWithView SourceTab { get; set; }
     }
 }

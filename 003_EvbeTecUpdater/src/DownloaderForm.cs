@@ -391,9 +391,11 @@ namespace EvbeTecUpdater {
                         return;
                     }
                     pbIcon.Image = SystemIcons.Error.ToBitmap();
+                    lblMessage.Text = resStrs[7];
                     buttonOK.Enabled = false;
                     Phase = UpdatePhase.Error;
                     buttonOK.Enabled = buttonCancel.Enabled = false;
+                    buttonOK2.Enabled = buttonOK2.Visible = true;
                     break;
             }
         }

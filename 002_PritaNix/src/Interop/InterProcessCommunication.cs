@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using RestoreWindow;
 
 namespace PritaNix.Interop {
     internal static class InterProcessCommunication {
@@ -81,6 +82,15 @@ namespace PritaNix.Interop {
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// Messages that an extra view's verbs send its window's ExplorerManager: one ID list
+        /// (raw bytes) or several, to open as tabs in the view given by Option2.
+        /// </summary>
+        public static class DataType {
+            public const int aSingleTab = 3;
+            public const int SeveralTabs = 4;
         }
 
         private sealed class RestrictedBinder : SerializationBinder {
