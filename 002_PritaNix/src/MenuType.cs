@@ -1,3 +1,0 @@
-namespace QTPlugin {
-    public enum MenuType { }
-}
