@@ -29,6 +29,17 @@ namespace PritaNix {
         public event EventHandler<QMenuMouseEventArgs> MenuMouseUp;
         public event EventHandler<QMenuMouseEventArgs> MenuMouseMove;
         public event EventHandler<MouseEventArgs> MenuDragMove;
+        public event EventHandler<QDragEventArgs> QueryDropDescription;
+        private EventHandler<QDragEventArgs> dropToMenu;
+
+        /// <summary>
+        /// Files dropped on the menu; Index is the place of the item they were dropped on. A menu
+        /// takes drops once it has a handler.
+        /// </summary>
+        public event EventHandler<QDragEventArgs> DropToMenu {
+            add { dropToMenu += value; AllowDrop = true; }
+            remove { dropToMenu -= value; }
+        }
 
         public DropDownMenuEx(IContainer container) : this(container, false, false, false) {
         }
@@ -269,6 +280,30 @@ namespace PritaNix {
                 return;
             }
             base.OnMouseUp(e);
+        }
+
+        private QDragEventArgs MakeDragArgs(DragEventArgs e) {
+            ToolStripItem item = GetItemAt(PointToClient(new Point(e.X, e.Y)));
+            DragDropEffects effect = (e.AllowedEffect & DragDropEffects.Link) != 0 ? DragDropEffects.Link : e.AllowedEffect & DragDropEffects.Copy;
+            return new QDragEventArgs(e.Data as System.Runtime.InteropServices.ComTypes.IDataObject, e.KeyState, e.X, e.Y, e.AllowedEffect, effect) {
+                Index = item == null ? Items.Count : Items.IndexOf(item)
+            };
+        }
+
+        protected override void OnDragOver(DragEventArgs drgevent) {
+            base.OnDragOver(drgevent);
+            if(dropToMenu != null) {
+                QDragEventArgs args = MakeDragArgs(drgevent);
+                QueryDropDescription?.Invoke(this, args);
+                drgevent.Effect = args.Effect;
+            }
+        }
+
+        protected override void OnDragDrop(DragEventArgs drgevent) {
+            base.OnDragDrop(drgevent);
+            if(dropToMenu != null) {
+                dropToMenu(this, MakeDragArgs(drgevent));
+            }
         }
 
         protected override void WndProc(ref Message m) {

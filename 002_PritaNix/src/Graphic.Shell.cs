@@ -408,7 +408,7 @@ namespace PritaNix {
         /// path (with fUseAttributes, only the type of the name counts, as a folder with fFolder).
         /// </summary>
         private static Bitmap GetShellIcon(IntPtr pidl, string path, bool fUseAttributes, bool fFolder, int size) {
-            const int FILE_ATTRIBUTE_DIRECTORY = 0x10, FILE_ATTRIBUTE_NORMAL = 0x80;
+            const uint FILE_ATTRIBUTE_DIRECTORY = 0x10, FILE_ATTRIBUTE_NORMAL = 0x80;
             SHFILEINFO shfi = new SHFILEINFO();
             IntPtr hImg;
             if(pidl != IntPtr.Zero) {

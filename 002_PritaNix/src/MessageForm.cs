@@ -129,8 +129,8 @@ namespace PritaNix {
         /// Asks Yes or No. With the box "Don't ask again" ticked, a Yes is kept in the setting,
         /// and from then on Yes is answered without asking.
         /// </summary>
-        public static DialogResult Show(IntPtr hwnd, string text, string caption, MessageBoxIcon icon, int msecDuration, BitVectorArray.Section noDialogSetting) {
-            if(Config.Bool(noDialogSetting)) {
+        public static DialogResult Show(IntPtr hwnd, string text, string caption, MessageBoxIcon icon, int msecDuration, BitVectorArray.Section checkboxOption) {
+            if(Config.Bool(checkboxOption)) {
                 return DialogResult.Yes;
             }
             var form = new MessageForm(text, caption, icon);
@@ -141,7 +141,7 @@ namespace PritaNix {
             form.FormClosing += (s, e) => fNoDialog = form.checkBoxNoDialog.Checked;
             DialogResult result = form.ShowCore(hwnd, msecDuration, true, false);
             if(result == DialogResult.Yes && fNoDialog) {
-                Config.Set(noDialogSetting, true);
+                Config.Set(checkboxOption, true);
             }
             return result;
         }
