@@ -1,10 +1,16 @@
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
-using PritaNix;
 using Xunit;
 
 namespace EvbeTec.Tests {
     public class GraphicTests {
+        /// <summary>
+        /// Graphic.cs is compiled into 001 and 002 alike: the test draws through 001's copy, so it
+        /// runs while 002 is out of the build and doesn't clash with 002's copy when both are in.
+        /// </summary>
+        private static readonly MethodInfo DrawImageWithSizingMargin = typeof(EvbeTec.Program).Assembly.GetType("PritaNix.Graphic").GetMethod("DrawImageWithSizingMargin");
+
         /// <summary>
         /// A 9x9 image with 3 px corners (red, lime, blue, yellow), a cyan top edge and a magenta
         /// middle, drawn into 30x30 with a 3 px margin: the corners keep their size, the top edge
@@ -23,7 +29,7 @@ namespace EvbeTec.Tests {
                     g.FillRectangle(Brushes.Yellow, 6, 6, 3, 3);
                 }
                 using(Graphics g = Graphics.FromImage(dst)) {
-                    Graphic.DrawImageWithSizingMargin(src, g, new Padding(3), new Rectangle(0, 0, 30, 30));
+                    DrawImageWithSizingMargin.Invoke(null, new object[] { src, g, new Padding(3), new Rectangle(0, 0, 30, 30) });
                 }
                 // Points off the seams: libgdiplus (Mono) blends a few pixels across each seam.
                 Assert.Equal(Color.Red.ToArgb(), dst.GetPixel(1, 1).ToArgb());
