@@ -306,8 +306,12 @@ namespace PritaNix {
             }
         }
 
+        /// <summary>
+        /// The base class may make the window before this class's constructor has run, hence the
+        /// test for the handler.
+        /// </summary>
         protected override void WndProc(ref Message m) {
-            if(messageHandler.Handle(ref m)) {
+            if(messageHandler != null && messageHandler.Handle(ref m)) {
                 return;
             }
             base.WndProc(ref m);
@@ -317,12 +321,15 @@ namespace PritaNix {
 
         #region Incremental selection
 
-        protected override void OnKeyPress(KeyPressEventArgs e) {
-            if(IncrementalSelector != null && !char.IsControl(e.KeyChar) && IncrementalSelector.Select(this, e.KeyChar, false)) {
-                e.Handled = true;
-                return;
+        /// <summary>
+        /// A typed character goes to the incremental selector before the menu takes it as a
+        /// mnemonic.
+        /// </summary>
+        protected override bool ProcessDialogChar(char charCode) {
+            if(IncrementalSelector != null && !char.IsControl(charCode) && IncrementalSelector.Select(this, charCode, false)) {
+                return true;
             }
-            base.OnKeyPress(e);
+            return base.ProcessDialogChar(charCode);
         }
 
         int IIncrementalSelectionCollection.Count {

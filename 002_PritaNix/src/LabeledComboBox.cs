@@ -9,7 +9,7 @@ namespace PritaNix {
     /// the right. SelectedIndexChanged comes from the list with this control as sender.
     /// </summary>
     internal sealed class LabeledComboBox : UserControl {
-        private readonly Label label = new Label { AutoSize = false, TextAlign = ContentAlignment.MiddleLeft, AutoEllipsis = true };
+        private readonly Label label = new Label { AutoSize = false, TextAlign = ContentAlignment.MiddleLeft, AutoEllipsis = true, BackColor = Color.Transparent };
         private readonly ComboBox comboBox = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
         private bool fUseStripeColor;
 

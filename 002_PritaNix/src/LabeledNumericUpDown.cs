@@ -10,8 +10,8 @@ namespace PritaNix {
     /// Checked. Values outside Minimum and Maximum are held to the nearer end.
     /// </summary>
     internal sealed class LabeledNumericUpDown : UserControl {
-        private readonly Label label = new Label { AutoSize = false, TextAlign = ContentAlignment.MiddleLeft, AutoEllipsis = true };
-        private readonly CheckBox checkBox = new CheckBox { AutoSize = false, Visible = false };
+        private readonly Label label = new Label { AutoSize = false, TextAlign = ContentAlignment.MiddleLeft, AutoEllipsis = true, BackColor = Color.Transparent };
+        private readonly CheckBox checkBox = new CheckBox { AutoSize = false, Visible = false, BackColor = Color.Transparent };
         private readonly NumericUpDown numericUpDown = new NumericUpDown { TextAlign = HorizontalAlignment.Right };
         private bool fUseStripeColor;
 

@@ -22,6 +22,7 @@ namespace PritaNix {
         private const long ProgressUnit = 400 * 1024;
 
         private readonly Label label;
+        private readonly TableLayoutPanel table;
         private readonly FlowLayoutPanel panelButtons;
         private ProgressBar progressBar;
         private CheckBox checkBoxNoDialog;
@@ -38,7 +39,7 @@ namespace PritaNix {
             AutoSize = true;
             AutoSizeMode = AutoSizeMode.GrowAndShrink;
             Font = Graphic.CreateDefaultFont();
-            var table = new TableLayoutPanel { AutoSize = true, ColumnCount = 2, Padding = new Padding(12), Dock = DockStyle.Fill };
+            table = new TableLayoutPanel { AutoSize = true, ColumnCount = 2, Padding = new Padding(12), Dock = DockStyle.Fill };
             Icon iconImage = IconOf(icon);
             table.Controls.Add(new PictureBox { Image = iconImage == null ? null : iconImage.ToBitmap(), Size = new Size(32, 32), Visible = iconImage != null, Margin = new Padding(0, 0, 12, 0) }, 0, 0);
             label = new Label { AutoSize = true, MaximumSize = new Size(480, 0), Text = text ?? string.Empty, Margin = new Padding(0, 8, 0, 12) };
@@ -179,8 +180,10 @@ namespace PritaNix {
         /// </summary>
         public static IntPtr ShowReport(IntPtr hwnd, string title, string message, MessageBoxIcon icon) {
             var form = new MessageForm(message, title, icon);
-            form.progressBar = new ProgressBar { Width = 320, Maximum = 1000 };
-            form.panelButtons.Controls.Add(form.progressBar);
+            form.progressBar = new ProgressBar { Dock = DockStyle.Fill, Maximum = 1000 };
+            form.label.MinimumSize = new Size(320, 0);
+            form.table.Controls.Add(form.progressBar, 0, 1);
+            form.table.SetColumnSpan(form.progressBar, 2);
             form.AddButtons(MessageBoxButtons.OK, false);
             form.ShowCore(hwnd, -1, false, true);
             return form.Handle;
