@@ -128,6 +128,39 @@ namespace PritaNix
         }
 
         /// <summary>
+        /// The selection of the browser's active view and that view's folder. With fFocusedIfNone
+        /// and nothing selected, the focused item stands in. False, with nothing to dispose, when
+        /// there is no view or no item; otherwise the caller disposes the items and the folder.
+        /// </summary>
+        public static bool TryGetSelection(this IShellBrowser shellBrowser, out List<ShellItem> selection, out ShellItem folder, bool fFocusedIfNone) {
+            selection = null;
+            folder = null;
+            IShellView shellView = null;
+            try {
+                if(MCR.SUCCEEDED(shellBrowser.QueryActiveShellView(out shellView)) && shellView is IFolderView fv) {
+                    var list = shellView.GetSelection(out var focused, fFocusedIfNone);
+                    if(list.Count == 0 && focused != null) {
+                        list.Add(focused);
+                    }
+                    else {
+                        focused?.Dispose();
+                    }
+                    if(list.Count > 0) {
+                        selection = list;
+                        folder = new ShellItem(fv);
+                        return true;
+                    }
+                }
+            }
+            finally {
+                if(shellView != null) {
+                    Marshal.ReleaseComObject(shellView);
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
         /// With fAbsolute false the returned IDLs are relative to the view's folder and
         /// GetCurFolder is skipped. With it true they are full IDLs joined onto the folder. Empty
         /// IDLs are left out of the list.

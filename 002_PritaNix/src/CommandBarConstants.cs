@@ -149,6 +149,7 @@ namespace PritaNix {
     /// </summary>
     [Flags]
     internal enum BarCommandOptions {
+        None = 0,
         Window = 1,
         NoActivate = 2,
         Activate = 4,

@@ -191,23 +191,23 @@ namespace PritaNix {
             } return 0;
         }
 
-        public int GetSite(Guid riid, out object ppvSite) {
-            ppvSite = this.site;
+        public int GetSite(Guid riid, out IntPtr ppvSite) {
+            ppvSite = this.site == null ? IntPtr.Zero : Marshal.GetIUnknownForObject(this.site);
             return 0;
         }
 
         /// <summary>
         /// The drag callbacks accept everything, since only the final drop carries work.
         /// </summary>
-        public int DragEnter(IDataObject pDataObj, int grfKeyState, POINT pt, ref DragDropEffects pdwEffect) {
+        public int OleDragEnter(IDataObject pDataObj, int grfKeyState, POINT pt, ref DragDropEffects pdwEffect) {
             return 0;
         }
 
-        public int DragOver(int grfKeyState, POINT pt, ref DragDropEffects pdwEffect) {
+        public int OleDragOver(int grfKeyState, POINT pt, ref DragDropEffects pdwEffect) {
             return 0;
         }
 
-        public int DragLeave() {
+        public int OleDragLeave() {
             return 0;
         }
 
@@ -216,7 +216,7 @@ namespace PritaNix {
         /// otherwise it hands the folders to a running instance, then to DelegateOpen, and only
         /// then opens a new Explorer window. Always returns S_OK.
         /// </summary>
-        public int DragDrop(IDataObject pDataObj, int grfKeyState, POINT pt, ref DragDropEffects pdwEffect) {
+        public int OleDrop(IDataObject pDataObj, int grfKeyState, POINT pt, ref DragDropEffects pdwEffect) {
             object objWebBrowser = null;
             try {
                 try {

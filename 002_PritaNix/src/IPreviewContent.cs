@@ -8,7 +8,7 @@ namespace PritaNix {
         Rectangle Start(PreviewInfoBucket infoBucket);
         void Stop();
         Size RecalculateBounds(Size size);
-        void Widen(int delta, bool fRepeat);
+        void Widen(int delta);
         void FullSize();
         bool FullSized { get; }
         bool CanFullScreen { get; }

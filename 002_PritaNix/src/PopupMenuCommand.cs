@@ -141,8 +141,9 @@ namespace PritaNix {
         Debug = 128,
         InvokedAsRoot = 129,
         InvokedInEvent = 130,
+        SetIconHere = 131,
         /// <summary>
-        /// Max is implicitly 131, one past the last named command, so it can serve as an exclusive
+        /// Max is implicitly 132, one past the last named command, so it can serve as an exclusive
         /// upper bound together with Min.
         /// </summary>
         Max,

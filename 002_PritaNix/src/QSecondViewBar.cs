@@ -3603,7 +3603,7 @@ namespace PritaNix
 
         /// <summary>
         /// A navigation failure in the active tab is reported to view sync before any dialog. The
-        /// shell item may be null, which gives a null path.
+        /// path may be null when neither a path nor a shell item came with the failure.
         /// </summary>
         private void EventProxy_NavigationFailed(object sender, NavigationFailedEventArgs e)
         {
@@ -3612,7 +3612,7 @@ namespace PritaNix
             {
                 explorerManager.ViewSyncManager.OnNavigationFailed(ActiveTab.View);
             }
-            OnNavigationFailed(e.ShellItem?.Path, tab);
+            OnNavigationFailed(e.Path, tab);
         }
 
         private void EventProxy_Renamed(object sender, QEventArgs e)

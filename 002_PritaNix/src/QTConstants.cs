@@ -163,6 +163,11 @@ namespace PritaNix {
 		NoPlaySound = 0x80,
 		Verify = 0x100,
 		NoVerify = 0x200,
+		Default = Normal,
+		RECYCLE = Normal,
+		PermanentlyDelete = Nuke,
+		PERMDELETE = Nuke,
+		NoUI = Nuke | Silent,
 	}
 
 	enum FileOperationVerb {

@@ -1681,7 +1681,7 @@ namespace PritaNix {
             }
         }
 
-        private static bool TryGetEncoding(byte[] buffer, out Encoding encoding) {
+        private static unsafe bool TryGetEncoding(byte[] buffer, out Encoding encoding) {
             object ml = null;
             var ptrLang = IntPtr.Zero;
             var ptrBuffer = IntPtr.Zero;
@@ -1697,7 +1697,7 @@ namespace PritaNix {
                         var size = buffer.Length;
                         // Only the best-scoring candidate is asked for, because scores is set to
                         // 1.
-                        if(inst.DetectInputCodepage(0, 0, ptrBuffer, ref size, ptrLang, ref scores) == (int)W32.S_OK) {
+                        if(inst.DetectInputCodepage(0, 0, (byte*)ptrBuffer, ref size, (DetectEncodingInfo*)ptrLang, ref scores) == (int)W32.S_OK) {
                             var info = PInvoke.PtrToStructure<DetectEncodingInfo>(ptrLang);
                             try {
                                 encoding = Encoding.GetEncoding(info.nCodePage);

@@ -94,13 +94,13 @@ namespace PritaNix {
                             Interop.RECT* bRect = stackalloc Interop.RECT[1];
                             Interop.RECT* cRect = stackalloc Interop.RECT[1];
                             Interop.REBARBANDINFO* rbbi = stackalloc Interop.REBARBANDINFO[1];
-                            (*rbbi).cbSize = (uint)sizeof(Interop.REBARBANDINFO);
-                            (*rbbi).fMask = (uint)Interop.RBBIM.STYLE;
+                            (*rbbi).cbSize = sizeof(Interop.REBARBANDINFO);
+                            (*rbbi).fMask = Interop.RBBIM.STYLE;
                             for(int i = 0; i < count; i++) {
                                 Interop.PInvoke.SendMessage(msg.HWnd, (uint)Interop.RB.GETBANDINFOW, (void*)i, rbbi);
                                 // A band is skipped if that style bit is set or if it has no
                                 // rectangle.
-                                if(((*rbbi).fStyle & 0x8) == 0 && Interop.PInvoke.SendMessage(msg.HWnd, (uint)Interop.RB.GETRECT, (void*)i, bRect) != IntPtr.Zero) {
+                                if(((uint)(*rbbi).fStyle & 0x8) == 0 && Interop.PInvoke.SendMessage(msg.HWnd, (uint)Interop.RB.GETRECT, (void*)i, bRect) != IntPtr.Zero) {
                                     Interop.PInvoke.SendMessage(msg.HWnd, (uint)Interop.RB.GETBANDBORDERS, (void*)i, cRect);
                                     (*bRect).left -= (*cRect).left;
                                     g.DrawImage(this.bmpRebar, (*bRect).ToRectangle());
