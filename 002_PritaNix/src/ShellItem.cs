@@ -1,3 +1,4 @@
+global using IDLWrapper = PritaNix.ShellItem;
 using System;
 using System.IO;
 using System.Media;
@@ -134,7 +135,7 @@ namespace PritaNix
                 pidl = ShellMethods.CreateIDL(this.idl);
                 path = ShellMethods.GetPath(pidl);
                 bool bValidate = false;
-                if (opt != ResolveOption.Nothing) {
+                if (opt != ResolveOption.None) {
                     Resolved = true;
                     if (PathString.IsNetwork(path)) {
                         using (Resolver res = new Resolver()) {
@@ -172,8 +173,8 @@ namespace PritaNix
                 this.path = path;
                 // Resolved is set whenever a resolve option is given, even for paths that are not
                 // network paths and are never sent to the resolver.
-                Resolved = (opt != ResolveOption.Nothing);
-                if (opt != ResolveOption.Nothing && PathString.IsNetwork(this.path)) {
+                Resolved = (opt != ResolveOption.None);
+                if (opt != ResolveOption.None && PathString.IsNetwork(this.path)) {
                     using (Resolver res = new Resolver()) {
                         // A network path is only turned into a pidl through the resolver; if that
                         // fails or gives an empty IDL, the pidl stays zero and only the path is
@@ -546,7 +547,7 @@ namespace PritaNix
 
         public bool PasteInto(OperationLogger.LogSite site = OperationLogger.LogSite.Unknown)
         {
-            return Interop.ShellFileOperation.PasteTo(this, site);
+            return Interop.ShellFileOperation.PasteTo(this, site, null);
         }
 
 
