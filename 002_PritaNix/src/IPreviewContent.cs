@@ -8,7 +8,7 @@ namespace PritaNix {
         Rectangle Start(PreviewInfoBucket infoBucket);
         void Stop();
         Size RecalculateBounds(Size size);
-        void Widen(int delta);
+        void Widen(int delta, bool fRepeat = false);
         void FullSize();
         bool FullSized { get; }
         bool CanFullScreen { get; }

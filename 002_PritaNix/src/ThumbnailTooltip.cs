@@ -2410,7 +2410,7 @@ namespace PritaNix {
                 return size;
             }
             #region Unused Methods
-            public void Widen(int delta) {
+            public void Widen(int delta, bool fRepeat) {
             }
 
             public void FullSize() {
@@ -2592,7 +2592,7 @@ namespace PritaNix {
             }
 
             // Widen/Narrow
-            public void Widen(int delta) {
+            public void Widen(int delta, bool fRepeat) {
                 // The panel is not narrowed below the 128-pixel scaled minimum width.
                 if(Width + delta * 8 > MIN_WINDOW_WIDTH) {
                     if(delta > 0 || pictureBoxEx.Height * Ratio > MIN_WINDOW_WIDTH) {
