@@ -1,8 +1,5 @@
 using QTPlugin;
-using PritaNix.Automation;
-using PritaNix.CompareFolders;
 using PritaNix.Interop;
-using PritaNix.ToolBar;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
 using System.IO.Compression;
@@ -10,7 +7,6 @@ using System.Security;
 using System.Security.AccessControl;
 using System.Security.Permissions;
 using System.Windows.Forms;
-using FileDialog = PritaNix.ToolBar.FileDialog;
 namespace PritaNix
 {
 	/// <summary>

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using QTPlugin;
-using PritaNix.ToolBar;
 
 namespace PritaNix {
 	/// <summary>

@@ -7,8 +7,6 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
 using QTPlugin;
-using QTPlugin.Com;
-using QTPlugin.Util;
 using PritaNix.Interop;
 using SHDocVw;
 

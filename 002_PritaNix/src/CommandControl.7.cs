@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using QTPlugInLib;
 using PritaNix.Interop;
 using System;
 using System.Collections.Generic;

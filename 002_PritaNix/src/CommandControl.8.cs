@@ -1,6 +1,5 @@
 using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;
-using QTPlugin.Properties;
 using PritaNix.Interop;
 using System;
 using System.Collections.Generic;

@@ -32,7 +32,6 @@ using ULONG = System.UInt32;
 using WPARAM = System.IntPtr;
 
 using QTUtility;
-using QTUtility2;
 using PritaNix.Interop;
 using PInvoke = PritaNix.Interop.PInvoke;
 

@@ -1,5 +1,4 @@
 using QTPlugin.Interop;
-using QTPlugin.Util;
 using PritaNix.Interop;
 using System;
 using System.Collections.Generic;

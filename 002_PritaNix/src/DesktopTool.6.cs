@@ -1,8 +1,5 @@
 using Microsoft.Win32;
 using QTPlugin;
-using QTPluginLib;
-using PritaNix.Automation;
-using PritaNix.Bands;
 using PritaNix.Interop;
 using System;
 using System.Collections.Concurrent;

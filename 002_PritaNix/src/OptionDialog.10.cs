@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
 using QTPlugin;
-using PritaNix.Handlers;
 using PritaNix.Interop;
 using System;
 using System.Collections.Generic;

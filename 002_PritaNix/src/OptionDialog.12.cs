@@ -1,10 +1,8 @@
 namespace PritaNix{
     using BandObjectLib;
     using QTPlugin;
-    using PritaNix.Automation;
     using PritaNix.Interop;
     using QTUtility;
-    using QTUtility.Extensions;
     using System.Drawing;
     using System.Drawing.Design;
     using System.Runtime.Remoting;

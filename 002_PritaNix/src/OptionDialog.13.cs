@@ -8,7 +8,6 @@ using System.Xml.XPath;
 using System.Security.Cryptography;
 using System.Text.RegularExpressions;
 using PritaNix.Interop;
-using TaskDialogInterop;
 
 namespace PritaNix {
     internal sealed partial class OptionDialog : DpiAwareForm {

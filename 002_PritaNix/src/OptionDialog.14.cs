@@ -1,12 +1,9 @@
 using Microsoft.Win32;
-using QTPluginLib;
-using QTPluginLib.Localization;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 
-using Hotkeys = System.Collections.Generic.List<PritaNix.OptionDialog.HotkeyInfoObject>;
 
 namespace PritaNix {
     internal sealed partial class OptionDialog : DpiAwareForm {

@@ -9,10 +9,6 @@ using System.Xml.Linq;
 using QTPlugin;
 using PritaNix.Interop;
 using QTUtility;
-using QTUtility2;
-using QTUtility.CustomControl;
-using QTUtility2.CustomControl;
-using PritaNix.Automation;
 using static PritaNix.Interop.NativeMethods;
 
 namespace PritaNix {
@@ -44,7 +40,7 @@ namespace PritaNix {
             this.cbcViewColorViews.Name = "cbcViewColorViews";
             this.cbcViewColorViews.Size = new System.Drawing.Size(138, 123);
             this.cbcViewColorViews.TabIndex = 0;
-            this.cbcViewColorViews.ItemCheckedChanged += new System.EventHandler<QTUtility2.CustomControl.QCheckedChangeEventArgs>(this.cbcViewColors_ItemCheckedChanged);
+            this.cbcViewColorViews.ItemCheckedChanged += new System.EventHandler<QCheckedChangeEventArgs>(this.cbcViewColors_ItemCheckedChanged);
             // 
             // btnViewColorUp
             // 
@@ -85,7 +81,7 @@ namespace PritaNix {
             this.cbcViewColorTypes.Name = "cbcViewColorTypes";
             this.cbcViewColorTypes.Size = new System.Drawing.Size(138, 67);
             this.cbcViewColorTypes.TabIndex = 0;
-            this.cbcViewColorTypes.ItemCheckedChanged += new System.EventHandler<QTUtility2.CustomControl.QCheckedChangeEventArgs>(this.cbcViewColors_ItemCheckedChanged);
+            this.cbcViewColorTypes.ItemCheckedChanged += new System.EventHandler<QCheckedChangeEventArgs>(this.cbcViewColors_ItemCheckedChanged);
             // 
             // btnBrowseViewExtColorTarget
             // 

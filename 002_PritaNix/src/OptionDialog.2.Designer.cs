@@ -3,7 +3,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 using PritaNix.Properties;
-using WWSkin;
 
 namespace PritaNix {
     partial class OptionDialog : DpiAwareForm {

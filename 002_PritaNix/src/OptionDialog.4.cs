@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using BandObjectLib;
 using Microsoft.Win32;
 using PritaNix.Interop;
-using PritaNix.Resources;
 
 namespace PritaNix {
     internal sealed partial class OptionDialog : DpiAwareForm {

@@ -1,7 +1,4 @@
 using Microsoft.Win32;
-using PritaNix.Automation;
-using PritaNix.Automation.Input;
-using PritaNix.CollapsibleListView;
 using PritaNix.Interop;
 using System;
 using System.Collections;

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using Microsoft.Win32;
 using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
 using QTPlugin;
-using QTPlugin.Util;
 
 namespace PritaNix {
 	sealed partial class OptionDialog : DpiAwareForm {

@@ -7,7 +7,6 @@ using System.Windows.Automation;
 using System.Windows.Forms;
 using System.Windows.Interop;
 using Microsoft.Win32;
-using QTUtilityLib;
 using Interop = PritaNix.Interop;
 
 namespace PritaNix {

@@ -1,4 +1,3 @@
-using QTPlugin.Util;
 using PritaNix.Interop;
 using System;
 using System.Collections.Generic;

@@ -17,8 +17,6 @@ using System.Windows.Threading;
 using System.Xml.XPath;
 using Clipboard = System.Windows.Forms.Clipboard;
 using IDataObject = System.Runtime.InteropServices.ComTypes.IDataObject;
-using QTUtilityLib;
-using PritaNix.Automation;
 using QTPlugin.Interop;
 using Size = System.Drawing.Size;
 using TaskDialog = PritaNix.TaskDialog;
