@@ -263,7 +263,7 @@ namespace PritaNix
             }
             CommandButtonInfo buttonInfo = this.GetCommandButtonInfoFromItem(freshItem);
             // Only drop-downs owned by a built-in command button are handled here.
-            if (buttonInfo != null && buttonInfo.Type == CommandButtonType.BuiltInCommand)
+            if (buttonInfo != null && buttonInfo.Type == CommandType.BuiltIn)
             {
                 switch (buttonInfo.BuiltinCommand)
                 {
@@ -924,7 +924,7 @@ namespace PritaNix
                     CommandButtonInfo info = button.ButtonInfo;
                     if (info != null)
                     {
-                        if (info.Type == CommandButtonType.BuiltInCommand && info.BuiltinCommand == BuiltinCommandID.AppLauncher)
+                        if (info.Type == CommandType.BuiltIn && info.BuiltinCommand == BuiltinCommandID.AppLauncher)
                         {
                             tsi.Enabled = available;
                             ToolStripDropDownButton tsddb = (ToolStripDropDownButton)tsi;

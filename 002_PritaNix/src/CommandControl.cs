@@ -183,7 +183,7 @@ namespace PritaNix {
                 ToolStripLayoutStyle.HorizontalStackWithOverflow;
             this.toolStrip.NotifyMouseWheel = true;
             this.toolStrip.Padding = this.IsVertical ? CommandBarConstants.BarPaddingV : CommandBarConstants.BarPadding;
-            this.toolStrip.Renderer = new CommandBarRenderer();
+            this.toolStrip.Renderer = new ToolbarRenderer();
             this.toolStrip.ItemClicked += new ToolStripItemClickedEventHandler(this.toolStrip_ItemClicked);
             this.toolStrip.SplitButtonClick += new ToolStripItemClickedEventHandler(this.toolStrip_SplitButtonClick);
             this.toolStrip.GotFocus += this.toolStrip_GotFocus;

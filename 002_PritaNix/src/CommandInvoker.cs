@@ -758,6 +758,30 @@ namespace PritaNix {
 		}
 
 		/// <summary>
+		/// Arguments 0 and 1, evaluated, compared as ScriptingHelper.Equals does; false when there
+		/// are fewer than two.
+		/// </summary>
+		private object[] EvaluateEqual(CommandButtonInfo cbi, bool fKey) {
+			return new object[] { cbi.Arguments.Length >= 2 && ScriptingHelper.Equals(EvaluateArgument(cbi, 0, fKey), EvaluateArgument(cbi, 1, fKey)) };
+		}
+
+		/// <summary>
+		/// Argument 0 larger than (with fOrEqual, or equal to) argument 1, both as integers, as the
+		/// scripting translator compares them; false when either is not one.
+		/// </summary>
+		private object[] EvaluateLargerThan(CommandButtonInfo cbi, bool fOrEqual, bool fKey) {
+			return new object[] { cbi.Arguments.Length >= 2
+				&& ScriptingHelper.TryCastArgument(EvaluateArgument(cbi, 0, fKey), out int a)
+				&& ScriptingHelper.TryCastArgument(EvaluateArgument(cbi, 1, fKey), out int b)
+				&& (fOrEqual ? a >= b : a > b) };
+		}
+
+		private object EvaluateArgument(CommandButtonInfo cbi, int index, bool fKey) {
+			var input = cbi.Arguments[index];
+			return input != null && ReplaceTokensAndEvaluate(ref input, cbi, index, fKey, out object val) ? val : input;
+		}
+
+		/// <summary>
 		/// Replaces sub-command, sibling-command and data-slot references in input, then tokens. It
 		/// returns true with a typed value only when one whole argument was a single reference
 		/// whose result is not a string. Otherwise input holds the replaced text and the method

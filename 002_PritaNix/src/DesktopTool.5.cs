@@ -391,7 +391,7 @@ namespace PritaNix
         {
             OpenFolders(new ItemIDList[]
             {
-                (ItemIDList)((DirectoryMenuItem)sender).IDL
+                (ItemIDList)((QMenuItem)sender).IDL
             }, TargetView.None, BarCommandOptions.None);
         }
 

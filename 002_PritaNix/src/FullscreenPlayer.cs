@@ -183,7 +183,7 @@ internal class FullscreenPlayer : DpiAwareForm
     void mediaPreviewControlHost_LockButtonClicked(object? sender, EventArgs e)
     {
         Locked = !Locked;
-        PreviewTip.ScreenMode = Locked ? FullScreenMode.FullScreenLocked : FullScreenMode.FullScreen;
+        PreviewTip.ScreenMode = Locked ? FullScreenMode.Locked : FullScreenMode.Fullscreen;
     }
 
     void pictureInfoPanel_MouseClick(object? sender, MouseEventArgs e)

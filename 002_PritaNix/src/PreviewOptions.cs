@@ -8,6 +8,7 @@ namespace PritaNix {
     enum PreviewOptions {
         None   = 0,
         ByKey  = 1,
+        FlagByKey = ByKey,
         ForMenu = 2,
     }
 }

@@ -226,8 +226,10 @@ namespace PritaNix {
     /// </summary>
     [Flags]
     enum FolderOptionValues {
+        None = 0,
         ShowHidden = 1,
         ShowSuperHidden = 3,
+        ShowAll = ShowSuperHidden,
     }
 
 	enum FolderVerb {
@@ -329,6 +331,14 @@ namespace PritaNix {
 		public const int MAX_REG_BINARY = 51200;
 
 		public const int MAX_DECIMALSTRING = 30;
+
+		public const int S_OK = 0;
+
+		public const int S_FALSE = 1;
+
+		public const int WM_DRAWITEM = 0x2B;
+
+		public const int WM_MEASUREITEM = 0x2C;
 	}
 
 	/// <summary>

@@ -202,11 +202,11 @@ namespace PritaNix {
                 new PreviewCommandBucket(path, pntToShow, pntAnchor, rctExclude, previewOptions, windows));
         }
 
-        public static bool Hide(IntPtr hwndSource) {
+        public static bool Hide(IntPtr hwndSource, bool fThumbnailMode = true) {
             // A hide request is queued while a show is still in progress for the same source.
             // Otherwise a late show could pop up after the source asked for the tip to be hidden.
             if(IsVisibleFor(hwndSource) || IsBusyFor(hwndSource)) {
-                fThumbnailPending = true;
+                fThumbnailPending |= fThumbnailMode;
                 BackgroundThreadInvoker.InvokePreview(PreviewAction.Hide, null);
                 return true;
             }
@@ -1883,7 +1883,7 @@ namespace PritaNix {
             }
         }
 
-        private static bool IsBusyFor(IntPtr hwndSource) {
+        public static bool IsBusyFor(IntPtr hwndSource) {
             return (hwndCurrentSourceWindow == hwndSource && fBusy);
         }
 
@@ -1901,6 +1901,27 @@ namespace PritaNix {
 
         public static bool IsVisibleFor(IntPtr hwndSource) {
             return (hwndCurrentSourceWindow == hwndSource) && IsVisible;
+        }
+
+        /// <summary>
+        /// The user's preview setting.
+        /// </summary>
+        public static bool IsEnabled {
+            get { return Config.Bool(Scts.Preview); }
+        }
+
+        /// <summary>
+        /// Waiting while a tip hidden a moment ago keeps the next one showing at once.
+        /// </summary>
+        public static PreviewWaitingMode CurrentPreviewMode {
+            get { return fThumbnailPending ? PreviewWaitingMode.Waiting : PreviewWaitingMode.None; }
+        }
+
+        /// <summary>
+        /// The scaling of the monitor the tip is on (the system's before it is first shown).
+        /// </summary>
+        public static float WindowScaling {
+            get { return instance != null && instance.IsHandleCreated ? DpiManager.GetScalingForWindow(instance.Handle) : DpiManager.SystemScaling; }
         }
 
         public static bool IsByKey(IntPtr hwndSource) {
@@ -2397,7 +2418,7 @@ namespace PritaNix {
             public Rectangle Start(PreviewInfoBucket infoBucket) {
                 this.infoBucket = infoBucket;
                 BringToFront();
-                Rectangle rct = PreviewHelper.CalculateBounds(this, infoBucket, CompoundBounds());
+                Rectangle rct = PreviewHelper.AdjustBounds(this, infoBucket, CompoundBounds());
                 Size = rct.Size;
                 SetScrollHeight();
                 return rct;
@@ -2520,7 +2541,7 @@ namespace PritaNix {
                 this.infoBucket = infoBucket;
                 FullSized = false;
 
-                Rectangle rct = PreviewHelper.CalculateBounds(this, infoBucket, CompoundBounds(imageData.NaturalSize, 0));
+                Rectangle rct = PreviewHelper.AdjustBounds(this, infoBucket, CompoundBounds(imageData.NaturalSize, 0));
                 lblInfo.Height = lblInfo.MeasureHeight(rct.Width - nMargin);
                 Size = rct.Size;
                 BringToFront();
@@ -2596,7 +2617,7 @@ namespace PritaNix {
                 // The panel is not narrowed below the 128-pixel scaled minimum width.
                 if(Width + delta * 8 > MIN_WINDOW_WIDTH) {
                     if(delta > 0 || pictureBoxEx.Height * Ratio > MIN_WINDOW_WIDTH) {
-                        var bnd = PreviewHelper.CalculateBounds(this, infoBucket, CompoundBounds(GetCurrentImageDisplaySize(pictureBoxEx.Size), delta));
+                        var bnd = PreviewHelper.AdjustBounds(this, infoBucket, CompoundBounds(GetCurrentImageDisplaySize(pictureBoxEx.Size), delta));
                         if(host.ResizableTo(bnd.Size)) {
                             Size = bnd.Size;
                             Refresh();
@@ -2610,14 +2631,14 @@ namespace PritaNix {
             public void FullSize() {
                 FullSized = !FullSized;
                 if(FullSized) {
-                    var bnd = PreviewHelper.CalculateBounds(this, infoBucket, CompoundBounds(ImageData.NaturalSize, 0));
+                    var bnd = PreviewHelper.AdjustBounds(this, infoBucket, CompoundBounds(ImageData.NaturalSize, 0));
                     Size = bnd.Size;
                     host.ShowMe(bnd, this);
                 }
                 else {
                     // The restore bounds are recomputed first for their side effects. Only then
                     // are the stored restore bounds applied.
-                    PreviewHelper.CalculateBounds(this, infoBucket, CompoundBounds(ImageData.NaturalSize, 0));
+                    PreviewHelper.AdjustBounds(this, infoBucket, CompoundBounds(ImageData.NaturalSize, 0));
                     Size = infoBucket.RestoreBounds.Size;
                     host.ShowMe(infoBucket.RestoreBounds, this);
                 }

@@ -110,6 +110,17 @@ namespace PritaNix {
         public const string TokenStr = "%eventdata_str%";
         public const string TokenKey = "%eventdata_key%";
         public const int STATICEVENT_DEFVALUE = 0;
+        /// <summary>
+        /// Values of an interactive event that opens an item (OptionFromConfig): a new tab, one in
+        /// the background or in place, in this view (0-2), the second (3-5), the third (6-8) or
+        /// the priority view (9-11); then a new window, the properties and the path to the
+        /// clipboard.
+        /// </summary>
+        public const int NewTab = 0, NewTabBG = 1, InPlace = 2,
+            SecondView = 3, SecondViewBG = 4, SecondViewInPlace = 5,
+            ThirdView = 6, ThirdViewBG = 7, ThirdViewInPlace = 8,
+            PriorityView = 9, PriorityViewBG = 10, PriorityViewInPlace = 11,
+            NewWindow = 12, ShowProperty = 13, ClipboardPath = 14;
 
         #endregion Indices
 

@@ -647,7 +647,7 @@ namespace PritaNix.Interop {
                 // No navigation sound plays for the first navigation, only for later ones, and
                 // none when the setting is indeterminate.
                 if (fFirstNavigationComplete) {
-                    if (Config.Get(Scts.PlaySoundOnNavigation) != (uint)TristateCheckBoxState.Indeterminate) {
+                    if (Config.Get(Scts.PlaySoundOnNavigation) != (uint)CheckState.Indeterminate) {
                         FileOperationSound.PlayNavSound();
                     }
                 }

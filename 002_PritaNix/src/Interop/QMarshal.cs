@@ -35,5 +35,13 @@ namespace PritaNix.Interop
             }
             return -1;
         }
+
+        /// <summary>
+        /// FinalReleaseComObject as an extension, for the COM objects the shell hands in.
+        /// </summary>
+        public static int QFinalRelease(this object o)
+        {
+            return FinalReleaseComObject(o);
+        }
     }
 }
