@@ -779,7 +779,7 @@ namespace PritaNix
         /// <param name="idls">absolute PIDLのリスト</param>
         /// <param name="idlToFocus">フォーカスするパス</param>
         /// <returns></returns>
-        public static bool TrySetSelection(this IShellBrowser shellBrowser, List<byte[]> idls, byte[] idlToFocus, ItemIDList selectionMark = null) {
+        public static bool TrySetSelection(this IShellBrowser shellBrowser, List<byte[]> idls, byte[] idlToFocus = null, ItemIDList selectionMark = null) {
             // idls holds absolute IDLs. Each one is turned back into a PIDL and matched against
             // the focus and mark targets with CompareIDs on the current folder. Returns true once
             // the view has been updated, and false when there is no active view or its folder
@@ -1111,7 +1111,7 @@ namespace PritaNix
         /// When SetData throws and release is true, an HGLOBAL medium is freed here. The caller
         /// gives up the handle in every case.
         /// </summary>
-        public static void SetDataEx(this IDataObject dataObject, ref FORMATETC formatIn, ref STGMEDIUM medium, bool release) {
+        public static void SetDataEx(this IDataObject dataObject, ref FORMATETC formatIn, ref STGMEDIUM medium, bool release = true) {
             // セキュリティエラーを回避する
             try {
                 dataObject.SetData(ref formatIn, ref medium, release);

@@ -81,6 +81,10 @@ namespace PritaNix {
         /// range checks against it will skip the new one.
         /// </summary>
         Max = FilterBox,
+        /// <summary>
+        /// Outside the bar's commands: a button of it takes no click.
+        /// </summary>
+        GroupLink,
     }
 
     internal enum CommandFileAction {
@@ -278,6 +282,14 @@ namespace PritaNix {
         Horizontal2nd = 2,
         Vertical = 4,
         All = 7,
+        /// <summary>
+        /// Where a change was made (this bar, its menu, its wheel, the button pool), naming no
+        /// other bar to save with it.
+        /// </summary>
+        Bar = 0,
+        Menu = 0,
+        Bottom = 0,
+        QTButtonBar = 0,
     }
 
     internal enum BreadcrumbsEvent {

@@ -626,7 +626,7 @@ namespace PritaNix
         /// not searched here; FindInPool does that. The first match wins, so with fRemove at most
         /// one item is removed.
         /// </summary>
-        public static CommandButtonInfo FindByID(int id, bool fRemove)
+        public static CommandButtonInfo FindByID(int id, bool fRemove = false)
         {
             var cbi = findCore(lstHorz1, id, fRemove);
             if (cbi == null)

@@ -226,7 +226,7 @@ namespace PritaNix {
                 tsi => {
                     ICommandButton cb = tsi as ICommandButton;
                     if(cb != null && cb.ButtonInfo != null) {
-                        if(cb.ButtonInfo.Type == CommandType.Builtin) {
+                        if(cb.ButtonInfo.Type == CommandType.BuiltIn) {
                             bool fAssocView = assocViewContainsSource(cb.ButtonInfo, source);
                             switch(cb.ButtonInfo.BuiltinCommand) {
                                 case BuiltinCommandID.NavigationBack:
@@ -624,7 +624,7 @@ namespace PritaNix {
                 CommandButtonManager.EnterReadLock(BarType);
                 foreach(CommandButtonInfo cbi in CommandButtonItems) {
                     ToolStripItem itemCreated = null;
-                    if(cbi.Type == CommandType.Builtin) {
+                    if(cbi.Type == CommandType.BuiltIn) {
                         // Builtins that must not appear twice on a bar are skipped.
                         if(IsForbiddenBuiltinDuplication(cbi.BuiltinCommand)) {
                             continue;

@@ -118,7 +118,7 @@ namespace PritaNix {
         private bool searchBuiltinCommandInToolStrip(BuiltinCommandID id) {
             // Items that yield no button info are skipped.
             foreach(ToolStripItem item in this.toolStrip.Items) {
-                CommandButtonInfo checkInfo = this.GetCommandButtonInfoFromItem(item);
+                CommandButtonInfo checkInfo = GetCommandButtonInfoFromItem(item);
                 if(checkInfo != null && checkInfo.Type == CommandType.BuiltIn && checkInfo.BuiltinCommand == id) {
                     return true;
                 }
@@ -138,7 +138,7 @@ namespace PritaNix {
             using(ShellItem shi = cbi.CreateShellItemSimpleOnFail(hwndExplorer)) {
                 if(shi.Available) {
                     idl = shi.IDL;
-                    bmp = this.commandBarImageCache.CreateImageForInfo(cbi, IconSize, ImageTrash, false);
+                    bmp = commandBarImageCache.CreateImageForInfo(cbi, IconSize, ImageTrash, false);
                     string path = shi.Path;
                     // Namespace targets have no file-system path, so their display name is used
                     // for the drive test and the tooltip.
@@ -195,7 +195,7 @@ namespace PritaNix {
                     // Without an ID list, a DropDown or Split button built below passes null to
                     // CreateDirectoryDropDown. The status text stays at cbi.StatusText here.
                     idl = null;
-                    bmp = this.commandBarImageCache.GetUnknownIcon(IconSize, ImageTrash);
+                    bmp = commandBarImageCache.GetUnknownIcon(IconSize, ImageTrash);
                     tooltip = cbi.Path;
                     // An unresolved network path keeps the button enabled, while any other
                     // unresolved target is disabled. The menu-item form in CreateFileMenuItem
@@ -272,7 +272,7 @@ namespace PritaNix {
         /// gives "A, B" and the plural text for 3.
         /// </summary>
         private ToolStripItem CreateGroupButton(CommandButtonInfo cbi) {
-            Bitmap icon = this.commandBarImageCache.CreateImageForInfo(cbi, IconSize, ImageTrash, false);
+            Bitmap icon = commandBarImageCache.CreateImageForInfo(cbi, IconSize, ImageTrash, false);
 
             bool hasMember = true;
             string itemText = cbi.DisplayText ?? string.Empty;
@@ -366,7 +366,7 @@ namespace PritaNix {
         /// display style and icon.
         /// </summary>
         private ToolStripItem CreateScriptingCommandButton(CommandButtonInfo cbi) {
-            Bitmap icon = this.commandBarImageCache.CreateImageForInfo(cbi, IconSize, ImageTrash, false);
+            Bitmap icon = commandBarImageCache.CreateImageForInfo(cbi, IconSize, ImageTrash, false);
             switch(cbi.SubType) {
                 case CommandSubType.DropDown: {
                     var ddb = new ToolStripDropDownButtonSB(cbi) {
@@ -529,7 +529,7 @@ namespace PritaNix {
                     var gii = item.GroupItemInfo;
                     // The whole menu chain is closed before the group command runs.
                     item.GetRootDropDown().Close(ToolStripDropDownCloseReason.ItemClicked);
-                    explorerManager.InvokeCommand(new CommandInfo(BarCommand.Group, gii.Name, BarCommandOptions.Default) {
+                    explorerManager.InvokeCommand(new CommandInfo(BarCommand.Group, gii.Name, BarCommandOptions.None) {
                         TargetView = rootItem.ButtonInfo.TargetView
                     });
                 }

@@ -658,7 +658,7 @@ namespace PritaNix {
                                     fNotAllowedDuplicaton = true;
                                 }
                             } else {
-                                if(coii.type == CommandType.BuiltIn && IsForbiddenBuiltinDuplication((BuiltinCommandID)coii.commandID)) {
+                                if((CommandType)coii.type == CommandType.BuiltIn && IsForbiddenBuiltinDuplication((BuiltinCommandID)coii.commandID)) {
                                     fNotAllowedDuplicaton = true;
                                 }
                             }

@@ -76,7 +76,7 @@ namespace PritaNix
             // setting changes take effect.
             freshItem.DropDown.SuspendLayout();
             ((DropDownMenuBase)freshItem.DropDown).Alpha = Config.MenuOpacity;
-            CommandButtonInfo buttonInfo = this.GetCommandButtonInfoFromItem(freshItem);
+            CommandButtonInfo buttonInfo = GetCommandButtonInfoFromItem(freshItem);
             if (buttonInfo != null)
             {
                 switch (buttonInfo.BuiltinCommand)
@@ -105,7 +105,7 @@ namespace PritaNix
                         break;
 
                     case BuiltinCommandID.StopPreview:
-                        this.OnStopPreviewDropDownOpening(freshItem);
+                        OnStopPreviewDropDownOpening(freshItem);
                         break;
                 }
             }
@@ -206,7 +206,7 @@ namespace PritaNix
                     // DragStarted is cleared before the modal DoDragDrop, so moves during the drag
                     // do not start a second one.
                     dropDown.DragStarted = false;
-                    CommandButtonInfo source = this.GetCommandButtonInfoFromItem(draggedItem);
+                    CommandButtonInfo source = GetCommandButtonInfoFromItem(draggedItem);
                     if (source != null)
                     {
                         tsiDragStartSubitem = draggedItem;
@@ -261,7 +261,7 @@ namespace PritaNix
             {
                 return;
             }
-            CommandButtonInfo buttonInfo = this.GetCommandButtonInfoFromItem(freshItem);
+            CommandButtonInfo buttonInfo = GetCommandButtonInfoFromItem(freshItem);
             // Only drop-downs owned by a built-in command button are handled here.
             if (buttonInfo != null && buttonInfo.Type == CommandType.BuiltIn)
             {
@@ -606,7 +606,7 @@ namespace PritaNix
 
             if (ownerItem != null && clickedItem != null)
             {
-                CommandButtonInfo buttonInfo = this.GetCommandButtonInfoFromItem(ownerItem);
+                CommandButtonInfo buttonInfo = GetCommandButtonInfoFromItem(ownerItem);
                 if (buttonInfo != null)
                 {
                     CommandInfo ci = GroupManager.OnMenuItemClicked(clickedItem.GroupItemInfo.Name, MouseButtons.Middle, buttonInfo.TargetView, explorerManager.GetFocusedTargetView());
@@ -708,7 +708,7 @@ namespace PritaNix
             }
 
             int selCount = 0;
-            CommandButtonInfo buttonInfo = this.GetCommandButtonInfoFromItem(menu.OwnerItem);
+            CommandButtonInfo buttonInfo = GetCommandButtonInfoFromItem(menu.OwnerItem);
             if (buttonInfo != null)
             {
                 TargetView targetView = buttonInfo.TargetView;
@@ -747,7 +747,7 @@ namespace PritaNix
         void copyButtonDropDown_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
             TargetView ctrlPressedRedirectView = TargetView.Default;
-            CommandButtonInfo buttonInfo = this.GetCommandButtonInfoFromItem(e.ClickedItem.OwnerItem);
+            CommandButtonInfo buttonInfo = GetCommandButtonInfoFromItem(e.ClickedItem.OwnerItem);
             if (buttonInfo != null)
             {
                 ctrlPressedRedirectView = buttonInfo.TargetView;

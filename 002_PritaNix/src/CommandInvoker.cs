@@ -221,7 +221,7 @@ namespace PritaNix {
 					break;
 				case BuiltinCommandID.ShellSearch:
 					// Holding exactly Ctrl, and no other modifier, opens the search in a new tab.
-					info = new CommandInfo(BarCommand.OpenSearchFolder, 0, System.Windows.Forms.Control.ModifierKeys == System.Windows.Forms.Keys.Control ? BarCommandOptions.NewTab : 0);
+					info = new CommandInfo(BarCommand.OpenSearchFolder, 0, System.Windows.Forms.Control.ModifierKeys == System.Windows.Forms.Keys.Control ? BarCommandOptions.New : 0);
 					break;
 				case BuiltinCommandID.Option:
 					info = new CommandInfo(BarCommand.GlobalOption, -1, 0);
@@ -270,7 +270,7 @@ namespace PritaNix {
 			var targetViewEnvironment = GetTargetViewFromCommandAndEnvironment(cbi);
 			object retVal = null;
 			// check if file exist
-			using (var si = cbi.CreateShellItem(commandInvokerWindow.CommandWindowHandle, ResolveOption.ModalUI, cbi.ResolutionTimeout, suppressException: true, allowAlternative: true)) {
+			using (var si = cbi.CreateShellItemSimpleOnFail(commandInvokerWindow.CommandWindowHandle, ResolveOption.ModalUI, cbi.ResolutionTimeout)) {
 				if (si.Available) {
 					if (menuCommand == PopupMenuCommand.OpenParent) {
 						using (var parentItem = si.Parent) {
@@ -1292,7 +1292,7 @@ namespace PritaNix {
 				case BarCommand.CreateNewGroupFromPath:
 					if (info.Strs != null) {
 						// An empty group name takes the display name of the first available item.
-						var groupName = PathString.LimitLength(info.Str);
+						var groupName = PathString.LimitLength(info.Str, Constants.MAX_NAME);
 						var idllist = new List<byte[]>();
 						foreach (var path in info.Strs) {
 							using (var item = new ShellItem(path)) {

@@ -641,7 +641,7 @@ namespace PritaNix {
 				if(PInvoke.GetScrollInfo(Handle, View == ListViewMode.List ? (int)SB.HORZ : (int)SB.VERT, ref si)) {
 					// Scrollable span is the range minus the page. With nMin 0, nMax 99 and nPage
 					// 20, that gives 80, so nPos 40 yields 0.5. A span of 0 yields 0.
-					int scrollable = si.nMax - si.nMin - si.nPage + 1;
+					int scrollable = si.nMax - si.nMin - (int)si.nPage + 1;
 					if(scrollable != 0) {
 						return (double)si.nPos / scrollable;
 					}

@@ -122,6 +122,27 @@ namespace PritaNix {
             this.AutoCompleteSource = AutoCompleteSource.CustomSource;
         }
 
+        string searchLocation;
+
+        /// <summary>
+        /// The folder the box searches, shown greyed while the box is empty (EM_SETCUEBANNER).
+        /// </summary>
+        public void SetSearchLocation(string location) {
+            searchLocation = location;
+            if(this.IsHandleCreated) {
+                IntPtr text = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(location ?? string.Empty);
+                PInvoke.SendMessage(this.Handle, 0x1501, (IntPtr)1, text);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(text);
+            }
+        }
+
+        protected override void OnHandleCreated(EventArgs e) {
+            base.OnHandleCreated(e);
+            if(searchLocation != null) {
+                SetSearchLocation(searchLocation);
+            }
+        }
+
         public void RefreshAutoCompleteSource() {
             this.autoCompleteSource.Load();
         }

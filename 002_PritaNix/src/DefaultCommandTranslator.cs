@@ -472,7 +472,7 @@ namespace PritaNix
                     InvokeCore(info);
                     // With Multiselect set the result is a collection of paths, or null when
                     // nothing was chosen; otherwise it is a single string.
-                    if ((info.Int & (int)ScriptingDialogOptions.Multiselect) == 0)
+                    if ((info.Int & (int)ScriptingDialogOptions.Multiple) == 0)
                         return RemoteObject.ReturnString;
                     else
                         return (RemoteObject.ReturnStringArray != null) ?
@@ -592,7 +592,7 @@ namespace PritaNix
         /// This reverses the plugin translation for return values. Tabs need an available tab bar;
         /// without one the result is null instead of a wrapper.
         /// </summary>
-        public static object TranslateScriptingReturn(object ret, ExplorerManager em)
+        public static object TranslateScriptingReturn(object ret, ExplorerManager em = null)
         {
             {
                 var tab = ret as Scripting.Tab;

@@ -500,7 +500,7 @@ namespace PritaNix {
                                 info.ReturnString = info2.FullName;
                                 if(info.Int == 1) {
                                     using(ShellItem item = new ShellItem(info2.FullName)) {
-                                        this.OpenFolders(item.ItemIDList.AsArray<ItemIDList>(), info.TargetView, BarCommandOptions.IgnoreModKeys);
+                                        OpenFolders(item.ItemIDList.AsArray<ItemIDList>(), info.TargetView, BarCommandOptions.IgnoreModKeys);
                                     }
                                 }
                             }
@@ -512,7 +512,7 @@ namespace PritaNix {
                                             info.ReturnString = item3.Path;
                                         }
                                         if(info.Int == 1) {
-                                            this.OpenFolders(item3.ItemIDList.AsArray<ItemIDList>(), info.TargetView, BarCommandOptions.IgnoreModKeys);
+                                            OpenFolders(item3.ItemIDList.AsArray<ItemIDList>(), info.TargetView, BarCommandOptions.IgnoreModKeys);
                                         }
                                     }
                                 }

@@ -900,7 +900,7 @@ namespace PritaNix
 
         private bool BuildDesktopItems(bool fSingle)
         {
-            DateTime currentModTime = this.GetCurrentModTime();
+            DateTime currentModTime = GetCurrentModTime();
             // The desktop section rebuilds when the modification time changed, when its list is
             // empty or when a refresh is flagged. dtDesktopModified is static, so all instances
             // share it.

@@ -34,7 +34,7 @@ namespace PritaNix {
                         // A zero reply means the target did not accept the data, so the window is
                         // not moved and the enumeration fallback is tried.
                         if(IntPtr.Zero != InstanceManager.SendSerializedData(hwnd, MessageHeader.OpenIDLs, lstIDLs.ToArray(), (IntPtr)1)) {
-                            WindowUtil.moveWindow(hwnd, pntWindow, pntScreen);
+                            WindowUtil.MoveWindow(hwnd, pntScreen);
                             return true;
                         }
                     }
@@ -51,7 +51,7 @@ namespace PritaNix {
                     EnumWindowsInfo eWinInfo = PInvoke.PtrToStructure<EnumWindowsInfo>(lParam);
                     PInvoke.AllowSetForegroundWindow(eWinInfo.ptr);
                     if(IntPtr.Zero != InstanceManager.SendSerializedData(eWinInfo.ptr, MessageHeader.OpenIDLs, lstIDLs.ToArray(), (IntPtr)1)) {
-                        WindowUtil.moveWindow(eWinInfo.ptr, pntWindow, pntScreen);
+                        WindowUtil.MoveWindow(eWinInfo.ptr, pntScreen);
                         return true;
                     }
                 }
@@ -280,7 +280,7 @@ namespace PritaNix {
                                         if (pntScreen.IsEmpty) {
                                             pntScreen = Control.MousePosition;
                                         }
-                                        WindowUtil.moveWindow(ptr, Point.Empty, pntScreen);
+                                        WindowUtil.MoveWindow(ptr, pntScreen);
                                     }
                                     return 0;
                                 }

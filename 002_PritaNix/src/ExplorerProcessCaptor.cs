@@ -126,7 +126,7 @@ namespace PritaNix {
                             }
                             // Only a successful hand-off into an existing tabbed window consumes
                             // the request.
-                            if(ExplorerOpener.Delegate(idls, pt, TargetView.None, BarCommandOptions.NoOptions)) {
+                            if(ExplorerOpener.Delegate(idls, pt, TargetView.None, BarCommandOptions.None)) {
                                 ShellExtHelper.BroadCastShellFileOpened();
                                 return 0;
                             }
@@ -150,7 +150,7 @@ namespace PritaNix {
                         }
                         {
                             ShellItem sho = null;
-                            BarCommandOptions bco = BarCommandOptions.NoOptions;
+                            BarCommandOptions bco = BarCommandOptions.None;
 
                             if(sei.lpParameters != IntPtr.Zero) {
                                 string strParam = Marshal.PtrToStringUni(sei.lpParameters);

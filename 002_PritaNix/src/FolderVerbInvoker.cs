@@ -90,7 +90,7 @@ namespace PritaNix {
 
                                 // Report error 151011-A1
                                 if(Config.Bool(Scts.MoveCaptorWindow)) {
-                                    WindowUtil.moveWindow(p, Point.Empty, pt.IsEmpty ? Control.MousePosition : pt);
+                                    WindowUtil.MoveWindow(p, pt.IsEmpty ? Control.MousePosition : pt);
                                 }
                                 return (Int32)HRESULT.S_OK;
                             }
@@ -147,7 +147,7 @@ namespace PritaNix {
             foreach(IntPtr p in lst) {
                 using(ShellItem si = new ShellItem(p, true)) {
                     if(si.IsFolder) {
-                        if(!fIsFolderView && WindowCaptureManager.IsExcluded(p)) {
+                        if(!fIsFolderView && WindowCaptureManager.IsExcluded(si)) {
                             WindowUtil.OpenExplorerWithVerb(si, FolderVerb.OpenNewWindow);
                         }
                         else {
@@ -171,7 +171,7 @@ namespace PritaNix {
                     if(WindowUtil.IsExplorerManagerAvailable(ptr)) {
                         PInvoke.AllowSetForegroundWindow(ptr);
                         if(InterProcessCommunication.SendSerializedData(ptr, IntPtr.Zero, COPYDATA_CREATE_TAB, idls, (short)IDLS_SOURCE.SourceIsFixed) != IntPtr.Zero) {
-                            WindowUtil.moveWindow(ptr, pntWindow, pntScreen);
+                            WindowUtil.MoveWindow(ptr, pntScreen);
                             return true;
                         }
                     }
@@ -185,7 +185,7 @@ namespace PritaNix {
             if(!PInvoke.EnumWindows(pfnProc, &ewi) && Marshal.GetLastWin32Error() == DELEGATEOPEN_SUCCESS) {         // As told by the MSDN, SetLastError before calling EnumWindows has no effect.
                 PInvoke.AllowSetForegroundWindow(ewi.ptr);
                 if(InterProcessCommunication.SendSerializedData(ewi.ptr, IntPtr.Zero, COPYDATA_CREATE_TAB, idls, (short)IDLS_SOURCE.SourceIsFixed) != IntPtr.Zero) {
-                    WindowUtil.moveWindow(ewi.ptr, pntWindow, pntScreen);
+                    WindowUtil.MoveWindow(ewi.ptr, pntScreen);
                     return true;
                 }
             }

@@ -121,7 +121,7 @@ namespace PritaNix
                 return KeyboardShortcutManager.dic.Values.Concat(KeyboardShortcutManager.dicDisabled.Values);
             }
         }
-        public static bool EditControlShouldProcessKey(KeyboardShortcutItem ksi, bool fSeeSearchBox)
+        public static bool EditControlShouldProcessKey(KeyboardShortcutItem ksi, bool fSeeSearchBox = false)
         {
             // Keeps only the high 16 bits, the modifier flags; the low word holds the key code.
             Keys modifiers = (Keys)(ksi.RawKey & -65536);

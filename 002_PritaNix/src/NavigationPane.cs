@@ -64,7 +64,7 @@ namespace PritaNix
             hitTestInfo.pt = new POINT(MCR.GET_POINT_LPARAM(lParam));
             TVHITTESTINFO* lpht = &hitTestInfo;
             IntPtr result = PInvoke.SendMessage(Handle, TV.HITTEST, null, lpht);
-            flags = hitTestInfo.flags;
+            flags = (int)hitTestInfo.flags;
             return result;
         }
 

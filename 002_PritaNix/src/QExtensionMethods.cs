@@ -24,6 +24,18 @@ namespace PritaNix {
             return new List<TList>() { obj };
         }
         /// <summary>
+        /// The size at the system's DPI.
+        /// </summary>
+        public static Drawing::Size ScaleSize(this Drawing::Size size) {
+            return Graphic.ScaleBy(DpiManager.SystemScaling, size);
+        }
+        /// <summary>
+        /// The padding for the reading direction: left and right swap in right-to-left layouts.
+        /// </summary>
+        public static Padding Translate(this Padding padding) {
+            return QEnvironment.RightToLeft ? new Padding(padding.Right, padding.Top, padding.Left, padding.Bottom) : padding;
+        }
+        /// <summary>
         /// Hashes the UTF-16 bytes of the string, so the result differs from an MD5 of its UTF-8
         /// bytes. Output is 32 uppercase hex digits, two per hash byte.
         /// </summary>

@@ -435,11 +435,11 @@ namespace PritaNix {
                                                     break;
                                                 }
                                             case 1: {
-                                                    none = TargetView.Mine;
+                                                    none = TargetView.Second;
                                                     break;
                                                 }
                                             default: {
-                                                    none = TargetView.Last;
+                                                    none = TargetView.Third;
                                                     break;
                                                 }
                                         }

@@ -97,6 +97,12 @@ namespace PritaNix {
         OSVersion = 41218,
         Refresh2 = 41504,
         Unknown01 = 41008,
+        /// <summary>
+        /// The five view-mode ids the shell adds to a view's menu for its content-dependent
+        /// modes; accepted and left to the shell.
+        /// </summary>
+        DynamicContentViewMode_FIRST = 28760,
+        DynamicContentViewMode_LAST = DynamicContentViewMode_FIRST + 4,
     }
 
 	enum ExplorerManagerEventKind {
@@ -146,6 +152,8 @@ namespace PritaNix {
 		KeepNewer,
 		Default,
 		RenameOnPasteSameFile,
+		NoOpForIfCollision,
+		RenameIfCollision = Rename,
 	}
 
 	delegate void FileOperationEventHandler(FileOperationVerb verb, int flags, int hresult, bool fFirst, Interop.IShellItem psiOld, Interop.IShellItem psiNew, object operationData);
@@ -238,7 +246,12 @@ namespace PritaNix {
         OpenInTab,
         OpenNewProcess,
 		Explore,
-        OpenNewWindow2
+        OpenNewWindow2,
+        /// <summary>
+        /// No verb: the folder opens by the shell's default.
+        /// </summary>
+        Browse,
+        OpenParentInNewWindow = OpenNewWindow2,
 	}
 
     enum FolderViewColorKeywordKind {

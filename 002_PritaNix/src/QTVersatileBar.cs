@@ -574,10 +574,10 @@ namespace PritaNix {
             }
             InitializeItems();
             dropTargetWrapper = new QDropTarget(this);
-            dropTargetWrapper.DragFileEnter += new EventHandler<QDragEventArgs>(dropTargetWrapper_DragFileEnter);
-            dropTargetWrapper.DragFileOver += new EventHandler<QDragEventArgs>(dropTargetWrapper_DragFileOver);
-            dropTargetWrapper.DragFileLeave += new EventHandler(dropTargetWrapper_DragFileLeave);
-            dropTargetWrapper.DragFileDrop += new EventHandler<QDragEventArgs>(dropTargetWrapper_DragFileDrop);
+            dropTargetWrapper.DragEnter += new EventHandler<QDragEventArgs>(dropTargetWrapper_DragFileEnter);
+            dropTargetWrapper.DragOver += new EventHandler<QDragEventArgs>(dropTargetWrapper_DragFileOver);
+            dropTargetWrapper.DragLeave += new EventHandler(dropTargetWrapper_DragFileLeave);
+            dropTargetWrapper.Drop += new EventHandler<QDragEventArgs>(dropTargetWrapper_DragFileDrop);
         }
 
         protected override void WndProc(ref Message m) {
@@ -2244,7 +2244,7 @@ namespace PritaNix {
             if(tsbDragStart != null || separatorDragStart != null) {
                 // A drag starts only after the pointer leaves the system drag rectangle, so plain
                 // clicks are not treated as drags.
-                if(QDropTarget.OutOfSystemDragSize(pntDragStart, e.Location)) {
+                if(DragDropUtils.OutOfSystemDragSize(pntDragStart, e.Location)) {
                     if(tsbDragStart != null) {
                         switch(tsbDragStart.VersatileBarItem.ItemType) {
                             case ItemType.IDL:
@@ -2351,7 +2351,7 @@ namespace PritaNix {
                 }
                 // A dummy child is kept so the launcher item still shows a submenu arrow and
                 // raises DropDownOpening.
-                if(LauncherManager.ItemCount > 0 && tsmiAddAppLaucher.DropDown.Items.Count == 0) {
+                if(LauncherManager.ItemExists && tsmiAddAppLaucher.DropDown.Items.Count == 0) {
                     tsmiAddAppLaucher.DropDown.Items.Add(MenuUtility.CreateDummyItem());
                 }
                 switch(TextImageRelation) {
@@ -2488,7 +2488,7 @@ namespace PritaNix {
 
         private void tsmiAddItems_DropDown_ItemClicked(object sender, ToolStripItemClickedEventArgs e) {
             if(e.ClickedItem == tsmiAddFoldersAndFiles) {
-                using(ModalSetter modal = ModalSetter.SetModal(hwndExplorer)) {
+                using(ModalSetter modal = ModalSetter.Activate(hwndExplorer)) {
                     using(FileOpenDialogEx dlg = new FileOpenDialogEx()) {
                         if(dlg.ShowDialog(hwndExplorer) == DialogResult.OK) {
                             IShellItemArray psia = dlg.ShellItemArray;

@@ -885,7 +885,7 @@ namespace PritaNix
                         lvi.pszText = pBuffer;
                         lvi.cchTextMax = 260;
                         // Mask 1 asks LVM_GETITEMW for the item text only.
-                        lvi.mask = 1u;
+                        lvi.mask = 1;
                         PInvoke.SendMessage(hitTestInfo.hwnd, LVM.GETITEMW, IntPtr.Zero, (IntPtr)(&lvi));
                         hitTestInfo.DisplayText = Marshal.PtrToStringUni(lvi.pszText);
                         Marshal.FreeCoTaskMem(pBuffer);

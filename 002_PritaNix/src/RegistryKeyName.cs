@@ -335,7 +335,14 @@ namespace PritaNix
 		None,
 		Silent,
 		UI,
-		ModalUI
+		ModalUI,
+		/// <summary>
+		/// Resolving as a click does (with UI), as the shell item stands, and a link to its
+		/// target.
+		/// </summary>
+		Normal = UI,
+		ShellItem = None,
+		LinkTarget = Silent,
 	}
 
 	/// <summary>

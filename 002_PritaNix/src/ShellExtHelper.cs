@@ -14,6 +14,12 @@ namespace PritaNix {
         private const string KEY_CMHANDLER_ITEM       = @"Software\Classes\AllFilesystemObjects\shellex\ContextMenuHandlers\EvbeTec";
         private const string KEY_CMHANDLER_BACKGROUND = @"Software\Classes\Directory\Background\shellex\ContextMenuHandlers\EvbeTec";
 
+        // The HRESULTs the shell extensions return.
+        public const int S_OK = 0;
+        public const int E_FAIL = unchecked((int)0x80004005);
+        public const int E_NOTIMPL = unchecked((int)0x80004001);
+        public const int E_OUTOFMEMORY = unchecked((int)0x8007000E);
+
         /// <summary>
         /// True only when the per-user handler key exists and its default value names the
         /// DynamicVerbInvocation CLSID, compared case-insensitively. A key left by another

@@ -21,6 +21,8 @@ namespace PritaNix {
         SecondViewBarMenu,
         ThirdViewBarMenu,
         Breadcrumbs,
+        HorizontalVersatileBar,
+        VerticalVersatileBar,
         /// <summary>
         /// Set far above the ordinary members so no new source added in sequence can reach it;
         /// AnySource is 65534, one below NotAvailable at 65535.

@@ -303,7 +303,7 @@ namespace PritaNix {
                 // selected entry's lock and group, and that entry is removed so it is not opened
                 // twice.
                 bool isActiveTabAvailable = IsActiveTabAvailable;
-                if(isActiveTabAvailable && (TargetView == TargetView.Neither)) {
+                if(isActiveTabAvailable && (TargetView == TargetView.Default)) {
                     if(list[index].Locked) {
                         ActiveTab.Locked = true;
                     }
@@ -317,7 +317,7 @@ namespace PritaNix {
                 // fOneTab means only the startup tab exists. In that case, entries before the
                 // saved index are inserted at the selected position and the rest are appended, so
                 // the restored order wraps around the existing tab.
-                bool fOneTab = TargetView == TargetView.Neither ? tabControl.TabCount == 1 & isActiveTabAvailable
+                bool fOneTab = TargetView == TargetView.Default ? tabControl.TabCount == 1 & isActiveTabAvailable
                     : tabControl.TabCount == 0;
                 QTabItem current = null;
                 tabControl.SuspendTabLayout(false);

@@ -9,5 +9,7 @@ namespace PritaNix {
         Desktop,
         Tree,
         StartMenu,
+        EditBox,
+        TravelToolBar,
     }
 }

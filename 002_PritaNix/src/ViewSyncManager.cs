@@ -213,7 +213,7 @@ namespace PritaNix
                         {
                             // From an extra pane the target is the first extra view; from any
                             // other pane it is the main view.
-                            if(location == TargetView.Extra)
+                            if(location == TargetView.Second || location == TargetView.Third)
                             {
                                 // if external, do just to first
                                 ExtraView evFirst = explorerManager.GetFirstExtraView();
@@ -241,7 +241,7 @@ namespace PritaNix
                 {
                     // Pulling into an extra pane reads from the first extra view, which may be the
                     // focused pane itself.
-                    if(location == TargetView.Extra)
+                    if(location == TargetView.Second || location == TargetView.Third)
                     {
                         ExtraView evFirst = explorerManager.GetFirstExtraView();
                         if(evFirst != null)

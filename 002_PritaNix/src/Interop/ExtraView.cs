@@ -357,7 +357,7 @@ internal sealed class ViewFilter {
         if(re == null)
             return;
         var dlg = createDelegate(re);
-        if (targetView == TargetView.None || targetView == TargetView.First)
+        if (targetView == TargetView.None || targetView == TargetView.Default)
             explorerManager.View.Filter(dlg,str);
         if (targetView == TargetView.None || targetView == TargetView.Second)
             explorerManager.GetExtraViews(TargetView.Second).ForEach(view => view.Filter(dlg, str));

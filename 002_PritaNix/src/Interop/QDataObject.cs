@@ -23,13 +23,6 @@ namespace PritaNix.Interop {
         [DllImport("kernel32.dll")]
         private static extern IntPtr GlobalSize(IntPtr hMem);
 
-        /// <summary>
-        /// SetData that takes ownership of the medium.
-        /// </summary>
-        public void SetDataEx(ref FORMATETC format, ref STGMEDIUM medium) {
-            SetData(ref format, ref medium, true);
-        }
-
         public void SetData(ref FORMATETC formatIn, ref STGMEDIUM medium, bool release) {
             STGMEDIUM owned = release ? medium : Copy(medium);
             int index = IndexOf(formatIn);

@@ -129,7 +129,7 @@ namespace PritaNix.Interop
                     }
                     // A copy is passed because the helper takes the point by ref.
                     POINT tmp = new POINT(pt.x, pt.y);
-                    dragDropHelper.DropTargetHelper.DragEnter(hwnd, pDataObj, ref tmp, pdwEffect);
+                    dragDropHelper.DropTargetHelper.DragEnter(hwnd, pDataObj, ref tmp, (int)pdwEffect);
                 }
                 catch (Exception) { }
             }
@@ -174,7 +174,7 @@ namespace PritaNix.Interop
                 if (fUseHelper)
                 {
                     POINT tmp = new POINT(pt.x, pt.y);
-                    dragDropHelper.DropTargetHelper.DragOver(ref tmp, pdwEffect);
+                    dragDropHelper.DropTargetHelper.DragOver(ref tmp, (int)pdwEffect);
                 }
             }
             catch (Exception) { }
@@ -263,7 +263,7 @@ namespace PritaNix.Interop
                     POINT tmp = new POINT(pt.x, pt.y);
                     if (dragDropHelper.DropTargetHelper != null)
                     {
-                        dragDropHelper.DropTargetHelper.Drop(pDataObj, ref tmp, pdwEffect);
+                        dragDropHelper.DropTargetHelper.Drop(pDataObj, ref tmp, (int)pdwEffect);
                     }
                     dragDropHelper.Dispose();
                     dragDropHelper = null;

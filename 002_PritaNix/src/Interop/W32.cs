@@ -18,6 +18,7 @@ namespace PritaNix.Interop {
         public static readonly IntPtr HWND_TOP = (IntPtr)0;
         public static readonly IntPtr HWND_BOTTOM = (IntPtr)1;
         public static readonly IntPtr HWND_TOPMOST = (IntPtr)(-1);
+        public static readonly IntPtr HWND_NOTOPMOST = (IntPtr)(-2);
         public static readonly IntPtr HWND_MESSAGE = (IntPtr)(-3);
         public static readonly IntPtr INVALID_HANDLE_VALUE = (IntPtr)(-1);
     }
