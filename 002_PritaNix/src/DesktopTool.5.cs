@@ -391,7 +391,7 @@ namespace PritaNix
         {
             OpenFolders(new ItemIDList[]
             {
-                (ItemIDList)((QMenuItem)sender).IDL
+                (ItemIDList)((DirectoryMenuItem)sender).IDL
             }, TargetView.None, BarCommandOptions.None);
         }
 

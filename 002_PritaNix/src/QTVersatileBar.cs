@@ -2530,7 +2530,7 @@ namespace PritaNix {
         private void tsmiAddAppLaucher_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e) {
             const string KEY_LAUNCHER = @"Software\Zenrabex\EvbeTec\AppLauncher";
             QMenuItem qmi = e.ClickedItem as QMenuItem;
-            bool isDirectory = qmi != null && qmi.Target == MenuTarget.Folder;
+            bool isDirectory = e.ClickedItem is DirectoryMenuItem;
             if(isDirectory || (qmi != null && qmi.Target == MenuTarget.File)) {
                 string mainKeyName = ((DropDownMenuReorderable)sender).Name;
                 string clickedName = e.ClickedItem.Name;
