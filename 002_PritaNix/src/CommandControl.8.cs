@@ -1,6 +1,5 @@
 using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;
-using QTPlugin.Properties;
 using PritaNix.Interop;
 using System;
 using System.Collections.Generic;
@@ -77,7 +76,7 @@ namespace PritaNix
             // setting changes take effect.
             freshItem.DropDown.SuspendLayout();
             ((DropDownMenuBase)freshItem.DropDown).Alpha = Config.MenuOpacity;
-            CommandButtonInfo buttonInfo = this.GetCommandButtonInfoFromItem(freshItem);
+            CommandButtonInfo buttonInfo = GetCommandButtonInfoFromItem(freshItem);
             if (buttonInfo != null)
             {
                 switch (buttonInfo.BuiltinCommand)
@@ -106,7 +105,7 @@ namespace PritaNix
                         break;
 
                     case BuiltinCommandID.StopPreview:
-                        this.OnStopPreviewDropDownOpening(freshItem);
+                        OnStopPreviewDropDownOpening(freshItem);
                         break;
                 }
             }
@@ -207,7 +206,7 @@ namespace PritaNix
                     // DragStarted is cleared before the modal DoDragDrop, so moves during the drag
                     // do not start a second one.
                     dropDown.DragStarted = false;
-                    CommandButtonInfo source = this.GetCommandButtonInfoFromItem(draggedItem);
+                    CommandButtonInfo source = GetCommandButtonInfoFromItem(draggedItem);
                     if (source != null)
                     {
                         tsiDragStartSubitem = draggedItem;
@@ -262,9 +261,9 @@ namespace PritaNix
             {
                 return;
             }
-            CommandButtonInfo buttonInfo = this.GetCommandButtonInfoFromItem(freshItem);
+            CommandButtonInfo buttonInfo = GetCommandButtonInfoFromItem(freshItem);
             // Only drop-downs owned by a built-in command button are handled here.
-            if (buttonInfo != null && buttonInfo.Type == CommandButtonType.BuiltInCommand)
+            if (buttonInfo != null && buttonInfo.Type == CommandType.BuiltIn)
             {
                 switch (buttonInfo.BuiltinCommand)
                 {
@@ -607,7 +606,7 @@ namespace PritaNix
 
             if (ownerItem != null && clickedItem != null)
             {
-                CommandButtonInfo buttonInfo = this.GetCommandButtonInfoFromItem(ownerItem);
+                CommandButtonInfo buttonInfo = GetCommandButtonInfoFromItem(ownerItem);
                 if (buttonInfo != null)
                 {
                     CommandInfo ci = GroupManager.OnMenuItemClicked(clickedItem.GroupItemInfo.Name, MouseButtons.Middle, buttonInfo.TargetView, explorerManager.GetFocusedTargetView());
@@ -709,7 +708,7 @@ namespace PritaNix
             }
 
             int selCount = 0;
-            CommandButtonInfo buttonInfo = this.GetCommandButtonInfoFromItem(menu.OwnerItem);
+            CommandButtonInfo buttonInfo = GetCommandButtonInfoFromItem(menu.OwnerItem);
             if (buttonInfo != null)
             {
                 TargetView targetView = buttonInfo.TargetView;
@@ -748,7 +747,7 @@ namespace PritaNix
         void copyButtonDropDown_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
             TargetView ctrlPressedRedirectView = TargetView.Default;
-            CommandButtonInfo buttonInfo = this.GetCommandButtonInfoFromItem(e.ClickedItem.OwnerItem);
+            CommandButtonInfo buttonInfo = GetCommandButtonInfoFromItem(e.ClickedItem.OwnerItem);
             if (buttonInfo != null)
             {
                 ctrlPressedRedirectView = buttonInfo.TargetView;
@@ -925,7 +924,7 @@ namespace PritaNix
                     CommandButtonInfo info = button.ButtonInfo;
                     if (info != null)
                     {
-                        if (info.Type == CommandButtonType.BuiltInCommand && info.BuiltinCommand == BuiltinCommandID.AppLauncher)
+                        if (info.Type == CommandType.BuiltIn && info.BuiltinCommand == BuiltinCommandID.AppLauncher)
                         {
                             tsi.Enabled = available;
                             ToolStripDropDownButton tsddb = (ToolStripDropDownButton)tsi;

@@ -34,7 +34,7 @@ namespace PritaNix {
                         // A zero reply means the target did not accept the data, so the window is
                         // not moved and the enumeration fallback is tried.
                         if(IntPtr.Zero != InstanceManager.SendSerializedData(hwnd, MessageHeader.OpenIDLs, lstIDLs.ToArray(), (IntPtr)1)) {
-                            WindowUtil.moveWindow(hwnd, pntWindow, pntScreen);
+                            WindowUtil.MoveWindow(hwnd, pntScreen);
                             return true;
                         }
                     }
@@ -51,7 +51,7 @@ namespace PritaNix {
                     EnumWindowsInfo eWinInfo = PInvoke.PtrToStructure<EnumWindowsInfo>(lParam);
                     PInvoke.AllowSetForegroundWindow(eWinInfo.ptr);
                     if(IntPtr.Zero != InstanceManager.SendSerializedData(eWinInfo.ptr, MessageHeader.OpenIDLs, lstIDLs.ToArray(), (IntPtr)1)) {
-                        WindowUtil.moveWindow(eWinInfo.ptr, pntWindow, pntScreen);
+                        WindowUtil.MoveWindow(eWinInfo.ptr, pntScreen);
                         return true;
                     }
                 }
@@ -191,23 +191,23 @@ namespace PritaNix {
             } return 0;
         }
 
-        public int GetSite(Guid riid, out object ppvSite) {
-            ppvSite = this.site;
+        public int GetSite(Guid riid, out IntPtr ppvSite) {
+            ppvSite = this.site == null ? IntPtr.Zero : Marshal.GetIUnknownForObject(this.site);
             return 0;
         }
 
         /// <summary>
         /// The drag callbacks accept everything, since only the final drop carries work.
         /// </summary>
-        public int DragEnter(IDataObject pDataObj, int grfKeyState, POINT pt, ref DragDropEffects pdwEffect) {
+        public int OleDragEnter(IDataObject pDataObj, int grfKeyState, POINT pt, ref DragDropEffects pdwEffect) {
             return 0;
         }
 
-        public int DragOver(int grfKeyState, POINT pt, ref DragDropEffects pdwEffect) {
+        public int OleDragOver(int grfKeyState, POINT pt, ref DragDropEffects pdwEffect) {
             return 0;
         }
 
-        public int DragLeave() {
+        public int OleDragLeave() {
             return 0;
         }
 
@@ -216,7 +216,7 @@ namespace PritaNix {
         /// otherwise it hands the folders to a running instance, then to DelegateOpen, and only
         /// then opens a new Explorer window. Always returns S_OK.
         /// </summary>
-        public int DragDrop(IDataObject pDataObj, int grfKeyState, POINT pt, ref DragDropEffects pdwEffect) {
+        public int OleDrop(IDataObject pDataObj, int grfKeyState, POINT pt, ref DragDropEffects pdwEffect) {
             object objWebBrowser = null;
             try {
                 try {
@@ -280,7 +280,7 @@ namespace PritaNix {
                                         if (pntScreen.IsEmpty) {
                                             pntScreen = Control.MousePosition;
                                         }
-                                        WindowUtil.moveWindow(ptr, Point.Empty, pntScreen);
+                                        WindowUtil.MoveWindow(ptr, pntScreen);
                                     }
                                     return 0;
                                 }

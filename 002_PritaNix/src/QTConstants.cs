@@ -97,6 +97,12 @@ namespace PritaNix {
         OSVersion = 41218,
         Refresh2 = 41504,
         Unknown01 = 41008,
+        /// <summary>
+        /// The five view-mode ids the shell adds to a view's menu for its content-dependent
+        /// modes; accepted and left to the shell.
+        /// </summary>
+        DynamicContentViewMode_FIRST = 28760,
+        DynamicContentViewMode_LAST = DynamicContentViewMode_FIRST + 4,
     }
 
 	enum ExplorerManagerEventKind {
@@ -146,6 +152,8 @@ namespace PritaNix {
 		KeepNewer,
 		Default,
 		RenameOnPasteSameFile,
+		NoOpForIfCollision,
+		RenameIfCollision = Rename,
 	}
 
 	delegate void FileOperationEventHandler(FileOperationVerb verb, int flags, int hresult, bool fFirst, Interop.IShellItem psiOld, Interop.IShellItem psiNew, object operationData);
@@ -163,6 +171,11 @@ namespace PritaNix {
 		NoPlaySound = 0x80,
 		Verify = 0x100,
 		NoVerify = 0x200,
+		Default = Normal,
+		RECYCLE = Normal,
+		PermanentlyDelete = Nuke,
+		PERMDELETE = Nuke,
+		NoUI = Nuke | Silent,
 	}
 
 	enum FileOperationVerb {
@@ -221,8 +234,10 @@ namespace PritaNix {
     /// </summary>
     [Flags]
     enum FolderOptionValues {
+        None = 0,
         ShowHidden = 1,
         ShowSuperHidden = 3,
+        ShowAll = ShowSuperHidden,
     }
 
 	enum FolderVerb {
@@ -231,7 +246,12 @@ namespace PritaNix {
         OpenInTab,
         OpenNewProcess,
 		Explore,
-        OpenNewWindow2
+        OpenNewWindow2,
+        /// <summary>
+        /// No verb: the folder opens by the shell's default.
+        /// </summary>
+        Browse,
+        OpenParentInNewWindow = OpenNewWindow2,
 	}
 
     enum FolderViewColorKeywordKind {
@@ -324,6 +344,14 @@ namespace PritaNix {
 		public const int MAX_REG_BINARY = 51200;
 
 		public const int MAX_DECIMALSTRING = 30;
+
+		public const int S_OK = 0;
+
+		public const int S_FALSE = 1;
+
+		public const int WM_DRAWITEM = 0x2B;
+
+		public const int WM_MEASUREITEM = 0x2C;
 	}
 
 	/// <summary>
