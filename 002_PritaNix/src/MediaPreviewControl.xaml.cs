@@ -77,7 +77,7 @@ namespace PritaNix {
             timer.Tick += timer_Tick;
 
             mediaElement.Volume = Config.PreviewSoundVolume;
-            imageVolume.Source = MediaPreviewControlHost.CreateBitmapSource(imageCache[fFullscreen ? BmpCacheKey.volumeUpInv : BmpCacheKey.volumeUp]);
+            imageVolume.Source = MediaPreviewControlHost.CreateBitmapSource(imageCache[fFullscreen ? BmpCacheKey.mediaVolumeInv : BmpCacheKey.mediaVolume]);
 
             if(fFullscreen) {
                 FullScreen = true;
@@ -364,7 +364,7 @@ namespace PritaNix {
                 // Mute replaces the percentage note, so the VolumeChanged flag is dropped and only
                 // the mute icon stays visible.
                 playerStatus &= ~PlayerStatus.VolumeChanged;
-                imageVolume.Source = MediaPreviewControlHost.CreateBitmapSource(imageCache[FullScreen ? BmpCacheKey.volumeMuteInv : BmpCacheKey.volumeMute]);
+                imageVolume.Source = MediaPreviewControlHost.CreateBitmapSource(imageCache[FullScreen ? BmpCacheKey.mediaMuteInv : BmpCacheKey.mediaMute]);
                 imageVolume.Visibility = Visibility.Visible;
                 olVolume.Visibility = Visibility.Hidden;
                 UpdateInfoBlock();

@@ -98,7 +98,7 @@ namespace PritaNix {
                         if(qmi.Selected && this.modifierKeys == Keys.None) {
                             // IsBack XOR fRtl mirrors the arrow. Back points left in LTR and right
                             // in RTL.
-                            bmpNavigation = ToolStripRendererHelper.ImageCache[(qmi.MenuItemArguments.IsBack ^ fRtl) ? BmpCacheKey.guide_left_16 : BmpCacheKey.guide_right_16];
+                            bmpNavigation = ToolStripRendererHelper.ImageCache[(qmi.MenuItemArguments.IsBack ^ fRtl) ? BmpCacheKey.Back16 : BmpCacheKey.Fwrd16];
                             if(QEnvironment.InNightMode) {
                                 bmpNavigation = Graphic.CreateInvertImage(bmpNavigation);
                             }
@@ -130,7 +130,7 @@ namespace PritaNix {
                     if((this.modifierKeys == Keys.Control) || (this.modifierKeys == Keys.Shift)) {
                         if(DropDownMenuBase.IsQmiToRespond(qmi)) {
                             // The source rectangle is the 16x16 badge bitmap.
-                            e.Graphics.DrawImage(ToolStripRendererHelper.ImageCache[(this.modifierKeys == Keys.Control) ? BmpCacheKey.mod_ctrl_16 : BmpCacheKey.mod_shift_16], e.ImageRectangle, 0, 0, 0x10, 0x10, GraphicsUnit.Pixel);
+                            e.Graphics.DrawImage(ToolStripRendererHelper.ImageCache[(this.modifierKeys == Keys.Control) ? BmpCacheKey.NewTab16 : BmpCacheKey.NewWindow16], e.ImageRectangle, 0, 0, 0x10, 0x10, GraphicsUnit.Pixel);
                         }
                     }
                 }
@@ -156,7 +156,7 @@ namespace PritaNix {
                 int x = isRTL ? (e.ImageRectangle.X - Graphic.ScaleBy(scaling, 2) - (int)(Graphic.ScaleBy(scaling, 6) / 2) + val) : Graphic.ScaleBy(scaling, 3);
                 Rectangle rectangle2 = new Rectangle(x, 0, Graphic.ScaleBy(scaling, 22), Math.Min(Graphic.ScaleBy(scaling, 22), e.Item.Size.Height));
                 // Above 100% scaling the MenuCheckNew8Default strip is used.
-                Bitmap image = ToolStripRendererHelper.ImageStripCache[(scaling > 1f) ? ImageStripKey.MenuCheckNew8Default : ImageStripKey.MenuCheck8Default][isCheck ? enabled ? 0 : 1 : enabled ? 2 : 3];
+                Bitmap image = ToolStripRendererHelper.ImageStripCache[(scaling > 1f) ? ImageStripKey.MenuCheck7Medium : ImageStripKey.MenuCheck7Small][isCheck ? enabled ? 0 : 1 : enabled ? 2 : 3];
                 Graphic.DrawImageWithSizingMargin(ToolStripRendererHelper.ImageCache[BmpCacheKey.MenuCheckBackground7],
                     e.Graphics, new Padding(3), rectangle2);
                 Graphic.DrawImage(image, e.Graphics, rectangle2);
