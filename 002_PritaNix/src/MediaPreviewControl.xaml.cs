@@ -371,7 +371,7 @@ namespace PritaNix {
             }
             else {
                 imageVolume.Visibility = Visibility.Hidden;
-                imageVolume.Source = MediaPreviewControlHost.CreateBitmapSource(imageCache[FullScreen ? BmpCacheKey.volumeUpInv : BmpCacheKey.volumeUp]);
+                imageVolume.Source = MediaPreviewControlHost.CreateBitmapSource(imageCache[FullScreen ? BmpCacheKey.mediaVolumeInv : BmpCacheKey.mediaVolume]);
             }
             BeginFullScreenAnimation(false);
         }
