@@ -57,7 +57,7 @@ namespace PritaNix {
                 try {
                     listViewKeyboard.BeginUpdate();
                     listViewKeyboard.Items.Clear();
-                    CollapsibleListViewGroup group = listViewKeyboard.InsertGroup(LISTVIEWGROUPKEY_SHORTCUTKEYS_TABNAV,
+                    CollapsibleListView.CollapsibleListViewGroup group = listViewKeyboard.InsertGroup(LISTVIEWGROUPKEY_SHORTCUTKEYS_TABNAV,
                         keyShortcutGroupNames[0], true, string.Empty, false);
                     AddShortcutKeyGroup(KeyShortcutGroup_TabAndNavigation, group.ListViewGroup);
                     group = listViewKeyboard.InsertGroup(LISTVIEWGROUPKEY_SHORTCUTKEYS_WINBAR,
