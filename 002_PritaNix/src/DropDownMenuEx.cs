@@ -29,6 +29,12 @@ namespace PritaNix {
         public event EventHandler<QMenuMouseEventArgs> MenuMouseUp;
         public event EventHandler<QMenuMouseEventArgs> MenuMouseMove;
         public event EventHandler<MouseEventArgs> MenuDragMove;
+        public event EventHandler MenuScroll;
+
+        /// <summary>
+        /// The button went up over an item that was pressed for a drag, before the drag began.
+        /// </summary>
+        public event EventHandler MenuMouseUpBeforeDragStart;
         public event EventHandler<QDragEventArgs> QueryDropDescription;
         private EventHandler<QDragEventArgs> dropToMenu;
 
@@ -71,6 +77,12 @@ namespace PritaNix {
         /// </summary>
         public int SuppressStartIndex { get; set; }
         public bool DragStarted { get; set; }
+
+        /// <summary>
+        /// The next mouse move is not reported.
+        /// </summary>
+        public bool SuppressMouseMoveOnce { get; set; }
+        private bool fSuppressMouseUp;
         public QMenuItem DragSourceItem { get; set; }
         public Point DragStartPoint { get; set; }
 
@@ -99,6 +111,29 @@ namespace PritaNix {
                 itemKeys[item] = key;
             }
             Items.AddRange(items);
+        }
+
+        /// <summary>
+        /// Inserts the item into the section named key.
+        /// </summary>
+        public void InsertItem(int index, ToolStripItem item, string key) {
+            itemKeys[item] = key;
+            Items.Insert(index, item);
+        }
+
+        /// <summary>
+        /// Removes every item and section.
+        /// </summary>
+        public void ItemsClear() {
+            itemKeys.Clear();
+            Items.Clear();
+        }
+
+        /// <summary>
+        /// The next button release is ignored, so it chooses no item.
+        /// </summary>
+        public void SetSuppressMouseUp() {
+            fSuppressMouseUp = true;
         }
 
         private string KeyOf(ToolStripItem item) {
@@ -214,6 +249,11 @@ namespace PritaNix {
             return new QMenuMouseEventArgs(e.Button, e.Location, GetItemAt(e.Location) as QMenuItem);
         }
 
+        protected override void OnMouseWheel(MouseEventArgs e) {
+            base.OnMouseWheel(e);
+            MenuScroll?.Invoke(this, EventArgs.Empty);
+        }
+
         protected override void OnMouseDown(MouseEventArgs e) {
             MenuMouseDown?.Invoke(this, MakeArgs(e));
             ToolStripItem item = GetItemAt(e.Location);
@@ -225,7 +265,12 @@ namespace PritaNix {
         }
 
         protected override void OnMouseMove(MouseEventArgs mea) {
-            MenuMouseMove?.Invoke(this, MakeArgs(mea));
+            if(SuppressMouseMoveOnce) {
+                SuppressMouseMoveOnce = false;
+            }
+            else {
+                MenuMouseMove?.Invoke(this, MakeArgs(mea));
+            }
             if(DragStarted && mea.Button != MouseButtons.None) {
                 MenuDragMove?.Invoke(this, mea);
             }
@@ -247,6 +292,13 @@ namespace PritaNix {
         /// </summary>
         protected override void OnMouseUp(MouseEventArgs e) {
             MenuMouseUp?.Invoke(this, MakeArgs(e));
+            if(fSuppressMouseUp) {
+                fSuppressMouseUp = false;
+                return;
+            }
+            if(DragStarted) {
+                MenuMouseUpBeforeDragStart?.Invoke(this, EventArgs.Empty);
+            }
             ToolStripItem item = GetItemAt(e.Location);
             bool fDragRan = SuppressStartIndex != -1 && !DragStarted;
             SuppressStartIndex = -1;
