@@ -567,7 +567,7 @@ namespace PritaNix {
 				get { return Environment.GetFolderPath(Environment.SpecialFolder.Desktop); }
 			}
 			public View FocusedView {
-				get { return View.Unknown; }
+				get { return QTPlugin.View.Unknown; }
 				set { }
 			}
 			public byte[] GetIDL(View view) {
@@ -576,7 +576,7 @@ namespace PritaNix {
 			public string GetPath(View view) {
 				return Path;
 			}
-			public ITab GetSelectedTab(View view = View.One) {
+			public ITab GetSelectedTab(View view = QTPlugin.View.One) {
 				return SelectedTab;
 			}
 			public ITab[] GetTabs(View view) {

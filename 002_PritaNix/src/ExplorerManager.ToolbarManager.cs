@@ -1,4 +1,5 @@
 using System;
+using PritaNix.Interop;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;

@@ -1,4 +1,5 @@
 using System;
+using PritaNix.Interop;
 
 namespace PritaNix {
     /// <summary>

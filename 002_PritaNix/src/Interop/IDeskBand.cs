@@ -23,6 +23,6 @@ namespace PritaNix.Interop {
         // IDeskBand
 
         [PreserveSig]
-        int GetBandInfo(uint dwBandID, uint dwViewMode, ref DESKBANDINFO pdbi);
+        int GetBandInfo(int dwBandID, uint dwViewMode, ref DESKBANDINFO pdbi);
     }
 }
