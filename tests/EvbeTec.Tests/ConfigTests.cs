@@ -6,7 +6,7 @@ using Microsoft.Win32;
 using PritaNix;
 using Xunit;
 
-namespace EvbeTec.Tests {
+namespace PritaNix.Tests {
     /// <summary>
     /// The settings core of 002: saving through Config and reading back, and the option dialog's
     /// XML export and import. Both write the per-user root; what they add is removed afterwards.

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using PritaNix;
 using Xunit;
 
-namespace EvbeTec.Tests {
+namespace PritaNix.Tests {
     /// <summary>
     /// 002's Windows declarations, through the code that calls them.
     /// </summary>

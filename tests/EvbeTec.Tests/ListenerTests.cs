@@ -8,7 +8,7 @@ using PritaNix;
 using RestoreWindow;
 using Xunit;
 
-namespace EvbeTec.Tests {
+namespace PritaNix.Tests {
     [Collection("PritaNix registry")]
     public class ListenerTests {
         private const string ROOT = @"Software\Zenrabex\EvbeTec";

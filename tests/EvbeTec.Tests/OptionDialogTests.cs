@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using PritaNix;
 using Xunit;
 
-namespace EvbeTec.Tests {
+namespace PritaNix.Tests {
     public class OptionDialogTests {
         /// <summary>
         /// The option dialog built over the default settings opens, shows each of its pages once

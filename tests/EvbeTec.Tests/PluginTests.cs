@@ -7,7 +7,7 @@ using Microsoft.Win32;
 using PritaNix;
 using Xunit;
 
-namespace EvbeTec.Tests {
+namespace PritaNix.Tests {
     [Collection("PritaNix registry")]
     public class PluginTests {
         private const string PLUGINS = @"Software\Zenrabex\EvbeTec\Plugins";

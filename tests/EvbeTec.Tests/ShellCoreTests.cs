@@ -6,7 +6,7 @@ using System.Threading;
 using PritaNix;
 using Xunit;
 
-namespace EvbeTec.Tests {
+namespace PritaNix.Tests {
     /// <summary>
     /// Needs 002_PritaNix built with FileRenamer (FileRenameCommand, FileRenameTargetInfo,
     /// ComparableObject, FileTypeCache, RegexLib), QHash with FileHashComputer and HashAlgorithms,

@@ -1,9 +1,10 @@
+extern alias ViewColorSetterExe;
 using System;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Win32;
-using ViewColorSetter;
+using ViewColorSetterExe::ViewColorSetter;
 using Xunit;
 
 namespace EvbeTec.Tests {
