@@ -556,6 +556,8 @@ namespace PritaNix {
 		public bool TextLabelEnabled { get; set; }
 
 		public bool ImageDisabled { get; set; }
+		public bool IsDefaultItem { get; set; }
+		public CachedImageInfo CachedImage { get; } = new CachedImageInfo();
 		public int CommandID { get; set; }
 		public IList<CommandButtonInfo> SubItems {
 			get;

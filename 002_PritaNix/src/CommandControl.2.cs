@@ -198,6 +198,26 @@ namespace PritaNix {
             }
         }
 
+        /// <summary>
+        /// Adds a menu item for each entry of the item's folder; clicking one opens it. Lists the
+        /// same on every bar type.
+        /// </summary>
+        private static void InsertChildItems(IMenuCommandItemBasic item, List<ToolStripItem> items, CommandBarType barType) {
+            if(Directory.Exists(item.Path)) {
+                foreach(string path in Directory.GetFileSystemEntries(item.Path)) {
+                    items.Add(new ToolStripMenuItem(Path.GetFileName(path), null, (o, e) => System.Diagnostics.Process.Start(path)));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gives an image-only item the bar's icon size plus its padding.
+        /// </summary>
+        private void _SetItemSize(ToolStripItem tsi) {
+            tsi.AutoSize = false;
+            tsi.Size = new Size(IconSize + tsi.Padding.Horizontal, IconSize + tsi.Padding.Vertical);
+        }
+
         // Called indirectly from QTabBarClass.TravelLog_Travel.
         public void RefreshBarState(BuiltinButtonRefreshes flag, BuiltinButtonRefreshes mask, BuiltinButtonRefreshSource source) {
             // mask chooses which button groups are touched; flag gives their new on or off state.

@@ -9,5 +9,9 @@ namespace PritaNix {
         /// </summary>
         bool ContextMenued { get; set; }
         int FullTextWidth { get; set; }
+        /// <summary>
+        /// The command item the button stands for, or null.
+        /// </summary>
+        IMenuCommandItemBasic CommandItem { get; set; }
     }
 }

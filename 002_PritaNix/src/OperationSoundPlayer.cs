@@ -19,12 +19,14 @@ namespace PritaNix {
             CutSoundPath = pr.Read("WavePath_Cut", string.Empty);
             PasteSoundPath = pr.Read("WavePath_Paste", string.Empty);
             DeleteSoundPath = pr.Read("WavePath_Delete", string.Empty);
+            FinishSoundPath = pr.Read("WavePath_Finish", string.Empty);
         }
 
         public static string CopySoundPath { get; set; }
         public static string CutSoundPath { get; set; }
         public static string PasteSoundPath { get; set; }
         public static string DeleteSoundPath { get; set; }
+        public static string FinishSoundPath { get; set; }
 
         /// <summary>
         /// fNeedIntit reloads the config and sound paths from the user registry first, for callers

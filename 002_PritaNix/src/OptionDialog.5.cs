@@ -476,7 +476,7 @@ namespace PritaNix
 			}
 			// Runs last, after every Config value and list saver above and after the registry key
 			// has been closed.
-			this.WriteRegistry();
+			WriteRegistry();
 		}
     }
 }

@@ -40,6 +40,20 @@ namespace PritaNix
             }
         }
 
+        /// <summary>
+        /// Sets the static fields once: the image list the trees and lists share (the one menus
+        /// use, with its folder and blank images) and the tag that marks group separators.
+        /// </summary>
+        private static void InitializeStaticFields()
+        {
+            if (!fInitialized)
+            {
+                fInitialized = true;
+                imageList = Graphic.ImageList;
+                MIA_GROUPSEP = new MenuItemArguments(string.Empty, null, null, 0, MenuGenre.Group);
+            }
+        }
+
         private void DeleteUnusedSettings()
         {
             try

@@ -361,7 +361,7 @@ namespace PritaNix {
                     CommandButtonInfo cbi = lvi.Tag as CommandButtonInfo;
                     // The confirmation is skipped when the user has turned it off through the
                     // dialog's checkbox.
-                    if(Config.Bool(Scts.NoDialogForCommandButtonDelete) || (IntPtr)6 == MessageForm.Show(
+                    if(Config.Bool(Scts.NoDialogForCommandButtonDelete) || (DialogResult)6 == MessageForm.Show(
                         Handle,
                         string.Format(StringResources.Dialogs.VersatileBar[0], cbi.DisplayText),
                         StringResources.Dialogs.VersatileBar[1],

@@ -9,6 +9,7 @@ namespace PritaNix {
         public OptionDialog(PluginManager pluginManager, Action<OptionDialogCallbackInfo> callBack) {
             this.pluginManager = pluginManager;
             this.callBack = callBack;
+            InitializeStaticFields();
             InitializeComponent();
             optionControl.SetImages(imageStrip);
             Localize();

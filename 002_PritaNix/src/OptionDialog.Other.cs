@@ -357,7 +357,7 @@ internal sealed partial class OptionDialog : DpiAwareForm
 
     private void btnBrowseViewExtColorTarget_Click(object sender, EventArgs e)
     {
-        using FileOpenDialogEx fileOpenDialogEx = new FileOpenDialogEx(pickFolders: false);
+        using FileOpenDialogEx fileOpenDialogEx = new FileOpenDialogEx(false);
         // Seeding the start folder is best effort, and any failure just opens the dialog at its
         // default. A file path opens at its parent folder.
         try
@@ -605,9 +605,9 @@ internal sealed partial class OptionDialog : DpiAwareForm
         else
         {
             int backValue = ColorTranslator.ToWin32(ControlColors.StripeBackground2);
-            // valid: false matches what an unchecked fore-color box produces, so only the stripe
+            // fEnabled: false matches what an unchecked fore-color box produces, so only the stripe
             // background is set.
-            int foreValue = ViewColorManager.MakeColor(SystemColors.WindowText, valid: false);
+            int foreValue = ViewColorManager.MakeColor(SystemColors.WindowText, fEnabled: false);
             FolderViewColorConditions cond = FolderViewColorConditions.Details | FolderViewColorConditions.Odd;
             FolderViewColorEnabledConditions enableds = FolderViewColorEnabledConditions.View | FolderViewColorEnabledConditions.Index;
             // The stripe rule has an empty path and is recognised by its exact conditions and

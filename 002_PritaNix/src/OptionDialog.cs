@@ -349,7 +349,8 @@ namespace PritaNix {
         /// default value (null if FolderViewDynamicColor is a class), not as copies of any saved
         /// setting.
         /// </summary>
-        FolderViewDynamicColor[] tempDynamicColors = new FolderViewDynamicColor[FolderViewDynamicColor.DYNAMICCOLORITEMS_COUNT];
+        FolderViewDynamicColor[] tempDynamicColors = new FolderViewDynamicColor[DYNAMICCOLORITEMS_COUNT];
+        const int DYNAMICCOLORITEMS_COUNT = 2;
 
         /// <summary>
         /// Fixed at exactly two entries, so only indexes 0 and 1 are valid, and both start at 0.

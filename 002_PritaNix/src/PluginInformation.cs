@@ -39,6 +39,14 @@ namespace PritaNix {
         public Image ImageLarge { get; set; }
 
         /// <summary>
+        /// The button image for size px: the large one above 16 px when the plugin has one, else
+        /// the small one (null when it has neither).
+        /// </summary>
+        public Image GetImage(int size) {
+            return size > 16 && ImageLarge != null ? ImageLarge : ImageSmall;
+        }
+
+        /// <summary>
         /// The item index of a multiple-item plugin this copy stands for; -1 for any.
         /// </summary>
         public int Index { get; private set; }

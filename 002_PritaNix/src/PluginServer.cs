@@ -89,7 +89,7 @@ namespace PritaNix {
                 }
 
                 return DefaultCommandTranslator.TranslateScriptingReturn(
-                    new WindowCommandTranslator(new CommandBarScriptingObject(explorerManager, false)).InvokeCommand(
+                    new WindowCommandTranslator(new CommandBarScriptingObject(explorerManager, false), CommandSite.Plugin).InvokeCommand(
                         Scripting.Window.Instance(explorerManager.Handle), (ScriptingCommand)command,
                         TargetView.Plugin, DefaultCommandTranslator.TranslatePluginArgs(args)), explorerManager);
             }

@@ -17,6 +17,7 @@ namespace PritaNix {
         public IPluginClient PluginClient { get; set; }
         public bool ContextMenued { get; set; }
         public int FullTextWidth { get; set; }
+        public IMenuCommandItemBasic CommandItem { get; set; }
         public string StatusText { get; set; }
 
         /// <summary>
