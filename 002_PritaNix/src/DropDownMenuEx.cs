@@ -28,7 +28,7 @@ namespace PritaNix {
         public event EventHandler<QMenuMouseEventArgs> MenuMouseDown;
         public event EventHandler<QMenuMouseEventArgs> MenuMouseUp;
         public event EventHandler<QMenuMouseEventArgs> MenuMouseMove;
-        public event EventHandler<MouseEventArgs> MenuDragMove;
+        public event MouseEventHandler MenuDragMove;
         public event EventHandler MenuScroll;
 
         /// <summary>

@@ -20,13 +20,23 @@ namespace PritaNix {
                 IntPtr hwndOwner, bool fRecentTabs, bool fAppLauncher, bool fDesktop)
                 : base(container, fRespondModKeys, fEnableShiftKey, fEnableMouseEnter) {
             this.hwndOwner = hwndOwner;
-            Closed += (s, e) => StopWatching();
+            Closed += (s, e) => {
+                StopWatching();
+                if(ThumbnailOwnerHandle != IntPtr.Zero) {
+                    PreviewTip.Hide(ThumbnailOwnerHandle);
+                }
+            };
         }
 
         /// <summary>
         /// The folder whose items the menu shows.
         /// </summary>
         public byte[] IDL { get; set; }
+
+        /// <summary>
+        /// The window whose thumbnail tips the items show; they are hidden when the menu closes.
+        /// </summary>
+        public IntPtr ThumbnailOwnerHandle { get; set; }
 
         /// <summary>
         /// Follows the items' files until the menu closes: a renamed file renames its item, a

@@ -89,12 +89,12 @@ namespace PritaNix {
         public TimeSpan Duration => control.mediaElement.NaturalDuration.HasTimeSpan ? control.mediaElement.NaturalDuration.TimeSpan : TimeSpan.Zero;
 
         /// <summary>
-        /// The volume in percent.
+        /// The volume, 0 to 1.
         /// </summary>
-        public int Volume {
-            get { return (int)Math.Round(control.mediaElement.Volume * 100); }
+        public double Volume {
+            get { return control.mediaElement.Volume; }
             set {
-                control.mediaElement.Volume = Math.Max(0, Math.Min(100, value)) / 100.0;
+                control.mediaElement.Volume = Math.Max(0, Math.Min(1, value));
                 control.OnVolumeChanged();
             }
         }

@@ -285,8 +285,8 @@ namespace PritaNix {
         /// A menu of the folder's subfolders then files; each subfolder fills its own menu when it
         /// opens.
         /// </summary>
-        public DropDownMenuEx CreateDirectoryDropDown(byte[] idl, SubFolderTipSource tipSource, QMenuItem owner = null, TargetView view = TargetView.None) {
-            var dropDown = new DropDownMenuEx(menus) { ImageList = Graphic.ImageList };
+        public FolderDropDownMenu CreateDirectoryDropDown(byte[] idl, SubFolderTipSource tipSource, QMenuItem owner = null, TargetView view = TargetView.None) {
+            var dropDown = new FolderDropDownMenu(menus, false, false, false, hwndOwner, false, false, false) { ImageList = Graphic.ImageList, IDL = idl };
             using(var si = new ShellItem(idl, false)) {
                 if(!si.HasPath || !Directory.Exists(si.Path)) {
                     return dropDown;
@@ -306,7 +306,7 @@ namespace PritaNix {
                     return dropDown;
                 }
                 foreach(string path in entries) {
-                    var item = new ToolStripMenuItemEx(System.IO.Path.GetFileName(path)) { Path = path, IDL = ShellMethods.GetIDLData(path) };
+                    var item = new ToolStripMenuItemEx(System.IO.Path.GetFileName(path)) { Path = path, IDL = ShellMethods.GetIDLData(path), ThumbnailIndex = dropDown.Items.Count };
                     item.ImageKey = Graphic.GetImageKey(path, item.IDL, null, null, Graphic.ImageList, false);
                     if(Directory.Exists(path)) {
                         item.DropDownItems.Add(new ToolStripSeparator());
@@ -392,7 +392,8 @@ namespace PritaNix {
                 return false;
             }
             Rectangle bounds = item.Owner == null ? Rectangle.Empty : item.Owner.RectangleToScreen(item.Bounds);
-            PreviewTip.Show(path, new Point(bounds.Right, bounds.Top), bounds.Location, bounds, fKey ? PreviewOptions.FlagByKey : PreviewOptions.None, null);
+            IntPtr hwndMenu = item.Owner == null ? IntPtr.Zero : item.Owner.Handle;
+            PreviewTip.Show(path, new Point(bounds.Right, bounds.Top), bounds.Location, bounds, fKey ? PreviewOptions.FlagByKey : PreviewOptions.None, new PreviewWindowBucket(Handle, hwndMenu, hwndOwner, IntPtr.Zero));
             return true;
         }
 
@@ -415,6 +416,11 @@ namespace PritaNix {
         internal sealed class ToolStripMenuItemEx : QMenuItem {
             public ToolStripMenuItemEx(string text) : base(text, MenuGenre.SubDirTip) {
             }
+
+            /// <summary>
+            /// The item's place in its folder's listing; tells the item whose tip shows.
+            /// </summary>
+            public int ThumbnailIndex { get; set; } = -1;
         }
     }
 }
