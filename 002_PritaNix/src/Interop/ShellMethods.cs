@@ -25,7 +25,7 @@ namespace PritaNix.Interop {
         /// <summary>
         /// A native copy of the ID list, freed with CoTaskMemFree; zero for null or empty.
         /// </summary>
-        public static IntPtr CreateIDL(this byte[] idl) {
+        public static IntPtr CreateIDL(byte[] idl) {
             if(IsIDLNullOrEmpty(idl)) {
                 return IntPtr.Zero;
             }
@@ -34,7 +34,7 @@ namespace PritaNix.Interop {
             return pidl;
         }
 
-        public static byte[] GetIDLData(this IntPtr pidl) {
+        public static byte[] GetIDLData(IntPtr pidl) {
             if(pidl == IntPtr.Zero) {
                 return null;
             }
@@ -58,7 +58,7 @@ namespace PritaNix.Interop {
         /// <summary>
         /// True when there is no list at all; the two zero bytes of the desktop are a valid list.
         /// </summary>
-        public static bool IsIDLNullOrEmpty(this byte[] idl) {
+        public static bool IsIDLNullOrEmpty(byte[] idl) {
             return idl == null || idl.Length < 2;
         }
 
@@ -152,9 +152,9 @@ namespace PritaNix.Interop {
         }
 
         /// <summary>
-        /// The lists in their first order, each once.
+        /// New native copies of the lists in their first order, each once; the caller owns them.
         /// </summary>
-        public static List<ItemIDList> EliminateDuplicateIDLs(IEnumerable<ItemIDList> idls) {
+        public static List<IntPtr> EliminateDuplicateIDLs(IEnumerable<ItemIDList> idls) {
             var list = new List<ItemIDList>();
             if(idls != null) {
                 foreach(ItemIDList idl in idls) {
@@ -163,7 +163,7 @@ namespace PritaNix.Interop {
                     }
                 }
             }
-            return list;
+            return list.Select(idl => CreateIDL(idl)).ToList();
         }
 
         #endregion
