@@ -185,7 +185,7 @@ namespace PritaNix {
         // starts.
         public List<ItemIDList> PendingFoldersDefault { get; set; }
         public bool PendingFoldersDefaultProcessed { get; set; }
-        public List<ItemIDList> PendingFoldersExtraView { get; set; }
+        public IList<ItemIDList> PendingFoldersExtraView { get; set; }
         public List<string> PendingGroupsExtraView { get; set; }
         public CommandInfo PendingCommandExtraView { get; set; }
         public QTabItem PendingTabExtraView { get; set; }

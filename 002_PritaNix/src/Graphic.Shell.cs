@@ -622,6 +622,10 @@ namespace PritaNix {
             return new Rectangle(rectWorld.Left + rectWorld.Right - rect.Right, rect.Y, rect.Width, rect.Height);
         }
 
+        public static RectangleF TranslateRectangleRTL(RectangleF rect, RectangleF rectWorld) {
+            return new RectangleF(rectWorld.Left + rectWorld.Right - rect.Right, rect.Y, rect.Width, rect.Height);
+        }
+
         /// <summary>
         /// GDI+ doesn't follow the mirrored layout of a right-to-left device context, so on one
         /// the rectangle is mirrored in the visible area first.

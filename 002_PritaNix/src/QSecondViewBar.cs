@@ -1855,7 +1855,7 @@ namespace PritaNix
             {
                 tabItemWithView = QTabItemWithView.CreateFromLog(tab.NavigationLog.Clone(), tab.Locked, TargetView);
             }
-            tabItemWithView.ResetOwner(tabControl, updateIcon: false);
+            tabItemWithView.ResetOwner(tabControl, false);
             tabItemWithView.RefreshRectangle();
             tabManager.Add(tabItemWithView);
             tabControl.SelectedIndex = tabControl.Tabs.IndexOf(tabItemWithView);

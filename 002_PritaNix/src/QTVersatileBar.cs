@@ -151,7 +151,7 @@ namespace PritaNix {
             toolStrip.ItemClicked += new ToolStripItemClickedEventHandler(toolStrip_ItemClicked);
             toolStrip.GotFocus += new EventHandler(toolStrip_GotFocus);
             toolStrip.MouseWheel += new MouseEventHandler(toolStrip_MouseWheel);
-            toolStrip.MouseDownEx += new MouseEventHandler(toolStrip_MouseDownEx);
+            toolStrip.AfterMouseDown += new MouseEventHandler(toolStrip_MouseDownEx);
             toolStrip.MouseMoveForStatusbar += new MouseEventHandler(toolStrip_MouseMoveEx);
             toolStrip.MouseUpEx += new MouseEventHandler(toolStrip_MouseUpEx);
             toolStrip.MouseLeave += new EventHandler(toolStrip_MouseLeave);

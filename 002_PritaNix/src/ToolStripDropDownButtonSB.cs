@@ -8,6 +8,9 @@ namespace PritaNix {
     /// lies along the bar: at the bottom on a vertical bar, else at the right (left when mirrored).
     /// </summary>
     internal class ToolStripDropDownButtonSB : ToolStripDropDownButton, ICommandButton, IStatusbarTextItem {
+        public ToolStripDropDownButtonSB() : this(null) {
+        }
+
         public ToolStripDropDownButtonSB(CommandButtonInfo cbi) {
             ButtonInfo = cbi;
             ShowDropDownArrow = false;

@@ -128,7 +128,7 @@ namespace PritaNix {
             base.OnPaint(e);
             // The marker is drawn only for an index from 0 to Items.Count inclusive and only when
             // there are items; Items.Count means after the last item.
-            if(iInsertionPoint > -1 && Items.Count > 0 && iInsertionPoint < Items.Count + 1) {
+            if(fDrawInsertionMark && iInsertionPoint > -1 && Items.Count > 0 && iInsertionPoint < Items.Count + 1) {
                 Color color = QEnvironment.InNightMode ? ShellColors.Text : Color.Black;
                 int x;
                 if(Orientation == Orientation.Horizontal) {
@@ -269,6 +269,18 @@ namespace PritaNix {
                 if(iInsertionPoint != value) {
                     iInsertionPoint = value;
                     Refresh();
+                }
+            }
+        }
+        /// <summary>
+        /// False keeps the marker hidden while InsertionPoint still tracks the drop position.
+        /// </summary>
+        public bool DrawInsertionMark {
+            get { return fDrawInsertionMark; }
+            set {
+                if(fDrawInsertionMark != value) {
+                    fDrawInsertionMark = value;
+                    Invalidate();
                 }
             }
         }
@@ -415,5 +427,6 @@ namespace PritaNix {
         private bool fShowItemToolTIps = false;
         private int controlHostCount = 0;
         private int iInsertionPoint = -1;
+        private bool fDrawInsertionMark = true;
     }
 }

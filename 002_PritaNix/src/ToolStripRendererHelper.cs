@@ -713,7 +713,7 @@ namespace PritaNix
                     {
                         return ToolBarState.Pressed;
                     }
-                    if (sdButton.CurrentItemPart != ToolStripSplitDropDownButtonSB.SplitDropDownButtonPart.Nothing)
+                    if (sdButton.CurrentItemPart != ToolStripSplitDropDownButtonSB.ItemPart.None)
                     {
                         return ToolBarState.Hot;
                     }
@@ -736,7 +736,7 @@ namespace PritaNix
                     {
                         return ToolBarState.Pressed;
                     }
-                    if (sdButton.CurrentItemPart != ToolStripSplitDropDownButtonSB.SplitDropDownButtonPart.Nothing ||
+                    if (sdButton.CurrentItemPart != ToolStripSplitDropDownButtonSB.ItemPart.None ||
                         sdButton.DropDownButtonPressed)
                     {
                         return ToolBarState.Hot;

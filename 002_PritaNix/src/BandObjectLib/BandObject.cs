@@ -24,6 +24,33 @@ namespace BandObjectLib {
         private static bool? fHostedNotByExplorer;
 
         /// <summary>
+        /// The band's minimum and maximum size told to the rebar in GetBandInfo; -1 is no limit.
+        /// </summary>
+        public Size MinSize { get; set; }
+        public Size MaxSize { get; set; } = new Size(-1, -1);
+
+        /// <summary>
+        /// True while the host keeps the bar hidden (an auto-hide bar shrunk away); a height set
+        /// meanwhile goes to RestoreHeight and is applied when the bar is shown again.
+        /// </summary>
+        public bool Shrunken {
+            get { return !fShownDW; }
+        }
+
+        public int RestoreHeight { get; set; }
+
+        /// <summary>
+        /// Asks the rebar to query the band info again, so a changed MinSize or MaxSize takes effect.
+        /// </summary>
+        public void RefreshRebar() {
+            var target = bandObjectSite as IOleCommandTarget;
+            if(target != null) {
+                Guid guid = COMGUIDS.CGID_DeskBand;
+                target.Exec(ref guid, 0 /* DBID_BANDINFOCHANGED */, 0 /* OLECMDEXECOPT_DODEFAULT */, IntPtr.Zero, IntPtr.Zero);
+            }
+        }
+
+        /// <summary>
         /// True in any process but the file manager's, e.g. when a dialog hosts the bar.
         /// </summary>
         public static bool HostedNotByExplorer {
@@ -88,6 +115,10 @@ namespace BandObjectLib {
 
         public virtual int ShowDW(bool fShow) {
             fShownDW = fShow;
+            if(fShow && RestoreHeight > 0) {
+                Height = RestoreHeight;
+                RestoreHeight = 0;
+            }
             Visible = fShow;
             return 0;
         }
@@ -103,14 +134,14 @@ namespace BandObjectLib {
         }
 
         /// <summary>
-        /// The bar's minimum size, no maximum, no title and the host's background.
+        /// The bar's minimum and maximum size, no title and the host's background.
         /// </summary>
         public virtual int GetBandInfo(int dwBandID, uint dwViewMode, ref DESKBANDINFO dbi) {
             if((dbi.dwMask & DBIM.MINSIZE) != 0) {
-                dbi.ptMinSize = new Point(MinimumSize.Width, MinimumSize.Height);
+                dbi.ptMinSize = new Point(MinSize.Width, MinSize.Height);
             }
             if((dbi.dwMask & DBIM.MAXSIZE) != 0) {
-                dbi.ptMaxSize = new Point(-1, -1);
+                dbi.ptMaxSize = new Point(MaxSize.Width, MaxSize.Height);
             }
             dbi.dwMask &= ~(DBIM.TITLE | DBIM.BKCOLOR);
             return 0;
