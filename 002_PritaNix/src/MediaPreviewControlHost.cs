@@ -10,9 +10,10 @@ namespace PritaNix {
     /// <summary>
     /// Hosts the media player of the preview tip (or of the full-screen player) in a Windows
     /// Forms window, and plays through it: start, pause, skip, speed, volume, the next file of
-    /// the folder, and resuming where a file was left.
+    /// the folder, and resuming where a file was left. The player sits in an ElementHost made
+    /// here, so the class itself loads without WPF (under Mono, ThumbnailTooltip names it).
     /// </summary>
-    internal sealed class MediaPreviewControlHost : ElementHost, IPreviewContent {
+    internal sealed class MediaPreviewControlHost : System.Windows.Forms.Panel, IPreviewContent {
         private static readonly Dictionary<string, TimeSpan> dicPositions = new Dictionary<string, TimeSpan>(StringComparer.OrdinalIgnoreCase);
         private readonly MediaPreviewControl control;
         private PreviewInfoBucket bucket;
@@ -24,7 +25,7 @@ namespace PritaNix {
             if(fFullscreen) {
                 control.FullscreenHost = this;
             }
-            Child = control;
+            Controls.Add(new ElementHost { Dock = System.Windows.Forms.DockStyle.Fill, Child = control });
             control.MediaOpening += (s, e) => MediaOpening?.Invoke(this, e);
             control.MediaOpened += (s, e) => {
                 Error = false;

@@ -1,9 +1,10 @@
 /*
  * Stand-in for the Windows functions that 002_PritaNix reaches under Mono (see winstub.c for the
- * rules every stand-in here keeps). Both functions here are pure computation and do it as
+ * rules every stand-in here keeps). The functions here are pure computation and do it as
  * Windows does.
  */
 #include <stdint.h>
+#include <stdlib.h>
 
 typedef uint16_t WCHAR;
 
@@ -49,3 +50,26 @@ int StrCmpLogicalW(const WCHAR *psz1, const WCHAR *psz2) {
     }
     return *psz1 == 0 ? (*psz2 == 0 ? 0 : -1) : 1;
 }
+
+/* ole32: memory from CoTaskMemAlloc (Mono's Marshal.AllocCoTaskMem allocates with malloc). */
+void CoTaskMemFree(void *pv) { free(pv); }
+
+/*
+ * shlwapi: a string that is not an indirect one ("@file,-id") is copied as it is; an indirect
+ * one names a resource of a module, and there are none here.
+ */
+int32_t SHLoadIndirectString(const WCHAR *pszSource, WCHAR *pszOutBuf, uint32_t cchOutBuf, void **ppvReserved) {
+    uint32_t i = 0;
+    if(pszSource == 0 || pszOutBuf == 0 || cchOutBuf == 0) return (int32_t)0x80070057; /* E_INVALIDARG */
+    if(pszSource[0] == '@') { pszOutBuf[0] = 0; return (int32_t)0x80004005; } /* E_FAIL */
+    for(; i + 1 < cchOutBuf && pszSource[i] != 0; i++) pszOutBuf[i] = pszSource[i];
+    pszOutBuf[i] = 0;
+    return 0;
+}
+
+/* shell32: there is no system icon to hand out. */
+int32_t SHGetStockIconInfo(int siid, uint32_t uFlags, void *psii) { return (int32_t)0x80004005; }
+
+/* ole32: the handle names no Windows window, so none takes part in OLE drag and drop. */
+int32_t RegisterDragDrop(void *hwnd, void *pDropTarget) { return (int32_t)0x80040102; } /* DRAGDROP_E_INVALIDHWND */
+int32_t RevokeDragDrop(void *hwnd) { return (int32_t)0x80040102; }
