@@ -34,6 +34,25 @@ namespace EvbeTec.Tests {
         }
 
         [Fact]
+        public void SavedFileIsReadByPritaNixStringResources() {
+            string path = Path.GetTempFileName();
+            try {
+                var set = new ResourceSet();
+                set["DialogButtons"][0] = "Gut\r\nso";
+                LanguageFileEditor.Save(set, path, "Anna", "de-DE", "3", "anna@example.org");
+                PritaNix.Config.Path_LanguageFile = path;
+                PritaNix.StringResources.Initialize();
+                Assert.Equal("Gut\r\nso", PritaNix.StringResources.Dialogs.Buttons[0]);
+                Assert.Equal(set["DialogButtons"][1], PritaNix.StringResources.Dialogs.Buttons[1]);
+            }
+            finally {
+                PritaNix.Config.Path_LanguageFile = string.Empty;
+                PritaNix.StringResources.Initialize();
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void OldFormatFileIsConverted() {
             string path = Path.GetTempFileName();
             try {
