@@ -13,6 +13,7 @@ namespace PritaNix.Tests {
         public void OptionDialogOpensAndShowsEachPage() {
             Config.Initialize(false);
             StringResources.Initialize();
+            UserEvents.Initialize();
             using(var dialog = new OptionDialog(new PluginManager(null), null)) {
                 dialog.Show();
                 Application.DoEvents();
