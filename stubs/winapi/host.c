@@ -1,0 +1,39 @@
+/*
+ * Stand-in for the Windows functions that the bands of 002 reach when examples/BandHost loads them
+ * under Mono (see winstub.c for the rules every stand-in here keeps). Mono's window handles are no
+ * Windows windows, and there is no shell namespace to act on.
+ */
+#include <stdint.h>
+#include <stdlib.h>
+
+/* user32: the handle names no Windows window: 0 (ERROR_INVALID_WINDOW_HANDLE). */
+intptr_t GetWindowLongPtrW(void *hWnd, int nIndex) { return 0; }
+int32_t GetWindowLongW(void *hWnd, int nIndex) { return 0; }
+
+/* shell32: no shell namespace holds the known folder. */
+int32_t SHGetKnownFolderIDList(const void *rfid, uint32_t dwFlags, void *hToken, void **ppidl) {
+    if(ppidl != 0) *ppidl = 0;
+    return (int32_t)0x80004005; /* E_FAIL */
+}
+
+/* user32: a window that is no Windows window gets no default handling. */
+intptr_t DefWindowProcW(void *hWnd, int Msg, intptr_t wParam, intptr_t lParam) { return 0; }
+intptr_t DefWindowProc(void *hWnd, int Msg, intptr_t wParam, intptr_t lParam) { return 0; }
+
+/* user32: each name gets its own message from 0xC000 up, the same one each time it is asked for. */
+static uint16_t *registeredNames[0x4000];
+static int registeredCount;
+int RegisterWindowMessageW(const uint16_t *lpString) {
+    int i, n = 0;
+    if(lpString == 0 || lpString[0] == 0) return 0;
+    while(lpString[n] != 0) n++;
+    for(i = 0; i < registeredCount; i++) {
+        int k = 0;
+        while(registeredNames[i][k] != 0 && registeredNames[i][k] == lpString[k]) k++;
+        if(k == n && registeredNames[i][k] == 0) return 0xC000 + i;
+    }
+    if(registeredCount == 0x4000) return 0;
+    registeredNames[registeredCount] = malloc((n + 1) * sizeof(uint16_t));
+    for(i = 0; i <= n; i++) registeredNames[registeredCount][i] = lpString[i];
+    return 0xC000 + registeredCount++;
+}
