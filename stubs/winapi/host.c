@@ -5,6 +5,8 @@
  */
 #include <stdint.h>
 #include <stdlib.h>
+#include <unistd.h>
+#include <sys/syscall.h>
 
 /* user32: the handle names no Windows window: 0 (ERROR_INVALID_WINDOW_HANDLE). */
 intptr_t GetWindowLongPtrW(void *hWnd, int nIndex) { return 0; }
@@ -37,3 +39,16 @@ int RegisterWindowMessageW(const uint16_t *lpString) {
     for(i = 0; i <= n; i++) registeredNames[registeredCount][i] = lpString[i];
     return 0xC000 + registeredCount++;
 }
+
+/* kernel32: the calling thread's id. */
+uint32_t GetCurrentThreadId(void) { return (uint32_t)syscall(SYS_gettid); }
+
+/* user32: no Windows window to find or measure. */
+void *FindWindowExW(void *hWndParent, void *hWndChildAfter, const void *lpszClass, const void *lpszWindow) { return 0; }
+void *FindWindowEx(void *hWndParent, void *hWndChildAfter, const void *lpszClass, const void *lpszWindow) { return 0; }
+int GetWindowRect(void *hWnd, void *lpRect) { return 0; }
+int IsWindow(void *hWnd) { return 0; }
+
+/* user32: the thread has no Windows message queue to hook: NULL. */
+void *SetWindowsHookExW(int idHook, void *lpfn, void *hmod, uint32_t dwThreadId) { return 0; }
+void *SetWindowsHookEx(int idHook, void *lpfn, void *hmod, uint32_t dwThreadId) { return 0; }
