@@ -52,3 +52,13 @@ int IsWindow(void *hWnd) { return 0; }
 /* user32: the thread has no Windows message queue to hook: NULL. */
 void *SetWindowsHookExW(int idHook, void *lpfn, void *hmod, uint32_t dwThreadId) { return 0; }
 void *SetWindowsHookEx(int idHook, void *lpfn, void *hmod, uint32_t dwThreadId) { return 0; }
+
+/* shell32: no shell namespace to parse a name in or bind to. */
+int32_t SHParseDisplayName(const void *pszName, void *pbc, void **ppidl, uint32_t sfgaoIn, uint32_t *psfgaoOut) {
+    if(ppidl != 0) *ppidl = 0;
+    return (int32_t)0x80070002; /* HRESULT_FROM_WIN32(ERROR_FILE_NOT_FOUND) */
+}
+int32_t SHBindToParent(const void *pidl, const void *riid, void **ppv, const void **ppidlLast) {
+    if(ppv != 0) *ppv = 0;
+    return (int32_t)0x80070057; /* E_INVALIDARG */
+}
