@@ -11,8 +11,8 @@ using PritaNix.Interop;
 namespace BandHost {
     /// <summary>
     /// Does the file manager's part for PritaNix.dll: registers its COM classes as regasm calls their
-    /// register functions, loads each band the file manager loads into a window of its own with a
-    /// site, and opens the option dialog and the command editor from their entry points.
+    /// register functions, loads each band the file manager loads into its own place in one window
+    /// with a site, and opens the option dialog and the command editor from their entry points.
     /// </summary>
     static class Program {
         static readonly Type[] bandTypes = {
