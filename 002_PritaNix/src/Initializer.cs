@@ -32,6 +32,7 @@ namespace PritaNix {
                 BackgroundThreadInvoker.StartMessageLoop();
 
                 MessageListenerWindow.CreateListenerWindow();
+                scriptingServer = new ScriptingRemoteServer();
 
                 Graphic.InitializeImageList();
 
@@ -94,6 +95,9 @@ namespace PritaNix {
         }
 
         public static string ProcessName { get; }
+
+        // Held for the life of the process: it publishes the scripting provider to scripts.
+        private static ScriptingRemoteServer scriptingServer;
 
         private static void Application_ThreadException(object sender, ThreadExceptionEventArgs e) {
             DebugUtil.AppendToCriticalExceptionLog(e.Exception, "ThreadException,  tid:" + PInvoke.GetCurrentThreadId().ToHexString());
