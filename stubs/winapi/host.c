@@ -43,6 +43,9 @@ int RegisterWindowMessageW(const uint16_t *lpString) {
 /* kernel32: the calling thread's id. */
 uint32_t GetCurrentThreadId(void) { return (uint32_t)syscall(SYS_gettid); }
 
+/* kernel32: the calling process's id. */
+uint32_t GetCurrentProcessId(void) { return (uint32_t)getpid(); }
+
 /* user32: no Windows window to find or measure. */
 void *FindWindowExW(void *hWndParent, void *hWndChildAfter, const void *lpszClass, const void *lpszWindow) { return 0; }
 void *FindWindowEx(void *hWndParent, void *hWndChildAfter, const void *lpszClass, const void *lpszWindow) { return 0; }
