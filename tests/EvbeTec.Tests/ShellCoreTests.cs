@@ -1,14 +1,17 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using PritaNix;
 using Xunit;
 
 namespace PritaNix.Tests {
     /// <summary>
-    /// Needs 002_PritaNix built with FileRenamer (FileRenameCommand, FileRenameTargetInfo,
+    /// Needs 002_PritaNix built with FileRenamer and its window (FileRenameCommand, FileRenameTargetInfo,
     /// ComparableObject, FileTypeCache, RegexLib), QHash with FileHashComputer and HashAlgorithms,
     /// and QGroupOpener (Resources_String for its texts).
     /// </summary>
@@ -41,6 +44,35 @@ namespace PritaNix.Tests {
             var newNames = command.FetchedItems.OrderBy(t => t.Name).Select(t => FileRenamer.CreateSubstitutedName(t.Name, command, ref number));
             Assert.Equal(new[] { "A_01.txt", "B_02.txt" }, newNames);
             Assert.Equal("c.log", Assert.Single(command.UnfetchedItems).Name);
+        }
+
+        [Fact]
+        public void RenameWindowPreviewsNumberedNamesAndReportsTheRename() {
+            foreach(var name in new[] { "b.txt", "a.txt" }) {
+                File.WriteAllText(Path.Combine(dir, name), name);
+            }
+            using(var dialog = new FileRenameDialog(new FileOperationProxy(tv => new string[0], () => { }), IntPtr.Zero)) {
+                Func<string, object> field = name => typeof(FileRenameDialog).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                var preview = (ListView)field("lvPreview");
+                var status = (Label)field("lblStatus");
+                Func<string> shown = () => string.Join(" ", preview.Items.Cast<ListViewItem>().Select(i => i.Text + ">" + i.SubItems[1].Text + (i.ForeColor == Color.Red ? "!" : "")));
+                Action<Func<bool>> pumpUntil = done => {
+                    for(int i = 0; i < 500 && !done(); i++) {
+                        Application.DoEvents();
+                        Thread.Sleep(20);
+                    }
+                };
+                dialog.Show(null, dir, false, TargetView.Invalid);
+                ((CheckBox)field("chbNumber")).Checked = true;
+                ((TextBox)field("tbFind")).Text = "*.txt";
+                ((TextBox)field("tbReplace")).Text = "new_??.txt";
+                pumpUntil(() => shown() == "a.txt>new_01.txt b.txt>new_02.txt");
+                Assert.Equal("a.txt>new_01.txt b.txt>new_02.txt", shown());
+
+                ((Button)field("btnRename")).PerformClick();
+                pumpUntil(() => status.Text.StartsWith("Renamed "));
+                Assert.StartsWith("Renamed ", status.Text);
+            }
         }
 
         [Fact]
