@@ -107,7 +107,7 @@ namespace ViewColorSetter
             this.cgbForeColor.Text = Resource.foreColor;
             this.cgbBackColor.Text = Resource.backColor;
             this.btnChooseTextColor.Text = this.btnChooseBackColor.Text = Resource.chooseColor;
-            this.chbUseExtension.Text = Resource.applyToExtensions;
+            this.chbUseExtension.Text = string.Format(Resource.applyToExtensions, string.Join(", ", GetExtensions()));
             this.btnResetAll.Text = Resource.resetall2;
             this.buttonOK.Text = Resource.buttonOK;
             this.buttonCancel.Text = Resource.buttonCancel;

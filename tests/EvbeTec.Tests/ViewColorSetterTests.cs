@@ -59,6 +59,14 @@ namespace EvbeTec.Tests {
         }
 
         [Fact]
+        public void ExtensionCheckBoxNamesTheExtensions() {
+            using(var form = new ViewColorSetterForm(new[] { "/tmp/a.txt", "/tmp/b.log", "/tmp/c.TXT" })) {
+                typeof(ViewColorSetterForm).GetMethod("Localize", PRIVATE).Invoke(form, null);
+                Assert.Equal("Apply to .txt, .log Extensions", Field<System.Windows.Forms.CheckBox>(form, "chbUseExtension").Text);
+            }
+        }
+
+        [Fact]
         public void ResetRemovesOnlyTheGivenPaths() {
             string path = "/tmp/vcs-test-" + Guid.NewGuid().ToString("N");
             string other = path + "-other";
