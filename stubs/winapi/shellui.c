@@ -1,6 +1,6 @@
 /*
  * Stand-in (Mono only) for the Windows functions that the images, icons and dialogs of 002
- * (issues 12 and 13) reach. As in winstub.c, each answers as Windows does when there is
+ * reach. As in winstub.c, each answers as Windows does when there is
  * nothing to act on.
  */
 #include <stdint.h>
