@@ -367,6 +367,11 @@ namespace PritaNix {
                 fiListViewGrouID = typeof(ListViewGroup)
                     .GetField("id", BindingFlags.NonPublic | BindingFlags.Instance);
             }
+            // Where the field is absent (Mono's ListViewGroup has none), the group's position in its
+            // ListView's Groups stands for the id.
+            if(fiListViewGrouID == null) {
+                return lvg.ListView.Groups.IndexOf(lvg);
+            }
             // The unboxing cast requires the private id field to be an int; anything else throws
             // InvalidCastException.
             return (int)fiListViewGrouID.GetValue(lvg);
