@@ -185,8 +185,8 @@ namespace PritaNix {
         public static string Path_Watermark_General = string.Empty, Path_Watermark_Document = string.Empty, Path_Watermark_Picture = string.Empty;
         public static string Path_Watermark_Music = string.Empty, Path_Watermark_Movie = string.Empty;
 
-        public static int PreviewMaxWidth = 512, PreviewMaxHeight = 256, PreviewMovieMaxWidth = 512, PreviewMovieMaxHeight = 256;
-        public static int TextPreviewMaxWidth = 256, TextPreviewMaxHeight = 256, TextPreviewReadFactor = 1, PreviewCacheSize = 256;
+        public static int PreviewMaxWidth = 512, PreviewMaxHeight = 100, PreviewMovieMaxWidth = 512, PreviewMovieMaxHeight = 100;
+        public static int TextPreviewMaxWidth = 256, TextPreviewMaxHeight = 100, TextPreviewReadFactor = 1, PreviewCacheSize = 256;
         public static int PreviewDelayOnView = Default.PreviewDelayOnView, PreviewDelayOnMenu = 0, PreviewSlideShowInterval = 10000;
         public static double PreviewSoundVolume = 0.25;
         public static Color PreviewTextForeColor = Default.PreviewTextForeColor, PreviewTextBackColor = Default.PreviewTextBackColor;
