@@ -18,3 +18,10 @@ HRESULT SHDefExtractIconW(const void *pszIconFile, int iIndex, unsigned int uFla
 
 /* shell32: the folder browser can't be shown; it returns as cancelled (no ID list). */
 void *SHBrowseForFolderW(void *lpbi) { return NULL; }
+
+/* user32: no display device to enumerate. */
+int EnumDisplayDevices(const void *lpDevice, uint32_t iDevNum, void *lpDisplayDevice, uint32_t dwFlags) { return 0; }
+int EnumDisplayDevicesW(const void *lpDevice, uint32_t iDevNum, void *lpDisplayDevice, uint32_t dwFlags) { return 0; }
+
+/* user32: the handle names no Windows window to move. */
+int SetWindowPos(void *hWnd, void *hWndInsertAfter, int X, int Y, int cx, int cy, uint32_t uFlags) { return 0; }
