@@ -283,6 +283,8 @@ namespace PritaNix {
             ShortcutKeys = EnsureArrayLength(RegistryUtil.ByteToInt32(pr.Read<byte[]>(REGNAME.VAL_SHORTCUTKEYS, null)) ?? ShortcutKeys, Default.ShortcutKeys, false);
             DefaultTabLocation = pr.Read(REGNAME.VAL_TAB_DEFAULTLOC, DefaultTabLocation);
             ScriptingOptions = EnsureArrayLength(pr.Read(REGNAME.VAL_SCRIPTINGOPTIONS, ScriptingOptions), new byte[16], false);
+            SettingSaver.DirectoryPath = pr.Read(REGNAME.VAL_EXPORTDIR, SettingSaver.DirectoryPath);
+            SettingSaver.IntervalDay = pr.Read(REGNAME.VAL_EXPORTINT, SettingSaver.IntervalDay);
 
             TabWidth = pr.Read(REGNAME.VAL_TAB_WIDTH, TabWidth);
             TabHeight = pr.Read(REGNAME.VAL_TAB_HEIGHT, TabHeight);
@@ -394,6 +396,8 @@ namespace PritaNix {
             pw.Write(REGNAME.VAL_SHORTCUTKEYS, RegistryUtil.Int32ToByte(ShortcutKeys));
             pw.Write(REGNAME.VAL_TAB_DEFAULTLOC, DefaultTabLocation);
             pw.Write(REGNAME.VAL_SCRIPTINGOPTIONS, ScriptingOptions);
+            pw.Write(REGNAME.VAL_EXPORTDIR, SettingSaver.DirectoryPath);
+            pw.Write(REGNAME.VAL_EXPORTINT, SettingSaver.IntervalDay);
 
             pw.Write(REGNAME.VAL_TAB_WIDTH, TabWidth);
             pw.Write(REGNAME.VAL_TAB_HEIGHT, TabHeight);

@@ -1,38 +1,14 @@
-using Microsoft.Win32;
-
 namespace PritaNix {
     /// <summary>
-    /// Where and how often the settings are exported by themselves (the Miscs page), kept in the
-    /// per-user root.
+    /// Where and how often the settings are exported by themselves (the Miscs page), saved and
+    /// loaded in the per-user root with Config's persistent values.
     /// </summary>
     internal static class SettingSaver {
-        public static string DirectoryPath {
-            get {
-                using(RegistryKey rk = RegistryUtil.OpenUserRoot(false)) {
-                    return RegistryUtil.GetValueSafe(rk, REGNAME.VAL_EXPORTDIR, string.Empty);
-                }
-            }
-            set {
-                using(RegistryKey rk = RegistryUtil.CreateUserRoot(null)) {
-                    rk.SetValue(REGNAME.VAL_EXPORTDIR, value ?? string.Empty);
-                }
-            }
-        }
+        public static string DirectoryPath = string.Empty;
 
         /// <summary>
         /// Days between two exports; 7 unless set.
         /// </summary>
-        public static int IntervalDay {
-            get {
-                using(RegistryKey rk = RegistryUtil.OpenUserRoot(false)) {
-                    return RegistryUtil.GetValueSafe(rk, REGNAME.VAL_EXPORTINT, 7);
-                }
-            }
-            set {
-                using(RegistryKey rk = RegistryUtil.CreateUserRoot(null)) {
-                    rk.SetValue(REGNAME.VAL_EXPORTINT, value);
-                }
-            }
-        }
+        public static int IntervalDay = 7;
     }
 }
