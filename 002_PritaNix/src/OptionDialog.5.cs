@@ -459,11 +459,13 @@ namespace PritaNix
 
 			// Cleared before any of the savers below run.
 			KeyboardShortcutManager.ClearAll();
+			// Saved before the key below is opened: the group saver opens and closes that key
+			// itself, which under Mono closes every other writable handle to it as well.
+			this.SaveGroupTreeView();
 			// CreateSubKey opens the key under HKEY_CURRENT_USER and creates it if absent. It is
 			// disposed at the end of the block, so only the savers inside receive it.
 			using (RegistryKey tabbarKey = Registry.CurrentUser.CreateSubKey(@"Software\Zenrabex\EvbeTec"))
 			{
-				this.SaveGroupTreeView();
 				this.SaveAppLauncherTreeView(tabbarKey);
 				this.SavePlugins(fApply);
 				this.SaveShortcuts();
