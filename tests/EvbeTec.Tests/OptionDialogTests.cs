@@ -1,29 +1,85 @@
+using System;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using PritaNix;
 using Xunit;
 
 namespace PritaNix.Tests {
-    public class OptionDialogTests {
+    public class OptionDialogTests : IDisposable {
+        private readonly string[] valuesBefore;
+
+        public OptionDialogTests() {
+            using(RegistryKey rk = RegistryUtil.CreateUserRoot(null)) {
+                valuesBefore = rk.GetValueNames();
+            }
+        }
+
+        public void Dispose() {
+            using(RegistryKey rk = RegistryUtil.CreateUserRoot(null)) {
+                foreach(string name in rk.GetValueNames().Except(valuesBefore)) {
+                    rk.DeleteValue(name);
+                }
+                rk.DeleteSubKeyTree("AppLauncher", false);
+            }
+        }
+
         /// <summary>
-        /// The option dialog built over the default settings opens, shows each of its pages once
-        /// and closes, with no exception.
+        /// The option dialog built over the default settings opens and shows each of its pages
+        /// once; a flag, a number, a launcher entry and a shortcut changed in it are saved by
+        /// Apply.
         /// </summary>
         [Fact]
-        public void OptionDialogOpensAndShowsEachPage() {
+        public void OptionDialogShowsEachPageAndAppliesItsSettings() {
             Config.Initialize(false);
             StringResources.Initialize();
             UserEvents.Initialize();
             using(var dialog = new OptionDialog(new PluginManager(null), null)) {
+                T Field<T>(string name) => (T)typeof(OptionDialog).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
                 dialog.Show();
                 Application.DoEvents();
-                var optionControl = (OptionControl)typeof(OptionDialog).GetField("optionControl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                var optionControl = Field<OptionControl>("optionControl");
+                // The last page holds search results.
                 for(int i = 0; i < optionControl.Items.Count - 1; i++) {
                     optionControl.SelectedIndex = i;
                     Application.DoEvents();
                     Assert.True(optionControl.Items[i].Visible);
                 }
+
+                bool checkUpdate = !Config.Bool(Scts.CheckUpdate);
+                Field<CheckBox>("chbUpdateCheck").Checked = checkUpdate;
+                Field<LabeledNumericUpDown>("lnResolverLongTimeout").Value = 7;
+
+                var treeViewAppLauncher = Field<TreeView>("treeViewAppLauncher");
+                optionControl.SelectedIndex = optionControl.Items.FindIndex(item => item.Contains(treeViewAppLauncher));
+                Application.DoEvents();
+                Field<Button>("btnNewApplicationItem").PerformClick();
+                treeViewAppLauncher.SelectedNode.EndEdit(false);
+                treeViewAppLauncher.SelectedNode.Text = "Editor";
+                Field<TextBox>("tbPath").Text = "/usr/bin/editor";
+
+                // As the key is pressed on the first row of the shortcut list.
+                var listViewKeyboard = Field<ListView>("listViewKeyboard");
+                listViewKeyboard.Items[0].Selected = true;
+                typeof(OptionDialog).GetMethod("listViewKeyboard_PreviewKeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(dialog, new object[] { listViewKeyboard, new PreviewKeyDownEventArgs(Keys.Control | Keys.Shift | Keys.F9) });
+
+                Field<Button>("btnApply").PerformClick();
                 dialog.Close();
+
+                Config.ResolverLongTimeout = 0;
+                Config.ShortcutKeys = new int[0];
+                Config.Initialize();
+                using(RegistryKey rk = RegistryUtil.OpenUserRoot(false)) {
+                    Config.LoadPersistentValues(new PersistenceReader(rk));
+                }
+                Assert.Equal(checkUpdate, Config.Bool(Scts.CheckUpdate));
+                Assert.Equal(7000, Config.ResolverLongTimeout);
+                Assert.Contains((int)(Keys.Control | Keys.Shift | Keys.F9) | 0x100000, Config.ShortcutKeys);
+                using(RegistryKey rk = RegistryUtil.OpenUserRoot("AppLauncher", false, false)) {
+                    Assert.Equal("/usr/bin/editor", ((string[])rk.GetValue("Editor"))[0]);
+                }
             }
         }
     }
