@@ -185,8 +185,8 @@ namespace PritaNix {
         public static string Path_Watermark_General = string.Empty, Path_Watermark_Document = string.Empty, Path_Watermark_Picture = string.Empty;
         public static string Path_Watermark_Music = string.Empty, Path_Watermark_Movie = string.Empty;
 
-        public static int PreviewMaxWidth = 512, PreviewMaxHeight = 256, PreviewMovieMaxWidth = 512, PreviewMovieMaxHeight = 256;
-        public static int TextPreviewMaxWidth = 256, TextPreviewMaxHeight = 256, TextPreviewReadFactor = 1, PreviewCacheSize = 256;
+        public static int PreviewMaxWidth = 512, PreviewMaxHeight = 100, PreviewMovieMaxWidth = 512, PreviewMovieMaxHeight = 100;
+        public static int TextPreviewMaxWidth = 256, TextPreviewMaxHeight = 100, TextPreviewReadFactor = 1, PreviewCacheSize = 256;
         public static int PreviewDelayOnView = Default.PreviewDelayOnView, PreviewDelayOnMenu = 0, PreviewSlideShowInterval = 10000;
         public static double PreviewSoundVolume = 0.25;
         public static Color PreviewTextForeColor = Default.PreviewTextForeColor, PreviewTextBackColor = Default.PreviewTextBackColor;
@@ -283,6 +283,8 @@ namespace PritaNix {
             ShortcutKeys = EnsureArrayLength(RegistryUtil.ByteToInt32(pr.Read<byte[]>(REGNAME.VAL_SHORTCUTKEYS, null)) ?? ShortcutKeys, Default.ShortcutKeys, false);
             DefaultTabLocation = pr.Read(REGNAME.VAL_TAB_DEFAULTLOC, DefaultTabLocation);
             ScriptingOptions = EnsureArrayLength(pr.Read(REGNAME.VAL_SCRIPTINGOPTIONS, ScriptingOptions), new byte[16], false);
+            SettingSaver.DirectoryPath = pr.Read(REGNAME.VAL_EXPORTDIR, SettingSaver.DirectoryPath);
+            SettingSaver.IntervalDay = pr.Read(REGNAME.VAL_EXPORTINT, SettingSaver.IntervalDay);
 
             TabWidth = pr.Read(REGNAME.VAL_TAB_WIDTH, TabWidth);
             TabHeight = pr.Read(REGNAME.VAL_TAB_HEIGHT, TabHeight);
@@ -394,6 +396,8 @@ namespace PritaNix {
             pw.Write(REGNAME.VAL_SHORTCUTKEYS, RegistryUtil.Int32ToByte(ShortcutKeys));
             pw.Write(REGNAME.VAL_TAB_DEFAULTLOC, DefaultTabLocation);
             pw.Write(REGNAME.VAL_SCRIPTINGOPTIONS, ScriptingOptions);
+            pw.Write(REGNAME.VAL_EXPORTDIR, SettingSaver.DirectoryPath);
+            pw.Write(REGNAME.VAL_EXPORTINT, SettingSaver.IntervalDay);
 
             pw.Write(REGNAME.VAL_TAB_WIDTH, TabWidth);
             pw.Write(REGNAME.VAL_TAB_HEIGHT, TabHeight);
