@@ -625,7 +625,14 @@ namespace PritaNix {
         }
         private void CopyMoveToTab(DragDropEffects effect) {
             int count;
-            var pidlArray = GetSelectedItemPIDL(out count);
+            CopyMoveToTab(GetSelectedItemPIDL(out count), effect, fModal => fNowModalDialog = fModal);
+        }
+
+        /// <summary>
+        /// The items (absolute ID lists, freed here) are copied, moved or linked to the tabs
+        /// chosen in the tab dialog; setModal is told when the dialog opens and closes.
+        /// </summary>
+        internal static void CopyMoveToTab(List<IntPtr> pidlArray, DragDropEffects effect, Action<bool> setModal) {
             var pidlDesk = ShellMethods.CreateIDL(new byte[2]);
             var lstCopyFromPidl = new List<IntPtr>();
             IShellFolder psfDesk = null;
@@ -671,7 +678,7 @@ namespace PritaNix {
                                 chooseTabDialog.SourceDataObject = pdo;
                                 // Held for the dialog's lifetime and cleared in finally even if
                                 // the dialog throws.
-                                fNowModalDialog = true;
+                                setModal(true);
                                 try {
                                     if( DialogResult.OK == chooseTabDialog.ShowDialog(null, pidlDesk, lstCopyFromPidl, null, lstHidden, effect) ) {
                                         // 実行
@@ -711,7 +718,7 @@ namespace PritaNix {
                                         }
                                     }
                                 } finally {
-                                    fNowModalDialog = false;
+                                    setModal(false);
                                 }
                             }
                         }
@@ -720,7 +727,7 @@ namespace PritaNix {
                     }
                 } else { SystemSounds.Beep.Play2(); }
             } finally {
-                // Every PIDL from GetSelectedItemPIDL is freed here, including those also held in
+                // Every PIDL of pidlArray is freed here, including those also held in
                 // lstCopyFromPidl, which share the same pointers.
                 if( pidlDesk != IntPtr.Zero ) { Marshal.FreeCoTaskMem(pidlDesk); }
                 if( psfDesk != null ) { Marshal.ReleaseComObject(psfDesk); }

@@ -31,6 +31,7 @@ namespace PritaNix {
         private IntPtr hHookKeyboard, hHookMouse;
         private List<BandObject> lstBars = new List<BandObject>();
         private Dictionary<int, object[]> dicUserEventData = new Dictionary<int, object[]>();
+        private FileRenameDialog fileRenameDialog;
 
         public ExplorerManager(IntPtr hwndExplorer, object site) {
             ExplorerHandle = hwndExplorer;
@@ -296,6 +297,7 @@ namespace PritaNix {
             if(PluginManager != null) {
                 PluginManager.Close();
             }
+            fileRenameDialog?.Dispose();
             using(RegistryKey rk = RegistryUtil.OpenUserRoot(true)) {
                 if(rk != null && RegistryUtil.ReadPtr("ExplorerManager", rk) == Handle) {
                     RegistryUtil.WritePtr("ExplorerManager", rk, InstanceManager.CurrentHandle);
@@ -447,6 +449,34 @@ namespace PritaNix {
                 case BarCommand.FocusListView:
                     FocusListView(info.TargetView);
                     return true;
+                case BarCommand.ShowHashWindowForSelection:
+                case BarCommand.ClipboardSelectionHashes:
+                case BarCommand.AnalyzeFolder:
+                case BarCommand.EditAttributes: {
+                        // As the desktop does for its own view: the selected paths; the folder
+                        // tools take info.Str, else the first selected folder, else the view's.
+                        CustomViewBase selView = GetView(info.TargetView);
+                        if(selView == null) {
+                            return false;
+                        }
+                        IList<string> paths = selView.GetSelectionString(true);
+                        string folder = info.Str ?? paths.FirstOrDefault(System.IO.Directory.Exists) ?? selView.Path;
+                        switch(info.Command) {
+                            case BarCommand.ShowHashWindowForSelection:
+                                FileHashComputer.ShowForm(paths);
+                                break;
+                            case BarCommand.ClipboardSelectionHashes:
+                                QHash.GetForPath(paths, selView.ListViewHandle);
+                                break;
+                            case BarCommand.AnalyzeFolder:
+                                AppLauncher.ExecuteDirectoryAnalyzer(folder);
+                                break;
+                            default:
+                                AppLauncher.ExecuteAttributeEditor(folder);
+                                break;
+                        }
+                        return true;
+                    }
                 case BarCommand.CloseWindow:
                     PInvoke.PostMessage(ExplorerHandle, WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
                     return true;
@@ -492,9 +522,60 @@ namespace PritaNix {
             return OnVerbInvoked(idls.Select(idl => (byte[])idl).ToList(), verb);
         }
 
+        /// <summary>
+        /// A tool of the shell context menu was chosen in an extra view: it is done for that view
+        /// as the desktop does it for its own, through the same commands.
+        /// </summary>
         public void OnDynamicVerbInvoked(Message msg, TargetView targetView) {
             FocusListView(targetView);
-            PInvoke.PostMessage(WindowUtil.GetShellTabWindowClass(ExplorerHandle), WM_COMMAND, msg.WParam, msg.LParam);
+            CustomViewBase view = GetView(targetView);
+            if(view == null) {
+                return;
+            }
+            var verb = (ShellContextMenuVerb)(int)msg.WParam;
+            switch(verb) {
+                case ShellContextMenuVerb.CopyToTab:
+                case ShellContextMenuVerb.MoveToTab:
+                case ShellContextMenuVerb.LinkInTab:
+                    DesktopTool.CopyMoveToTab(view.GetSelectionItemIDList(true).Select(idl => ShellMethods.CreateIDL((byte[])idl)).ToList(),
+                        verb == ShellContextMenuVerb.CopyToTab ? DragDropEffects.Copy : verb == ShellContextMenuVerb.MoveToTab ? DragDropEffects.Move : DragDropEffects.Link,
+                        fModal => InModal = fModal);
+                    break;
+                case ShellContextMenuVerb.CopyToFolder:
+                    view.InvokeMenuCommand(ExplorerMenuCommand.CopyToFolder);
+                    break;
+                case ShellContextMenuVerb.MoveToFolder:
+                    view.InvokeMenuCommand(ExplorerMenuCommand.MoveToFolder);
+                    break;
+                case ShellContextMenuVerb.StartRename:
+                    ShowFileRenamer(view, targetView, MCR.HIWORD(msg.LParam) != 0);
+                    break;
+                case ShellContextMenuVerb.ComputeHash:
+                    InvokeCommand(new CommandInfo(BarCommand.ShowHashWindowForSelection, targetView));
+                    break;
+                case ShellContextMenuVerb.SendHashToClipboard:
+                    InvokeCommand(new CommandInfo(BarCommand.ClipboardSelectionHashes, targetView));
+                    break;
+                case ShellContextMenuVerb.AnlyzeDirectory:
+                    InvokeCommand(new CommandInfo(BarCommand.AnalyzeFolder, targetView));
+                    break;
+                case ShellContextMenuVerb.EditAttributes:
+                    InvokeCommand(new CommandInfo(BarCommand.EditAttributes, targetView));
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The rename window for the view's folder, or its selection with fSelection; made once and
+        /// shown again. The selection is read on this window's thread.
+        /// </summary>
+        private void ShowFileRenamer(CustomViewBase view, TargetView targetView, bool fSelection) {
+            if(fileRenameDialog == null) {
+                var proxy = new FileOperationProxy(tv => (IEnumerable<string>)Invoke(new Func<IEnumerable<string>>(() => GetView(tv).GetSelectionString(true))), null, targetView);
+                proxy.Undo = () => GetView(proxy.TargetView).InvokeMenuCommand(ExplorerMenuCommand.Undo);
+                fileRenameDialog = new FileRenameDialog(proxy, ExplorerHandle);
+            }
+            fileRenameDialog.Show(null, view.Path, fSelection, targetView);
         }
 
         public void OnGoingUp() {
@@ -528,6 +609,7 @@ namespace PritaNix {
         }
 
         public void NotifySelectionChangeToFileRenamer(TargetView targetView) {
+            fileRenameDialog?.NotifySelectionChange(targetView);
             CustomViewBase view = GetView(targetView);
             if(view != null && PluginManager != null) {
                 PluginManager.FireEvent(new PluginEventInfo(PluginEvents.SelectionChanged, 0, (byte[])view.ItemIDList, view.Path) { TargetView = targetView });
