@@ -3,14 +3,16 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using PritaNix;
+using PritaNix.Interop;
 using Xunit;
 
 namespace PritaNix.Tests {
     /// <summary>
     /// Needs 002_PritaNix built with FileRenamer (FileRenameCommand, FileRenameTargetInfo,
     /// ComparableObject, FileTypeCache, RegexLib), QHash with FileHashComputer and HashAlgorithms,
-    /// and QGroupOpener (Resources_String for its texts).
+    /// and QGroupOpener (Resources_String for its texts), and ExplorerManager with its extra view bar.
     /// </summary>
     public class ShellCoreTests : IDisposable {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "ShellCoreTests_" + Guid.NewGuid().ToString("N"));
@@ -57,6 +59,43 @@ namespace PritaNix.Tests {
             string path = Path.Combine(dir, "work" + QGroupOpener.EXT_QTG);
             File.WriteAllText(path, "Projects\r\n\r\n" + new string('x', 129) + "\r\nPhotos\r\n", Encoding.UTF8);
             Assert.Equal(new[] { "Projects", "Photos" }, QGroupOpener.ReadGroupFiles(new[] { path }, true, IntPtr.Zero));
+        }
+
+        private sealed class FolderView : CustomViewBase {
+            public FolderView(string path) { Path = path; }
+            public override bool ReleaseShellView => false;
+            public override NavigationPane NavigationPane => null;
+            public override void OnViewCreated(IShellView shellView) { }
+        }
+
+        private sealed class ViewBar : QSecondViewBar {
+            private readonly CustomViewBase view;
+            public ViewBar(CustomViewBase view) { this.view = view; }
+            internal override CustomViewBase ActiveView => view;
+        }
+
+        [Fact]
+        public void RenameToolOfTheSecondViewOpensTheRenamerOnItsFolder() {
+            File.WriteAllText(Path.Combine(dir, "alpha.txt"), "a");
+            File.WriteAllText(Path.Combine(dir, "beta.log"), "b");
+            using(var window = new Form())
+            using(var bar = new ViewBar(new FolderView(dir))) {
+                var manager = new ExplorerManager(window.Handle, null);
+                bar.CreateControl();
+                manager.Toolbars.SecondViewBar = bar;
+                manager.OnDynamicVerbInvoked(Message.Create(IntPtr.Zero, RegisteredMessage.ShellContextmenuHandler, (IntPtr)(int)ShellContextMenuVerb.StartRename, IntPtr.Zero), TargetView.Second);
+                using(FileRenameDialog renamer = Application.OpenForms.OfType<FileRenameDialog>().Single()) {
+                    Control table = renamer.Controls[0];
+                    table.Controls.OfType<TextBox>().First().Text = "*.txt";
+                    ListView preview = table.Controls.OfType<ListView>().Single();
+                    for(int i = 0; i < 500 && preview.Items.Count == 0; i++) {
+                        Application.DoEvents();
+                        Thread.Sleep(20);
+                    }
+                    Assert.Equal("alpha.txt", Assert.Single(preview.Items.Cast<ListViewItem>()).Text);
+                }
+                manager.Close();
+            }
         }
     }
 }
