@@ -255,7 +255,7 @@ namespace PritaNix {
 
         internal void OnTabLayoutChanged(TabLayoutChanges changes) {
             if(changes.HasFlag(TabLayoutChanges.Count) || changes.HasFlag(TabLayoutChanges.ActivePosition)) {
-                explorerManager.SyncTabBarAndCommandBars(MakeSyncFlagsFromMask(BuiltinButtonRefreshes.TabCloseButtons | BuiltinButtonRefreshes.TravelButtons),
+                explorerManager?.SyncTabBarAndCommandBars(MakeSyncFlagsFromMask(BuiltinButtonRefreshes.TabCloseButtons | BuiltinButtonRefreshes.TravelButtons),
                     TargetView == TargetView.Third ? BuiltinButtonRefreshSource.Third : BuiltinButtonRefreshSource.Second);
             }
         }
