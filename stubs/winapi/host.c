@@ -5,6 +5,7 @@
  */
 #include <stdint.h>
 #include <stdlib.h>
+#include <string.h>
 #include <unistd.h>
 #include <sys/syscall.h>
 
@@ -43,11 +44,12 @@ int RegisterWindowMessageW(const uint16_t *lpString) {
 /* kernel32: the calling thread's id. */
 uint32_t GetCurrentThreadId(void) { return (uint32_t)syscall(SYS_gettid); }
 
-/* user32: no Windows window to find or measure. */
+/* user32: no Windows window to find, measure or move. */
 void *FindWindowExW(void *hWndParent, void *hWndChildAfter, const void *lpszClass, const void *lpszWindow) { return 0; }
 void *FindWindowEx(void *hWndParent, void *hWndChildAfter, const void *lpszClass, const void *lpszWindow) { return 0; }
 int GetWindowRect(void *hWnd, void *lpRect) { return 0; }
 int IsWindow(void *hWnd) { return 0; }
+int SetWindowPos(void *hWnd, void *hWndInsertAfter, int X, int Y, int cx, int cy, uint32_t uFlags) { return 0; }
 
 /* user32: the thread has no Windows message queue to hook: NULL. */
 void *SetWindowsHookExW(int idHook, void *lpfn, void *hmod, uint32_t dwThreadId) { return 0; }
@@ -61,4 +63,18 @@ int32_t SHParseDisplayName(const void *pszName, void *pbc, void **ppidl, uint32_
 int32_t SHBindToParent(const void *pidl, const void *riid, void **ppv, const void **ppidlLast) {
     if(ppv != 0) *ppv = 0;
     return (int32_t)0x80070057; /* E_INVALIDARG */
+}
+
+/* shell32: ID list arithmetic, pure computation over the SHITEMID sizes (closing zero included). */
+uint32_t ILGetSize(const uint8_t *pidl) {
+    uint32_t size = 0;
+    if(pidl == 0) return 0;
+    while(pidl[size] | pidl[size + 1]) size += pidl[size] | (pidl[size + 1] << 8);
+    return size + 2;
+}
+void *ILClone(const uint8_t *pidl) {
+    uint32_t size = ILGetSize(pidl);
+    void *copy = size == 0 ? 0 : malloc(size);
+    if(copy != 0) memcpy(copy, pidl, size);
+    return copy;
 }
