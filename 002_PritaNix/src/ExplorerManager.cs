@@ -462,12 +462,77 @@ namespace PritaNix {
                         }
                     }
                     return true;
+                case BarCommand.ViewRefresh:
+                    // The default view with no tab bar is the window's own, refreshed by its browser.
+                    CustomViewBase viewRefreshed = GetView(info.TargetView);
+                    if(viewRefreshed != null) {
+                        viewRefreshed.Refresh();
+                    }
+                    else if(info.TargetView == TargetView.Default) {
+                        Explorer.Refresh();
+                    }
+                    return true;
+                case BarCommand.PreviewStopFor:
+                    // Int names the previews stopped or let go: 0 all, 1 pictures, 2 movies, 3 texts.
+                    Config.Set(info.Int == 1 ? Scts.PreviewStopPicture : info.Int == 2 ? Scts.PreviewStopMedia : info.Int == 3 ? Scts.PreviewStopText : Scts.PreviewStop, info.Bool);
+                    Config.Sync();
+                    if(info.Int == 0) {
+                        InstanceManager.SyncCommandBarThreads(CommandBarSyncStaticCommand.RefreshMediaButton, IntPtr.Zero, info.Bool ? 1 : 0);
+                    }
+                    return true;
+                case BarCommand.SetExtraviewSize:
+                    // Ints: the size; 1 for the second view's height, 0 for the third view's width;
+                    // 1 when the size is a percentage of the window, 0 when it is in pixels.
+                    QSecondViewBar extraViewBar;
+                    if(Toolbars.TryGetAvailableExtraViewBar(info.Ints[1] == 1 ? TargetView.Second : TargetView.Third, out extraViewBar)) {
+                        int whole = info.Ints[1] == 1 ? Bounds.Height : Bounds.Width;
+                        extraViewBar.BaseBarSize = info.Ints[2] == 1 ? whole * info.Ints[0] / 100 : info.Ints[0];
+                    }
+                    return true;
+                case BarCommand.LaunchApplicationByMia:
+                    AppLauncher.Execute((info as CommandInfo)?.Mia, ExplorerHandle);
+                    return true;
+                case BarCommand.LaunchApplicationByIDL:
+                    LaunchApplication(info.IDL, info.Str, info.Strs, (SHOWWINDOW)info.Int);
+                    return true;
             }
             if(NeutralCommandInvoker.Invoke(info, ExplorerHandle)) {
                 return true;
             }
             TabBarBase tb = Toolbars.GetTabBar(info.TargetView, true);
             return tb != null && tb.InvokeCommand(info as CommandInfo ?? new CommandInfo(info));
+        }
+
+        /// <summary>
+        /// Runs the item with the verb (null: its default), the parameters args[0] and the working
+        /// folder args[1] (else the item's own folder), shown as show asks.
+        /// </summary>
+        private void LaunchApplication(byte[] idl, string verb, string[] args, SHOWWINDOW show) {
+            using(var si = new ShellItem(idl, false)) {
+                if(!si.Available) {
+                    return;
+                }
+                Func<string, IntPtr> alloc = str => string.IsNullOrEmpty(str) ? IntPtr.Zero : Marshal.StringToCoTaskMemUni(str);
+                string dir = args != null && args.Length > 1 ? PathString.Unquote(args[1]) : null;
+                var sei = new SHELLEXECUTEINFO {
+                    fMask = SEEMASK.IDLIST,
+                    hwnd = ExplorerHandle,
+                    lpIDList = si.PIDL,
+                    nShow = show,
+                    lpVerb = alloc(verb),
+                    lpParameters = alloc(args != null && args.Length > 0 ? args[0] : null),
+                    lpDirectory = alloc(string.IsNullOrEmpty(dir) ? PathString.MakeDefaultWorkingDirectoryStr(si.Path) : dir)
+                };
+                sei.cbSize = Marshal.SizeOf(sei);
+                try {
+                    PInvoke.ShellExecuteEx(ref sei);
+                }
+                finally {
+                    foreach(IntPtr ptr in new[] { sei.lpVerb, sei.lpParameters, sei.lpDirectory }.Where(p => p != IntPtr.Zero)) {
+                        Marshal.FreeCoTaskMem(ptr);
+                    }
+                }
+            }
         }
 
         public void InvokeMenuCommand(ExplorerMenuCommand command) {

@@ -341,6 +341,53 @@ namespace PritaNix {
                 case BarCommand.ReorderTabs:
                     tabManager.Reorder(info.Int, info.Bool);
                     return true;
+                case BarCommand.GoUpOneLevel:
+                    GoUpOneLevel();
+                    return true;
+                case BarCommand.BrowseFolder:
+                    info.ReturnInt32 = BrowseFolder(info.IDL);
+                    return true;
+                case BarCommand.OpenSearchFolder:
+                    // The search folder opens in a new tab with New, else in the active tab.
+                    using(var si = new ShellItem("::{9343812E-1C37-4A49-A12E-4B2D810D956B}")) {
+                        if(si.Available) {
+                            InvokeCommand(new CommandInfo(info.Options.HasFlag(BarCommandOptions.New) ? BarCommand.NewTab : BarCommand.OpenInPlace, si.IDL, BarCommandOptions.IgnoreModKeys));
+                        }
+                    }
+                    return true;
+                case BarCommand.NewTabs:
+                    if(info.IDLs != null) {
+                        tabManager.OpenMultipleTabs(info.IDLs.Select(idl => ShellMethods.CreateIDL(idl)).ToList(), info.Options.HasFlag(BarCommandOptions.NoActivate),
+                            info.Options.HasFlag(BarCommandOptions.New), info.Options.HasFlag(BarCommandOptions.Window), MakeMultipleTabsInsertionPoint(-1));
+                    }
+                    return true;
+                case BarCommand.GroupOpen:
+                case BarCommand.GroupNewTab:
+                    // A group opened in new tabs keeps the tabs open beside it.
+                    OpenGroups(new[] { info.Str }, false, false, info.Command == BarCommand.GroupNewTab);
+                    return true;
+                case BarCommand.CreateNewGroup:
+                    // A group of the tab's folder, or of every tab's folder, named after the tab.
+                    if(tab != null) {
+                        var tabs = info.Int == (int)BarCommandArg.All ? tabControl.Tabs.ToList() : new List<QTabItem> { tab };
+                        info.ReturnString = NewGroupOrLibraryForm.Create(tab.Text, tabs.Select(t => t.CurrentIDL).ToList());
+                    }
+                    return true;
+                case BarCommand.CopyFromFolder:
+                case BarCommand.MoveFromFolder:
+                case BarCommand.LinkFromFolder:
+                    // Files picked in an open dialog go into the tab's folder.
+                    if(tab != null) {
+                        using(var si = new ShellItem(tab.CurrentIDL, false)) {
+                            ShellFileOperation.CopyFrom(si, hwndExplorer, info.Command == BarCommand.CopyFromFolder ? FileOperationVerb.Copy
+                                : info.Command == BarCommand.MoveFromFolder ? FileOperationVerb.Move : FileOperationVerb.Link);
+                        }
+                    }
+                    return true;
+                case BarCommand.NotifyDoubleClick:
+                    // The command bar beside the tabs was double-clicked where it has no button.
+                    HandleBarClickEvent(MouseButtons.Left, true);
+                    return true;
             }
             return false;
         }
