@@ -22,6 +22,3 @@ void *SHBrowseForFolderW(void *lpbi) { return NULL; }
 /* user32: no display device to enumerate. */
 int EnumDisplayDevices(const void *lpDevice, uint32_t iDevNum, void *lpDisplayDevice, uint32_t dwFlags) { return 0; }
 int EnumDisplayDevicesW(const void *lpDevice, uint32_t iDevNum, void *lpDisplayDevice, uint32_t dwFlags) { return 0; }
-
-/* user32: the handle names no Windows window to move. */
-int SetWindowPos(void *hWnd, void *hWndInsertAfter, int X, int Y, int cx, int cy, uint32_t uFlags) { return 0; }
