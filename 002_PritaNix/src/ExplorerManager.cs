@@ -32,6 +32,7 @@ namespace PritaNix {
         private List<BandObject> lstBars = new List<BandObject>();
         private Dictionary<int, object[]> dicUserEventData = new Dictionary<int, object[]>();
         private FileRenameDialog fileRenameDialog;
+        private ExplorerView explorerView;
 
         public ExplorerManager(IntPtr hwndExplorer, object site) {
             ExplorerHandle = hwndExplorer;
@@ -233,6 +234,9 @@ namespace PritaNix {
                 object obj;
                 if(MCR.SUCCEEDED(sp.QueryService(COMGUIDS.SID_SShellBrowser, COMGUIDS.IID_IShellBrowser, out obj))) {
                     shellBrowser = obj as IShellBrowser;
+                    if(shellBrowser != null) {
+                        explorerView = new ExplorerView(shellBrowser, ExplorerHandle);
+                    }
                 }
                 if(MCR.SUCCEEDED(sp.QueryService(COMGUIDS.SID_SWebBrowserApp, COMGUIDS.IID_IWebBrowserApp, out obj))) {
                     webBrowser = obj;
@@ -298,6 +302,7 @@ namespace PritaNix {
                 PluginManager.Close();
             }
             fileRenameDialog?.Dispose();
+            explorerView?.Dispose();
             using(RegistryKey rk = RegistryUtil.OpenUserRoot(true)) {
                 if(rk != null && RegistryUtil.ReadPtr("ExplorerManager", rk) == Handle) {
                     RegistryUtil.WritePtr("ExplorerManager", rk, InstanceManager.CurrentHandle);
@@ -312,7 +317,7 @@ namespace PritaNix {
 
         #region Views
         /// <summary>
-        /// The default view: the one the main tab bar shows.
+        /// The default view: the one the main tab bar shows, or else the window's own view.
         /// </summary>
         public CustomViewBase View {
             get { return GetView(TargetView.Default); }
@@ -320,7 +325,7 @@ namespace PritaNix {
 
         public CustomViewBase GetView(TargetView targetView) {
             TabBarBase tb = Toolbars.GetTabBar(targetView == TargetView.None ? TargetView.Default : targetView, true);
-            return tb != null ? tb.ActiveView : null;
+            return tb?.ActiveView ?? (targetView == TargetView.None || targetView == TargetView.Default ? explorerView : null);
         }
 
         CustomViewBase ICommandInvokerWindow.GetView(TargetView targetView) {
@@ -493,7 +498,7 @@ namespace PritaNix {
                     }
                     return true;
                 case BarCommand.ViewRefresh:
-                    // The default view with no tab bar is the window's own, refreshed by its browser.
+                    // A window without a shell browser has no view of its own: the window refreshes itself.
                     CustomViewBase viewRefreshed = GetView(info.TargetView);
                     if(viewRefreshed != null) {
                         viewRefreshed.Refresh();

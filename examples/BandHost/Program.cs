@@ -60,10 +60,10 @@ namespace BandHost {
         }
 
         /// <summary>
-        /// As the file manager loads a band: creates it, hands it a site whose window is the band's
-        /// rebar, places its window there and shows it.
+        /// As the file manager loads a band: creates it, hands it a site in the window, places its
+        /// window in a place of its own there and shows it.
         /// </summary>
-        static BandObject LoadBand(Form form, Type type) {
+        internal static BandObject LoadBand(Form form, Type type) {
             bool vertical = type == typeof(QCommandBarVertical) || type == typeof(QTVersatileBarVertical) || type == typeof(QThirdViewBar);
             var rebar = new GroupBox { Name = type.Name, Text = type.Name, Dock = type == typeof(QSecondViewBar) ? DockStyle.Bottom : vertical ? DockStyle.Left : DockStyle.Top, Size = new Size(180, 80) };
             form.Controls.Add(rebar);
@@ -72,7 +72,7 @@ namespace BandHost {
             if(band == null) {
                 return null;
             }
-            Step(type.Name + ": SetSite", () => ((IObjectWithSite)band).SetSite(new BandSite(rebar)));
+            Step(type.Name + ": SetSite", () => ((IObjectWithSite)band).SetSite(new BandSite(form)));
             Step(type.Name + ": show", () => {
                 band.Dock = DockStyle.Fill;
                 rebar.Controls.Add(band);
@@ -94,18 +94,19 @@ namespace BandHost {
     }
 
     /// <summary>
-    /// The band's site: its window is the rebar; it offers no shell browser, which is the file
-    /// manager's own.
+    /// The band's site: as in the file manager, whose bands' windows all lie under its one top window,
+    /// its window is the host's window, so all bands share one window; its service provider hands out
+    /// the window's shell browser.
     /// </summary>
     class BandSite : IOleWindow, _IServiceProvider {
-        private readonly Control rebar;
+        private readonly Control window;
 
-        public BandSite(Control rebar) {
-            this.rebar = rebar;
+        public BandSite(Control window) {
+            this.window = window;
         }
 
         public int GetWindow(out IntPtr phwnd) {
-            phwnd = rebar.Handle;
+            phwnd = window.Handle;
             return 0;
         }
 
@@ -114,8 +115,66 @@ namespace BandHost {
         }
 
         public int QueryService(Guid guidService, Guid riid, out object ppvObject) {
-            ppvObject = null;
-            return unchecked((int)0x80004002); // E_NOINTERFACE
+            ppvObject = guidService == COMGUIDS.SID_SShellBrowser && riid == COMGUIDS.IID_IShellBrowser ? new ShellBrowser(window) : null;
+            return ppvObject != null ? 0 : unchecked((int)0x80004002); // E_NOINTERFACE
         }
+    }
+
+    /// <summary>
+    /// A plain stand-in for the file manager's shell browser: a browser with no folder open. It
+    /// accepts what a browser just takes, and has no view, menu or folder to give.
+    /// </summary>
+    class ShellBrowser : IShellBrowser {
+        private const int S_OK = 0, E_NOTIMPL = unchecked((int)0x80004001), E_FAIL = unchecked((int)0x80004005);
+        private readonly Control window;
+
+        public ShellBrowser(Control window) {
+            this.window = window;
+        }
+
+        public int GetWindow(out IntPtr phwnd) {
+            phwnd = window.Handle;
+            return S_OK;
+        }
+
+        public int ContextSensitiveHelp(bool fEnterMode) => E_NOTIMPL;
+
+        public int InsertMenusSB(IntPtr hmenuShared, IntPtr lpMenuWidths) => E_NOTIMPL;
+
+        public int SetMenuSB(IntPtr hmenuShared, IntPtr holemenuRes, IntPtr hwndActiveObject) => S_OK;
+
+        public int RemoveMenusSB(IntPtr hmenuShared) => S_OK;
+
+        public int SetStatusTextSB(string pszStatusText) => S_OK;
+
+        public int EnableModelessSB(bool fEnable) => S_OK;
+
+        public int TranslateAcceleratorSB(ref MSG pmsg, ushort wID) => E_NOTIMPL;
+
+        public int BrowseObject(IntPtr pidl, SBSP wFlags) => E_NOTIMPL;
+
+        public int GetViewStateStream(int grfMode, out IntPtr ppStrm) {
+            ppStrm = IntPtr.Zero;
+            return E_NOTIMPL;
+        }
+
+        public int GetControlWindow(FCW id, out IntPtr phwnd) {
+            phwnd = IntPtr.Zero;
+            return E_NOTIMPL;
+        }
+
+        public int SendControlMsg(FCW id, int uMsg, IntPtr wParam, IntPtr lParam, out IntPtr pret) {
+            pret = IntPtr.Zero;
+            return E_NOTIMPL;
+        }
+
+        public int QueryActiveShellView(out IShellView ppshv) {
+            ppshv = null;
+            return E_FAIL;
+        }
+
+        public int OnViewWindowActive(IShellView pshv) => S_OK;
+
+        public int SetToolbarItems(IntPtr lpButtons, int nButtons, int uFlags) => S_OK;
     }
 }

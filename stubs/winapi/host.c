@@ -58,11 +58,12 @@ int SetWindowPos(void *hWnd, void *hWndInsertAfter, int X, int Y, int cx, int cy
 void *SetWindowsHookExW(int idHook, void *lpfn, void *hmod, uint32_t dwThreadId) { return 0; }
 void *SetWindowsHookEx(int idHook, void *lpfn, void *hmod, uint32_t dwThreadId) { return 0; }
 
-/* shell32: no shell namespace to parse a name in, bind to or take the desktop folder of. */
+/* shell32: no shell namespace to parse a name or a path in, bind to or take the desktop folder of. */
 int32_t SHParseDisplayName(const void *pszName, void *pbc, void **ppidl, uint32_t sfgaoIn, uint32_t *psfgaoOut) {
     if(ppidl != 0) *ppidl = 0;
     return (int32_t)0x80070002; /* HRESULT_FROM_WIN32(ERROR_FILE_NOT_FOUND) */
 }
+void *SHSimpleIDListFromPath(const void *pszPath) { return 0; }
 int32_t SHGetDesktopFolder(void **ppshf) {
     if(ppshf != 0) *ppshf = 0;
     return (int32_t)0x80004005; /* E_FAIL */
