@@ -665,7 +665,12 @@ namespace PritaNix {
         IntPtr ICommandInvokerWindow.CommandWindowHandle => hwndListView;
 
         internal static bool EnableDesktopTool(bool fForceEnable) {
-            return false;
+            // The tool lives on the background thread, whose message loop lasts as long as the
+            // process; its hooks post to its window from the desktop's thread.
+            if(InstanceManager.DesktopTool == null) {
+                BackgroundThreadInvoker.Invoke(() => new DesktopTool());
+            }
+            return InstanceManager.DesktopTool != null;
         }
 
         /// <summary>

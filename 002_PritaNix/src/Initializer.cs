@@ -51,6 +51,8 @@ namespace PritaNix {
                 DriveMonitor.Initialize();
                 CommandButtonManager.Initialize();
                 UserEvents.Initialize();
+                // The desktop tool reads the managers above.
+                DesktopTool.EnableDesktopTool(false);
                 if(Config.Bool(Scts.CheckUpdate)) {
                     UpdateChecker.Check(false, Config.Bool(Scts.CheckUpdateNoBeta));
                 }
