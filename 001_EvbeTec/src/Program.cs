@@ -73,8 +73,14 @@ namespace EvbeTec {
                     // Location is normalized to backslashes before it is compared with the other
                     // process's module path, so only copies started from this same executable are
                     // considered.
+                    string modulePath;
+                    try {
+                        modulePath = p.MainModule.FileName;
+                    } catch(System.ComponentModel.Win32Exception) {
+                        continue;
+                    }
                     if(String.Equals(Assembly.GetExecutingAssembly().Location.Replace("/", "\\"),
-                                     p.MainModule.FileName, StringComparison.OrdinalIgnoreCase)) {
+                                     modulePath, StringComparison.OrdinalIgnoreCase)) {
                         // Another instance counts only if its window answers the WM_APP message
                         // with the same mode number as this launch, so an editor and an image
                         // browser can both run at once.
