@@ -82,10 +82,11 @@ namespace EvbeTec {
         private AdmAccessToken admToken;
         private AdmAuthentication admAuth;
         private string headerValue;
+        private DateTime tokenExpiry;
 
         /// <summary>
-        /// The token is fetched once, when the object is built, and no code here renews it, so
-        /// every later Translate call reuses the same header.
+        /// The token is first fetched when the object is built, and Translate renews it once it
+        /// has expired.
         /// </summary>
         public Translator() {
             try {
@@ -97,6 +98,16 @@ namespace EvbeTec {
             // A failed token request throws out of the constructor, so this line only runs once a
             // token object has been read.
             this.headerValue = "Bearer " + admToken.access_token;
+            tokenExpiry = DateTime.UtcNow.AddSeconds(double.Parse(admToken.expires_in, CultureInfo.InvariantCulture));
+        }
+
+        private void RenewTokenIfExpired() {
+            if(DateTime.UtcNow < tokenExpiry) {
+                return;
+            }
+            admToken = admAuth.GetAccessToken();
+            this.headerValue = "Bearer " + admToken.access_token;
+            tokenExpiry = DateTime.UtcNow.AddSeconds(double.Parse(admToken.expires_in, CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -112,7 +123,8 @@ namespace EvbeTec {
             // added to the query as it is given.
             string uri = "http://api.microsofttranslator.com/v2/Http.svc/Translate?text=" + HttpUtility.UrlEncode(strTranslate) + "&from=" + from + "&to=" + to;
             HttpWebRequest webRequest = (HttpWebRequest)HttpWebRequest.Create(uri);
-            // This is the bearer header built from the token fetched in the constructor.
+            RenewTokenIfExpired();
+            // This is the bearer header built from the current token.
             webRequest.Headers.Add("Authorization", this.headerValue);
             WebExceptionStatus wes;
             WebResponse response = null;
@@ -153,6 +165,7 @@ namespace EvbeTec {
         private static string ProcessWebException(WebException we, out WebExceptionStatus wes) {
             string strTranslation = string.Empty;
             using(HttpWebResponse response = (HttpWebResponse)we.Response) {
+                if(response != null)
                 using(Stream stream = response.GetResponseStream()) {
                     // The error body is read as ASCII.
                     using(StreamReader sr = new StreamReader(stream, Encoding.ASCII)) {
