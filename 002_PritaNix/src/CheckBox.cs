@@ -387,7 +387,7 @@ namespace PritaNix
                 int si = this.SelectedIndex;
                 if ((e.Modifiers).HasFlag(Keys.Shift))
                 {
-                    if (si != 0)
+                    if (si > 0)
                     {
                         this.SelectedIndex = si - 1;
                         e.IsInputKey = true;
