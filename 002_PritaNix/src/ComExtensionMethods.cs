@@ -409,7 +409,7 @@ namespace PritaNix
                         cm.GetColumnCount(CM_ENUM_FLAGS.VISIBLE, out var retVal);
                         // The index must be below the visible column count, so 5 columns accept 0
                         // through 4.
-                        if(retVal > arrayIndex) {
+                        if(-1 < arrayIndex && retVal > arrayIndex) {
                             unsafe {
                                 // The keys are buffered on the stack, with retVal entries sized to
                                 // the visible column count.
