@@ -110,10 +110,12 @@ namespace PritaNix {
                                             g.DrawImage(bmp16, y, y, GraphicsUnit.Pixel);
                                         }
                                     }
-                                    // The clip rectangle from TryGetClipSizeBuiltinCommands is not
-                                    // applied to the composed canvas here, and the factor was
-                                    // derived from the original strip's height.
-                                    return new ImageStrip(bmpResized, size, factor, transparentColor);
+                                    // The row chosen by TryGetClipSizeBuiltinCommands is cropped
+                                    // from the composed canvas at the canvas width; the factor
+                                    // depends only on the row height.
+                                    using(var bmp2 = bmpResized.Clone(new Rectangle(0, rctClip.Y, bmpResized.Width, rctClip.Height), PixelFormat.Format32bppArgb)) {
+                                        return new ImageStrip(bmp2, size, factor, transparentColor);
+                                    }
                                 }
                             }
                         }
