@@ -39,6 +39,17 @@ namespace PritaNix {
                     // First id for group sub items, one past the last id
                     // CommandIDIsPopupMenuCommand accepts, so the two ranges cannot overlap.
                     var subId = 131;
+                    // First id for shell items, past every id the group items can take, so the
+                    // order of the cases in Items does not matter.
+                    var shellBase = subId;
+                    if (cbi.GroupNames != null) {
+                        foreach (var groupName in cbi.GroupNames) {
+                            GroupItemInfo g;
+                            if (GroupManager.TryGet(groupName, out g)) {
+                                shellBase += g.Items.Count;
+                            }
+                        }
+                    }
                     // Only file buttons depend on the target existing, and other command types
                     // count as available.
                     bool isAvailable = (cbi.Type != CommandType.File ||  shellItem.Available);
@@ -150,11 +161,10 @@ namespace PritaNix {
                                     info.MessageHandlerObject.ContextMenu2 = shellContextMenu;
                                 }
                                 if (shellContextMenu != null) {
-                                    // Shell items take ids from subId upward. subId is read after
-                                    // any group items have been added, so shell ids start past the
-                                    // group range whenever the group case was handled first.
+                                    // Shell items take ids from shellBase upward, which is past the
+                                    // group range whichever case is handled first.
                                     // Holding Shift adds the extended verbs.
-                                    shellContextMenu.QueryContextMenu(menu.Handle, 0, (uint)subId, uint.MaxValue,
+                                    shellContextMenu.QueryContextMenu(menu.Handle, 0, (uint)shellBase, uint.MaxValue,
                                         (Control.ModifierKeys.HasFlag(Keys.Shift))
                                         ? CMF.CMF_NORMAL | CMF.CMF_EXTENDEDVERBS
                                         : CMF.CMF_NORMAL);
@@ -169,7 +179,7 @@ namespace PritaNix {
                                     // The shell items go into their own menu, attached as a popup.
                                     // It is kept in submenus so it is disposed in finally.
                                     var mnu = new ContextMenu();
-                                    shellContextMenu.QueryContextMenu(mnu.Handle, 0, (uint)subId, uint.MaxValue,
+                                    shellContextMenu.QueryContextMenu(mnu.Handle, 0, (uint)shellBase, uint.MaxValue,
                                         (Control.ModifierKeys.HasFlag(Keys.Shift))
                                         ? CMF.CMF_NORMAL | CMF.CMF_EXTENDEDVERBS
                                         : CMF.CMF_NORMAL);
@@ -198,7 +208,7 @@ namespace PritaNix {
                             cmd.hwnd = hwndMessageFilter;
                             // Passes the verb as an integer offset through MAKEINTRESOURCE, the id
                             // minus the base given to QueryContextMenu.
-                            cmd.lpVerb = MCR.MAKEINTRESOURCE((int)commandId - subId);
+                            cmd.lpVerb = MCR.MAKEINTRESOURCE((int)commandId - shellBase);
                             cmd.lpParameters = IntPtr.Zero;
                             cmd.lpDirectory = IntPtr.Zero;
                             // Shows the window normally (SW_SHOWNORMAL).
