@@ -43,7 +43,7 @@ namespace PritaNix {
                     search = tsi => {
                         ICommandButton cb = tsi as ICommandButton;
                         if(cb != null && cb.ButtonInfo != null && cb.CommandItem != null) {
-                            if(string.Equals(path, ((MyComputerCommandItem)cb.CommandItem).Path, StringComparison.InvariantCultureIgnoreCase)) {
+                            if(string.Equals(path, ((IMenuCommandItemBasic)cb.CommandItem).Path, StringComparison.InvariantCultureIgnoreCase)) {
                                 lstAffectedItems.Add(new Tuple<ToolStripItem, CommandButtonInfo>(tsi, cb.ButtonInfo));
                             }
                         }
@@ -60,14 +60,14 @@ namespace PritaNix {
                 case SHCNE.RENAMEFOLDER: {
                     IShellFolder shellFolder = null;
                     try {
-                        // For rename events the shell puts the new name in pidl2, so buttons are
-                        // matched against the new location. Nothing is searched when pidl2 is zero
+                        // For rename events the shell puts the old name in pidl1, so buttons are
+                        // matched against the old location they hold. Nothing is searched when pidl1 is zero
                         // or the desktop folder cannot be obtained.
-                        if(sni.pidl2 != IntPtr.Zero && PInvoke.SHGetDesktopFolder(out shellFolder) == HRESULT.S_OK) {
+                        if(sni.pidl1 != IntPtr.Zero && PInvoke.SHGetDesktopFolder(out shellFolder) == HRESULT.S_OK) {
                             search = tsi => {
                                 ICommandButton cb = tsi as ICommandButton;
                                 if(cb != null && cb.ButtonInfo != null && cb.CommandItem != null) {
-                                    if(ShellMethods.ComparePidls(sni.pidl2, ((IMenuCommandItemBasic)cb.CommandItem).Pidl) == 0) {
+                                    if(ShellMethods.ComparePidls(sni.pidl1, ((IMenuCommandItemBasic)cb.CommandItem).Pidl) == 0) {
                                         lstAffectedItems.Add(new Tuple<ToolStripItem, CommandButtonInfo>(tsi, cb.ButtonInfo));
                                     }
                                 }
