@@ -462,7 +462,7 @@ namespace PritaNix {
                 // With a single group, or in Normal mode, only the first name is used. Normal mode
                 // never expands group contents, as the flag passed below shows.
                 if(cbiSub.GroupNames.Length == 1 || cbiSub.SubType == CommandSubType.Normal) {
-                    if(GroupManager.TryGet(cbiSub.GroupNames[0], out GroupItemInfo gii) && gii.Items.Count > 0) {
+                    if(cbiSub.GroupNames.Length > 0 && GroupManager.TryGet(cbiSub.GroupNames[0], out GroupItemInfo gii) && gii.Items.Count > 0) {
                         var qmi = MenuUtility.CreateGroupItemCore(ddmr, gii,
                             new ToolStripItemClickedEventHandler(this.groupSubItems_Click),
                             new EventHandler<ItemRightClickedEventArgs>(this.builtInCommandDropDowns_ItemRightClicked),
