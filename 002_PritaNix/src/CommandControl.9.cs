@@ -163,6 +163,12 @@ namespace PritaNix {
                             for(int j = 0; j < Count; j++) {
                                 search(this[j]);
                             }
+                            foreach(Tuple<ToolStripItem, CommandButtonInfo> tuple in lstAffectedItems) {
+                                tuple.Item1.Image = commandBarImageCache.CreateImageForInfo(tuple.Item2, IconSize, ImageTrash);
+                            }
+                            if(lstAffectedItems.Count != 0) {
+                                CommandBarChange();
+                            }
                         }
                     }
                     break;
