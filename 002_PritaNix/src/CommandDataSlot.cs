@@ -50,7 +50,7 @@ namespace PritaNix
         /// </summary>
         public static object GetReturn(int pid)
         {
-            using (new Locker(rwLock, false))
+            using (new Locker(rwLock, true))
             {
                 Tuple<SlotDataType, object> tuple;
                 if(scriptingRetunValues.TryGetValue(pid, out tuple))
