@@ -513,11 +513,10 @@ namespace PritaNix {
 					}
 					targetViewEnvironment = cbi.TargetView == TargetView.None ? targetViewEnvironment : cbi.TargetView;
 				}
-				// A configured group action overrides the click. NewWindow returns without doing
-				// anything.
+				// A configured group action overrides the click.
 				switch (cbi.GroupAction) {
 					case CommandGroupAction.Background: mouseCommand = UserEvents.NewTabBG; break;
-					case CommandGroupAction.NewWindow: return null;
+					case CommandGroupAction.NewWindow: mouseCommand = UserEvents.NewWindow; break;
 					case CommandGroupAction.Replace: mouseCommand = UserEvents.InPlace; break;
 				}
 				switch (mouseCommand) {
