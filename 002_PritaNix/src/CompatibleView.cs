@@ -1036,7 +1036,7 @@ namespace PritaNix {
 							else {
 								colorBack = lplvcd->clrTextBk;
 							}
-							if(QEnvironment.InNightMode) {
+							if(fOriginalSelectionColors) {
 								if(Focused) {
 									colorFAS = ColorTranslator.ToWin32(
 										fCurrentItemFocused || fCurrentItemHot || fCurrentItemDropHilited
