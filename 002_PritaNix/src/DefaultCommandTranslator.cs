@@ -34,7 +34,7 @@ namespace PritaNix
         public object InvokeCommand(ScriptingCommand command, IntPtr hwnd, params object[] args)
         {
             // Menu commands return null and never reach AssertCommand or the command table.
-            if (ProcessMenuCommand(command, hwnd)) return null;
+            if (ProcessMenuCommand(command, hwnd, args)) return null;
 
             int barCommand = (int)command;
             ScriptingHelper.AssertCommand(barCommand, true);
