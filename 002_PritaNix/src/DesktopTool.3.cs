@@ -427,8 +427,10 @@ namespace PritaNix
 			int iEvent = UserEvents.GetInteractiveValueFromClick(click, null, UserEvents.ViewIconMiddleClick,
 				null, UserEvents.ViewIconDoubleClick, UserEvents.ViewEnterKey);
 			bool tryCaptureSel = UserEvents.IncludeSelectionForViewItemClick(click);
-			// An index that is a persistent ID counts as handled here and nothing else runs.
+			// An index that is a persistent ID fires the bound user event and counts as handled.
 			if(UserEvents.IsIndexPersistentID(iEvent)) {
+				UserEvents.Fire(iEvent, this, ShellUtils.AggregateIDLs(shellItem, tryCaptureSel ?
+					this.GetSelectionItemIDList(true) : null), UserEvents.MakeViewIconEventSource(click), TargetView.Default);
 				return true;
 			}
 
@@ -743,6 +745,13 @@ namespace PritaNix
 
 		private void ghostTip_Click(object sender, EventArgs e) {
 			this.HideSubDirTip();
+			if(subDirTip == null) {
+				this.subDirTip = new SubDirTip(hwndListView, new RegexProvider());
+				subDirTip.MenuItemClicked += this.subDirTip_MenuItemClicked;
+				subDirTip.MenuItemRightClicked += this.subDirTip_MenuItemRightClicked;
+				subDirTip.MouseLeaving += this.subDirTip_MouseLeaving;
+				subDirTip.MenuClosed += this.subDirTip_MenuClosed;
+			}
 			subDirTip.ShowSubDirTip(ghostTip.IDL, ghostTip.Location, ghostTip.QTG, SubFolderTipSource.FolderView, TargetView.Default);
 			subDirTip.PerformClickByKey();
 			// subDirIndex is assigned last because HideSubDirTip above resets it to -1 whenever
