@@ -381,8 +381,8 @@ namespace PritaNix {
 			};
 
 		private static ShellContextMenuVerb[] ItemMenuCommandsTable => new ShellContextMenuVerb[] {
-				ShellContextMenuVerb.StartRename,
-				ShellContextMenuVerb.ComputeHash, ShellContextMenuVerb.SendHashToClipboard, ShellContextMenuVerb.AnlyzeDirectory, ShellContextMenuVerb.EditAttributes, ShellContextMenuVerb.CreateSymbolicLink,
+				ShellContextMenuVerb.AnlyzeDirectory,
+				ShellContextMenuVerb.ComputeHash, ShellContextMenuVerb.SendHashToClipboard, ShellContextMenuVerb.EditAttributes, ShellContextMenuVerb.CreateSymbolicLink, ShellContextMenuVerb.SynchronizeFolder,
 				ShellContextMenuVerb.CopyToTab, ShellContextMenuVerb.MoveToTab, ShellContextMenuVerb.LinkInTab,
 				ShellContextMenuVerb.CopyToFolder, ShellContextMenuVerb.MoveToFolder,
 				ShellContextMenuVerb.CopySkeltonToTab,
@@ -390,8 +390,8 @@ namespace PritaNix {
 			};
 
 		private static ShellContextMenuVerb[] ViewBackgroundMenuCommandsTable => new ShellContextMenuVerb[] {
-				ShellContextMenuVerb.StartRename,
-				ShellContextMenuVerb.ComputeHash, ShellContextMenuVerb.SendHashToClipboard, ShellContextMenuVerb.AnlyzeDirectory, ShellContextMenuVerb.EditAttributes, ShellContextMenuVerb.CreateSymbolicLink,
+				ShellContextMenuVerb.AnlyzeDirectory,
+				ShellContextMenuVerb.ComputeHash, ShellContextMenuVerb.SendHashToClipboard, ShellContextMenuVerb.EditAttributes, ShellContextMenuVerb.CreateSymbolicLink, ShellContextMenuVerb.SynchronizeFolder,
 				ShellContextMenuVerb.CopyFromFolder, ShellContextMenuVerb.MoveFromFolder, ShellContextMenuVerb.LinkFromFolder
 			};
 		#endregion
