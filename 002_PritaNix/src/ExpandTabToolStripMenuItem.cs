@@ -33,8 +33,9 @@ namespace PritaNix
             // Adds 30 pixels of width for each tab character, e.g. "Open\tCtrl+O\tX" has two tabs
             // and gets 60 more pixels.
             int tabCount = this.Text.Count(c => c == '\t');
-            constrainingSize.Width += 30 * tabCount;
-            return base.GetPreferredSize(constrainingSize);
+            Size size = base.GetPreferredSize(constrainingSize);
+            size.Width += 30 * tabCount;
+            return size;
         }
     }
 }
