@@ -171,7 +171,7 @@ namespace PritaNix {
             }
 
             string folder = Path.GetDirectoryName(path);
-            if(!Directory.Exists(folder)) {
+            if(!String.IsNullOrEmpty(folder) && !Directory.Exists(folder)) {
                 Directory.CreateDirectory(folder);
             }
 
