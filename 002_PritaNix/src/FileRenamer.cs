@@ -652,6 +652,8 @@ namespace PritaNix
         {
             progressSink.InitializeLog();
             command.CreateRegex();
+            if (command.Regex == null)
+                return false;
             var lstOrg = CreateCurrentSources(command.SelectionScope).Select(fsi => new FileRenameTargetInfo(fsi)).ToList();
             lstOrg.StableSort();
             int iTarget = 0;
@@ -664,9 +666,9 @@ namespace PritaNix
 
                 if (command.Regex.IsMatch(fri.Name))
                 {
-                    // NewName starts empty on these fresh items, so this test passes for every
-                    // item with a non-empty name.
-                    if (fri.Name != fri.NewName)
+                    // NewName starts empty on these fresh items, so the name comparison passes for
+                    // every item with a non-empty name; empty list entries are skipped.
+                    if (fri.Name != fri.NewName && !string.IsNullOrEmpty(command.Names[iTarget]))
                     {
                         lstPaths.Add(fri.Path);
                         lstNames.Add(CreateSubstitutedNameForList(fri.Name, command.Names[iTarget],
