@@ -113,7 +113,7 @@ namespace PritaNix {
                             if(lstIDLs.Count > 1) {
                                 // With several folders, the rest are staged so the new window can
                                 // open them as further tabs.
-                                InstanceManager.InitializeOpeningsWith(null, lstIDLs);
+                                InstanceManager.InitializeOpeningsWith(null, lstIDLs.GetRange(1, lstIDLs.Count - 1));
                             }
                             if(Config.Bool(Scts.OpenFolderInCurrentMonitor)) {
                                 WindowUtil.SetNextWindowScreen(pt.IsEmpty ? Control.MousePosition : pt);
