@@ -295,6 +295,7 @@ internal class FullscreenPlayer : DpiAwareForm
     public nint Start(PreviewInfoBucket infoBucket, bool fLocked)
     {
         this.infoBucket = infoBucket;
+        Locked = fLocked;
         NowDisplayingImage = false;
         ImageDuration = TimeSpan.Zero;
         CurrentSource = this.infoBucket.Path;
@@ -364,6 +365,12 @@ internal class FullscreenPlayer : DpiAwareForm
             mediaPreviewControlHost.Stop();
         }
         Locked = false;
+        timerHideCursor?.Stop();
+        if (fMouseCursorHidden)
+        {
+            fMouseCursorHidden = false;
+            Cursor.Show();
+        }
         PlayerClosing?.Invoke(this, EventArgs.Empty);
         mediaPreviewControlHost.Moved = false;
     }
