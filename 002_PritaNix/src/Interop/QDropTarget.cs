@@ -311,7 +311,11 @@ namespace PritaNix.Interop
                             // ShellFileOperation copy, not through the folder's own drop target.
                             if (targetItem.IsFolder && targetItem.IsFileSystem && (Config.Bool(Scts.CopyCreationTime) || Config.Bool(Scts.LogFileOperations)))
                             {
-                                ShellMethods.CanDropTo(pDataObj, targetItem, e.KeyState, e.AllowedEffect, out eff, true);
+                                if (!ShellMethods.CanDropTo(pDataObj, targetItem, e.KeyState, e.AllowedEffect, out eff, true))
+                                {
+                                    pdwEffect = Direct.None;
+                                    return HResult.Ok;
+                                }
                                 // The effect starts as None, so an exception in the copy below is
                                 // reported as no drop.
                                 pdwEffect = Direct.None;
