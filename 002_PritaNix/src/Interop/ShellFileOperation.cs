@@ -79,6 +79,7 @@ namespace PritaNix.Interop {
     internal static class ShellFileOperation {
         private const Int32 THRESHOLD_PLAYSOUND_SECOND = 6;
         private const Int64 THRESHOLD_SHOWFORM = 52428800L;
+        private static readonly StaTaskScheduler staScheduler = new StaTaskScheduler(Environment.ProcessorCount);
 
         /// <summary>
         /// Copies or moves items asynchronously and returns before the operation begins; failures
@@ -159,7 +160,7 @@ namespace PritaNix.Interop {
                     }
                 }
             }, CancellationToken.None,
-               TaskCreationOptions.None, new StaTaskScheduler(Environment.ProcessorCount));
+               TaskCreationOptions.None, staScheduler);
         }
 
         public static Boolean Link(System.Runtime.InteropServices.ComTypes.IDataObject dataObject, ShellItem siTarget) {
@@ -507,9 +508,9 @@ namespace PritaNix.Interop {
             try {
                 if(verb == FileOperationVerb.Move) {
                     using(ShellItem siSource = new ShellItem(psiOld, false)) {
-                        if(siSource.IsFileSystem && siSource.HasPath) {
-                            // Read after the move succeeds, so this depends on the shell still
-                            // reporting the old path.
+                        if(siSource.IsFileSystem && siSource.HasPath && (IO.File.Exists(siSource.Path) || IO.Directory.Exists(siSource.Path))) {
+                            // Read after the move succeeds, so this runs only while the old path
+                            // still exists.
                             DateTime sourceCreationTime = IO.File.GetCreationTime(siSource.Path);
                             using(ShellItem siTarget = new ShellItem(psiNew, false)) {
                                 if(siTarget.IsFileSystem && siTarget.HasPath) {
