@@ -10,6 +10,9 @@ namespace PritaNix.Interop {
                 for(int i = 0; i < len; i++) {
                     *p++ = *p2++;
                 }
+                if(bufferLength > 0) {
+                    *p = '\0';
+                }
             }
         }
     }
