@@ -142,6 +142,10 @@ namespace PritaNix {
             // by RefreshSourceCore. A true result means ascending.
             bool t3 = ComparableObject<KeyFinderData>.SetSort(e.ColumnIndex);
             lstSource.Sort();
+            List<KeyFinderData> shown = dgvShortcuts.DataSource as List<KeyFinderData>;
+            if(shown != null && shown != lstSource) {
+                shown.Sort();
+            }
             dgvShortcuts.Columns[e.ColumnIndex].HeaderCell.SortGlyphDirection = t3 ? SortOrder.Ascending : SortOrder.Descending;
             dgvShortcuts.Columns[u].HeaderCell.SortGlyphDirection = SortOrder.None;
             dgvShortcuts.Columns[t].HeaderCell.SortGlyphDirection = SortOrder.None;
