@@ -94,7 +94,9 @@ namespace PritaNix {
             CreateLinkForm clf = new CreateLinkForm(null, pathTarget);
             clf.OKClick += Clf_OKClick;
             clf.PathValidating += Clf_PathValidating;
-            clf.OwnerHandle = window.Handle;
+            if(window != null) {
+                clf.OwnerHandle = window.Handle;
+            }
             if(pntLocation != Point.Empty) {
                 clf.Location = WindowsFormsUtils.GetLocationFromOwnerRect(Screen.FromPoint(pntLocation).Bounds, clf.Size);
             } else if(window != null) {
