@@ -651,7 +651,7 @@ namespace PritaNix {
 					tnParentOfSelection = tnSelecNode;
 				}
 			}
-			tnNew = new TreeNode( CreateUniqueName( "New Folder", null, tnParentOfSelection ) );
+			tnNew = new TreeNodeFolder( CreateUniqueName( "New Folder", null, tnParentOfSelection ) );
 			tnNew.SelectedImageKey = tnNew.ImageKey = "folder";
 			tnNew.Tag = null;
 			tnParentOfSelection.Nodes.Insert( insertPos, tnNew );
