@@ -155,6 +155,7 @@ namespace PritaNix {
             }
             // Images are keyed by the button ID, and the item refers to the image by that same
             // key.
+            imageListCommand.Images.RemoveByKey(cbi.ID.ToString());
             imageListCommand.Images.Add(cbi.ID.ToString(), bmp);
 
             // Passing an existing item refreshes it in place instead of creating a new one.
@@ -477,6 +478,8 @@ namespace PritaNix {
                                     DragDropEffects.Move,
                                     out _
                                 );
+                                lviCommandDragStart = null;
+                                pntCommandDragStart = Point.Empty;
 
                                 return;
                             } catch(Exception) {
