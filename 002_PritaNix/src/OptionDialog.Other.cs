@@ -443,9 +443,17 @@ internal sealed partial class OptionDialog : DpiAwareForm
             luminosities[0] = tempLuminosities[0];
             luminosities[1] = tempLuminosities[1];
         }
+        if (dynamicColors[0] != FolderViewDynamicColor.None)
+        {
+            foreValue = luminosities[0];
+        }
+        if (dynamicColors[1] != FolderViewDynamicColor.None)
+        {
+            backValue = luminosities[1];
+        }
         // If an identical rule already exists, it is reselected instead of being added a second
         // time.
-        ColorListViewItem colorListViewItem2 = lvViewExtColors.Items.OfType<ColorListViewItem>().FirstOrDefault((ColorListViewItem l) => string.Equals(text, l.Value) && folderViewColorConditions == l.Conditions && folderViewColorEnabledConditions == l.Enableds && dynamicColors[0] == l.DynamicForeColor && dynamicColors[1] == l.DynamicBackColor && luminosities[0] == l.ForeValue && luminosities[1] == l.BackValue);
+        ColorListViewItem colorListViewItem2 = lvViewExtColors.Items.OfType<ColorListViewItem>().FirstOrDefault((ColorListViewItem l) => string.Equals(text, l.Value) && folderViewColorConditions == l.Conditions && folderViewColorEnabledConditions == l.Enableds && dynamicColors[0] == l.DynamicForeColor && dynamicColors[1] == l.DynamicBackColor && foreValue == l.ForeValue && backValue == l.BackValue);
         if (colorListViewItem2 == null)
         {
             colorListViewItem2 = new ColorListViewItem(text, foreValue, backValue, folderViewColorConditions, folderViewColorEnabledConditions, dynamicColors[0], dynamicColors[1]);
