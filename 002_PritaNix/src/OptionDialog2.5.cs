@@ -108,12 +108,12 @@ namespace PritaNix {
                     return true;
                 }
                 if(ctrl || shift || alt) {
-                    if((keyData & Keys.Up) == Keys.Up || (keyData & Keys.Down) == Keys.Down ||
-                            (keyData & Keys.Left) == Keys.Left || (keyData & Keys.Right) == Keys.Right) {
+                    if((keyData & Keys.KeyCode) == Keys.Up || (keyData & Keys.KeyCode) == Keys.Down ||
+                            (keyData & Keys.KeyCode) == Keys.Left || (keyData & Keys.KeyCode) == Keys.Right) {
                         return true;
                     }
-                    if((keyData & Keys.Home) == Keys.Home || (keyData & Keys.End) == Keys.End ||
-                            (keyData & Keys.Next) == Keys.Next || (keyData & Keys.Prior) == Keys.Prior) {
+                    if((keyData & Keys.KeyCode) == Keys.Home || (keyData & Keys.KeyCode) == Keys.End ||
+                            (keyData & Keys.KeyCode) == Keys.Next || (keyData & Keys.KeyCode) == Keys.Prior) {
                         return true;
                     }
                 }
