@@ -165,6 +165,7 @@ namespace PritaNix {
                 using(stream) {
                     ms = new MemoryStream();
                     stream.CopyTo(ms);
+                    ms.Seek(0, SeekOrigin.Begin);
                 }
             }
             ExifOrientaion orientation;
@@ -329,6 +330,7 @@ namespace PritaNix {
                         stream.Read(picture, 0, pictSize);
                         using(var ms = new MemoryStream(picture.Length)) {
                             ms.Write(picture, 0, picture.Length);
+                            ms.Seek(0, SeekOrigin.Begin);
                             // Clone detaches the bitmap from the MemoryStream, which is disposed
                             // on return.
                             return (Bitmap)Image.FromStream(ms, false, false).Clone();
