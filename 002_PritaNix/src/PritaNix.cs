@@ -340,8 +340,9 @@ namespace PritaNix {
                                     rkItem.SetValue(itemName, idls[i]);
                                 }
                             }
-                            // Color is not written here, so a group saved this way loses a stored
-                            // Color value. On reload FromRegistryKey then falls back to -1.
+                            // Color is written back when one is assigned. Without it, FromRegistryKey
+                            // falls back to -1 on reload.
+                            if(Color != -1) rkItem.SetValue("Color", Color);
                             rkItem.SetValue("IconResource", IconResource ?? String.Empty);
                         }
                     }
