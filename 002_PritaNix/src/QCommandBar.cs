@@ -200,7 +200,7 @@ namespace PritaNix {
 					if(pnt.X == -1 && pnt.Y == -1)
 						pnt = PointToScreen(new Point(QEnvironment.RightToLeft ? Width : 0, Height));
 					ShowBarContextMenu(pnt);
-					break;
+					return;
 				}
 
 				#endregion
