@@ -243,9 +243,9 @@ namespace PritaNix {
                             if(tag && ReadGroupFiles(new string[] { dialog.FileName }, true, IntPtr.Zero).Contains(groupName)) {
                                 return;
                             }
-                            // Truncate on append, because the file is rewritten with only this
-                            // group name.
-                            using(FileStream stream = new FileStream(dialog.FileName, tag ? FileMode.Truncate : FileMode.Create, FileAccess.Write, FileShare.Read)) {
+                            // On append the group name is added after the names already stored in
+                            // the file.
+                            using(FileStream stream = new FileStream(dialog.FileName, tag ? FileMode.Append : FileMode.Create, FileAccess.Write, FileShare.Read)) {
                                 using(StreamWriter writer = new StreamWriter(stream, Encoding.UTF8)) {
                                     writer.WriteLine(groupName);
                                 }
