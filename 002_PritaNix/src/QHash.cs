@@ -66,8 +66,6 @@ namespace PritaNix {
 						}
 					});
 				}
-				catch(Exception) {
-				}
 				finally {
 					// The window is closed on every path out, including errors.
 					if(hWnd != IntPtr.Zero) {
