@@ -1582,6 +1582,7 @@ namespace PritaNix
                             lstLogData.Add(t.CurrentLogData);
                         }
                         tabControl.Tabs.Remove(oldTabs[oldTabCount]);
+                        oldTabs[oldTabCount].OnClose();
                     }
                     RecentTabManager.AddOnClose(lstLogData, true, IntPtr.Zero, TargetView);
                 }
@@ -4626,7 +4627,7 @@ namespace PritaNix
                         // The active tab, if it has to close, closes last, so the selection does
                         // not move through each closing tab.
                         QTabItem qtabItem = null;
-                        foreach (QTabItem qtabItem2 in tabControl.Tabs)
+                        foreach (QTabItem qtabItem2 in tabControl.Tabs.ToArray())
                         {
                             if (qtabItem2 != info.Tab)
                             {
