@@ -1928,8 +1928,8 @@ namespace PritaNix {
                     if(!string.IsNullOrEmpty(strNewName)) {
                         vbi.DisplayName = strNewName;
                     } else {
-                        // AppLaucher items have no group name, so this fallback is null.
-                        vbi.DisplayName = MakeUniqueName(vbi.GroupName, vbi);
+                        // AppLaucher items fall back to the launcher's value name.
+                        vbi.DisplayName = MakeUniqueName(vbi.ApplicationData[1], vbi);
                     }
                     break;
                 }
