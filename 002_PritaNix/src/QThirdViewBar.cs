@@ -113,7 +113,9 @@ namespace PritaNix {
         #endregion
 
         void ICommandControlOwner.NotifyShellChange(ShellNotifyInfo sni, bool fPrimaryInProcess) {
-            commandControl.NotifyShellChange(sni, fPrimaryInProcess);
+            if(commandControl != null) {
+                commandControl.NotifyShellChange(sni, fPrimaryInProcess);
+            }
         }
         /// <summary>
         /// Only true when the control exists, has a handle and is visible; refresh paths check this
