@@ -489,6 +489,8 @@ namespace PritaNix
                 {
                     c.BeginInvoke((Action)delegate
                     {
+                        try
+                        {
                         AutomationElement aeCommandBar = AutomationElement.FromHandle(hwnd);
                         if (aeCommandBar != null)
                         {
@@ -502,6 +504,10 @@ namespace PritaNix
                                     ((InvokePattern)o).Invoke();
                                 }
                             }
+                        }
+                        }
+                        catch
+                        {
                         }
                     }).AsyncWaitHandle.WaitOne(UITHREAD_TIMEOUT);
                 }
