@@ -240,9 +240,8 @@ namespace PritaNix {
 									if(si.HasPath) {
 										listSpecifiedPath.Add(si.Path);
 										// A link with a usable target records the link's own path
-										// and then stops the whole loop, so later items in idls
-										// are not recorded.
-										break;
+										// and then moves on to the next item in idls.
+										continue;
 									}
 								}
 							}
