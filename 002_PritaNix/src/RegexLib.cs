@@ -304,7 +304,7 @@ namespace PritaNix
                 {
                     // Rename tokens: $ followed by a number, &, _, x, w, ${text}, or $[m-n]. The
                     // range form captures start and end.
-                    reListRenameTokens = new Regex("\\$(\\d+|&|_|x|w|{([^}]+)}|\\[(\\d+)-(\\d)+\\])", RegexOptions.IgnoreCase);
+                    reListRenameTokens = new Regex("\\$(\\d+|&|_|x|w|{([^}]+)}|\\[(\\d+)-(\\d+)\\])", RegexOptions.IgnoreCase);
                 }
                 return reListRenameTokens;
             }
