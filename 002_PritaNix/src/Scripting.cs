@@ -328,10 +328,11 @@ namespace PritaNix {
             switch(command) {
                 case ScriptingCommand.NewTab:
                     // For NewTab the view comes from the third argument, for NewWindow from the
-                    // second; both open through Open, which may reuse an existing window.
+                    // second; NewTab opens through Open, which may reuse an existing window, and
+                    // NewWindow through OpenWindow, which always opens a new one.
                     return Open(arg1, ScriptingHelper.ParseEnum<ScriptingView>(arg3));
                 case ScriptingCommand.NewWindow:
-                    return Open(arg1, ScriptingHelper.ParseEnum<ScriptingView>(arg2));
+                    return OpenWindow(arg1, ScriptingHelper.ParseEnum<ScriptingView>(arg2));
                 case ScriptingCommand.OpenInPlace: {
                     var window = findFirstWindow();
                     if(window != null) {
