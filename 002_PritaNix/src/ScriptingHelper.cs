@@ -184,6 +184,11 @@ namespace PritaNix {
                 return false;
             }
 
+            int i1_2;
+            if(TryCastArgument<int>(arg1, out i1_2)) {
+                return (TryCastArgument<int>(arg2, out i2) && (i1_2 == i2));
+            }
+
             long l1_2;
             if(TryCastArgument<long>(arg1, out l1_2)) {
                 return (TryCastArgument<long>(arg2, out l2) && (l1_2 == l2));
