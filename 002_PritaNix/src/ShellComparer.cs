@@ -94,9 +94,9 @@ internal sealed class ModifiedDateComparer : IComparer<QMenuItem>
         {
             return PInvoke.StrCmpLogicalW(x.Text, y.Text);
         }
-        // The sign is inverted when Descending is false, so Descending true keeps DateTime.Compare
-        // order and puts older items first.
-        if (!Descending)
+        // The sign is inverted when Descending is true, so Descending true reverses DateTime.Compare
+        // order and puts newer items first.
+        if (Descending)
         {
             return -num;
         }
