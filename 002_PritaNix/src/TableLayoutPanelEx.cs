@@ -59,9 +59,9 @@ namespace PritaNix {
 						var item = FocuedItem;
 						if (item != null) {
 							int index = item.Index;
-							// Left means previous unless RightToLeft is on, where the XOR flips it
-							// so Left moves forward.
-							index += ((keyCode == Keys.Up) || (keyCode == Keys.Left ^ QEnvironment.RightToLeft)) ? -1 : +1;
+							// Left means previous unless RightToLeft is on, where Right is previous
+							// and Left moves forward.
+							index += ((keyCode == Keys.Up) || (keyCode == (QEnvironment.RightToLeft ? Keys.Right : Keys.Left))) ? -1 : +1;
 							if (-1 < index && index < ItemCount) {
 								Controls[index].Focus();
 								this.ScrollControlIntoView(Controls[index]);
@@ -71,7 +71,7 @@ namespace PritaNix {
 						var item = FocuedItem;
 						if (item != null) {
 							int index = item.Index;
-							index += ((keyCode == Keys.Up) || (keyCode == Keys.Left ^ QEnvironment.RightToLeft)) ? -1 : +1;
+							index += ((keyCode == Keys.Up) || (keyCode == (QEnvironment.RightToLeft ? Keys.Right : Keys.Left))) ? -1 : +1;
 							if (-1 < index && index < ItemCount) {
 								Controls[index].Focus();
 								// Shifting back onto the anchor shrinks the range to the anchor
@@ -90,7 +90,7 @@ namespace PritaNix {
 							int index = item.Index;
 							// Compares the whole keyData rather than keyCode; with no modifier
 							// held the two are equal.
-							index += ((keyData == Keys.Up) || (keyData == Keys.Left ^ QEnvironment.RightToLeft)) ? -1 : +1;
+							index += ((keyData == Keys.Up) || (keyData == (QEnvironment.RightToLeft ? Keys.Right : Keys.Left))) ? -1 : +1;
 							if (-1 < index && index < ItemCount) {
 								SelectedIndices = new List<int>() { index };
 								this.ScrollControlIntoView(Controls[index]);
@@ -98,7 +98,7 @@ namespace PritaNix {
 							}
 						} else if (SelectedItems.Count > 0) {
 							int index = SelectedItems[0].Index;
-							index += ((keyCode == Keys.Up) || (keyCode == Keys.Left ^ QEnvironment.RightToLeft)) ? -1 : +1;
+							index += ((keyCode == Keys.Up) || (keyCode == (QEnvironment.RightToLeft ? Keys.Right : Keys.Left))) ? -1 : +1;
 							if (-1 < index && index < ItemCount) {
 								SelectedIndices = new List<int>() { index };
 								this.ScrollControlIntoView(Controls[index]);
