@@ -41,8 +41,10 @@ namespace PritaNix {
             }
             // Fills the whole area with the border color, then paints a region inset by 1 px with
             // rounded corners over it. This leaves a 1 px border with corners of diameter 14.
-            using(var region = Region.FromHrgn(PInvoke.CreateRoundRectRgn(1, 1, e.ToolStrip.Width - 1, e.ToolStrip.Height - 1, RoundEllipse, RoundEllipse)))
+            var hRgn = PInvoke.CreateRoundRectRgn(1, 1, e.ToolStrip.Width - 1, e.ToolStrip.Height - 1, RoundEllipse, RoundEllipse);
+            using(var region = Region.FromHrgn(hRgn))
             using (var brush = new SolidBrush(BackColor)) {
+                PInvoke.DeleteObject(hRgn);
                 e.Graphics.FillRegion(brush, region);
             }
         }
