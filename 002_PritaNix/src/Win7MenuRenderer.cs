@@ -101,6 +101,8 @@ namespace PritaNix {
                             bmpNavigation = ToolStripRendererHelper.ImageCache[(qmi.MenuItemArguments.IsBack ^ fRtl) ? BmpCacheKey.Back16 : BmpCacheKey.Fwrd16];
                             if(QEnvironment.InNightMode) {
                                 bmpNavigation = Graphic.CreateInvertImage(bmpNavigation);
+                            } else {
+                                bmpNavigation = (Bitmap)bmpNavigation.Clone();
                             }
                         }
                     } else if((qmi.ImageKey == "current") && QEnvironment.InNightMode) {
