@@ -312,7 +312,7 @@ namespace PritaNix {
 					}
 				case ScriptingCommand.BrowseFolderAndOpenNew:
 					Scripting S2 = new Scripting();
-					return S2.InvokeCommand(ScriptingCommand.BrowseFolderAndOpenNew, null,
+					return S2.InvokeCommand(ScriptingCommand.BrowseFolderAndOpenNew, arg0,
 						window.TargetViewFromArg(arg1, targetView));
 				case ScriptingCommand.Group:
 					Scripting S3 = new Scripting();
