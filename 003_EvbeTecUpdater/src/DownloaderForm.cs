@@ -451,7 +451,8 @@ namespace EvbeTecUpdater {
                                 VersionToDownload = version;
                                 return UpdateResult.NewVerFound;
                             }
-                            if(!fNoBeta && (betaVersion != null)) {
+                            if(!fNoBeta && (betaVersion != null) && (betaVersion >= LocalVersion) &&
+                                ((LocalBetaVersion == null) || (betaVersion > LocalBetaVersion) || ((betaVersion == LocalBetaVersion) && (bet > LocalBetaRevision)))) {
                                 VersionToDownload = betaVersion;
                                 BetaRevToDownload = bet;
                                 return UpdateResult.NewBetaFound;
