@@ -85,6 +85,7 @@ namespace ViewColorSetter {
 				} else {
 					textFlags &= ~(TextFormatFlags.Right | TextFormatFlags.RightToLeft);
 				}
+				UpdateClickableRect();
 			}
 		}
 		
@@ -195,13 +196,22 @@ namespace ViewColorSetter {
 		/// Bei Anpassung des Textes zuerst rctClickable neu berechen, dann mit Invalidate die Control-Box neu zeichnen
 		/// </summary>
 		protected override void OnTextChanged(EventArgs e) {
+			UpdateClickableRect();
+			base.OnTextChanged(e);
+		}
+
+		protected override void OnResize(EventArgs e) {
+			base.OnResize(e);
+			UpdateClickableRect();
+		}
+
+		private void UpdateClickableRect() {
 			Size sizeText = TextRenderer.MeasureText(this.text, this.Font, new Size(Width - (PADDING_NEAR_X+SIZE_CHECKBOX), LABELHEIGHT), CheckableGroupBox.textFlags);
 			// The clickable area spans the checkbox, the measured text and PADDING_NEAR_X extra. A
 			// 60 pixel text with a 13 pixel checkbox gives x 10, width 83 and height LABELHEIGHT.
 			this.rctClickable = new Rectangle(PADDING_NEAR_X, 0, sizeText.Width + SIZE_CHECKBOX + PADDING_NEAR_X, LABELHEIGHT)
 				.TranslateClient(Width, IsRightToLeft);
 			this.Invalidate();
-			base.OnTextChanged(e);
 		}
 
 		protected override void OnMouseMove(MouseEventArgs e) {
