@@ -51,6 +51,31 @@ namespace EvbeTec.Tests {
         }
 
         [Fact]
+        public void CheckOffersNoBetaOlderThanInstalledVersion() {
+            object old;
+            using(RegistryKey key = Registry.LocalMachine.CreateSubKey(KEY)) {
+                old = key.GetValue("Version");
+                key.SetValue("Version", "6;;0");
+            }
+            try {
+                using(var form = new DownloaderForm(new string[0])) {
+                    Assert.Equal("Latest", CheckCompleteCore(form, "6;5;3\r\n100;200\r\nabc;def"));
+                    Assert.Equal("NewBetaFound", CheckCompleteCore(form, "6;6;2\r\n100;200\r\nabc;def"));
+                }
+            }
+            finally {
+                using(RegistryKey key = Registry.LocalMachine.CreateSubKey(KEY)) {
+                    if(old != null) {
+                        key.SetValue("Version", old);
+                    }
+                    else {
+                        key.DeleteValue("Version", false);
+                    }
+                }
+            }
+        }
+
+        [Fact]
         public void DownloadedFileIsCheckedAgainstMD5OfVerText() {
             string path = Path.GetTempFileName();
             try {
