@@ -46,7 +46,7 @@ namespace PritaNix {
                             UpdateItem(item.Item1, driveIsReady, driveIsReady);
                             // The image is rebuilt for every drive or media event, because the
                             // icon follows the drive state.
-                            item.Item1.Image = (Image)commandBarImageCache.CreateImageForInfo(item.Item2, IconSize, ImageTrash, true);
+                            item.Item1.Image = commandBarImageCache.CreateImageForInfo(item.Item2, IconSize, ImageTrash, true);
                             if(driveIsReady) {
                                 if(thisIsRoot) {
                                     // ドライブ状態変化コマンドのパスがドライブルートの時
@@ -106,6 +106,7 @@ namespace PritaNix {
                         foreach(var item in affectedItems) {
                             item.Item2.IDL = si.IDL;
                             item.Item2.Path = si.Path;
+                            item.Item1.Image = commandBarImageCache.CreateImageForInfo(item.Item2, IconSize, ImageTrash);
                         }
                     }
 
