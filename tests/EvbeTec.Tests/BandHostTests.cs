@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using BandObjectLib;
 using PritaNix;
@@ -64,6 +66,47 @@ namespace PritaNix.Tests {
                     commandBar.CloseDW(0);
                 }
             }
+        }
+
+        /// <summary>
+        /// A group sub item whose list of group names is empty becomes a disabled entry.
+        /// </summary>
+        [Fact]
+        public void GroupSubItemWithNoGroupNamesIsDisabled() {
+            CommandButtonManager.Initialize();
+            using(var form = new Form()) {
+                form.Show();
+                var bar = (QCommandBar)BandHost.Program.LoadBand(form, typeof(QCommandBar));
+                try {
+                    CommandControl control = ((ICommandControlOwner)bar).CommandControl;
+                    var cbi = new CommandButtonInfo { Type = CommandType.Group, GroupNames = new string[0], DisplayText = "Work" };
+                    var item = (ToolStripItem)typeof(CommandControl).GetMethod("CreateSubItem", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { cbi, new DropDownMenuEx(null) });
+                    Assert.False(item.Enabled);
+                }
+                finally {
+                    bar.CloseDW(0);
+                }
+            }
+        }
+
+        private sealed class InvokerWindow : ICommandInvokerWindow {
+            public readonly List<CommandInfo> Infos = new List<CommandInfo>();
+            public bool InvokeCommand(CommandInfo info) { Infos.Add(info); return true; }
+            public CustomViewBase GetView(TargetView targetView) => null;
+            public IntPtr CommandWindowHandle => IntPtr.Zero;
+        }
+
+        /// <summary>
+        /// A click on a group button set to open its groups in a new window opens them there.
+        /// </summary>
+        [Fact]
+        public void GroupButtonWithTheNewWindowActionOpensItsGroupsInANewWindow() {
+            var window = new InvokerWindow();
+            var cbi = new CommandButtonInfo { Type = CommandType.Group, GroupNames = new[] { "Work" }, GroupAction = CommandGroupAction.NewWindow };
+            new CommandInvoker(window, TargetView.None, TargetView.Default).Perform(cbi, false, PopupMenuCommand.InvokedAsRoot);
+            CommandInfo info = Assert.Single(window.Infos);
+            Assert.Equal(BarCommand.Group, info.Command);
+            Assert.True(info.Options.HasFlag(BarCommandOptions.Window));
         }
     }
 }

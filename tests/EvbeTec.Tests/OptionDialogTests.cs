@@ -82,5 +82,20 @@ namespace PritaNix.Tests {
                 }
             }
         }
+
+        /// <summary>
+        /// Shift+Tab in a check box list with no row selected leaves the selection as it is and
+        /// lets the focus move on.
+        /// </summary>
+        [Fact]
+        public void ShiftTabInACheckBoxListWithNoRowSelectedKeepsTheSelection() {
+            using(var list = new CheckBoxCollection()) {
+                list.Items.AddRange(new object[] { "a", "b" });
+                var e = new PreviewKeyDownEventArgs(Keys.Tab | Keys.Shift);
+                typeof(CheckBoxCollection).GetMethod("OnPreviewKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { e });
+                Assert.Equal(-1, list.SelectedIndex);
+                Assert.False(e.IsInputKey);
+            }
+        }
     }
 }
