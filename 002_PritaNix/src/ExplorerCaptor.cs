@@ -296,10 +296,10 @@ namespace PritaNix {
                                 return 0;
                             }
                             using (IDLWrapper firstFolder = new IDLWrapper(lstIDLBytes[0], false)) {
-                                // A single folder needs no staging because it is passed straight
-                                // to the new window.
+                                // The first folder is passed straight to the new window, so
+                                // only the rest are staged.
                                 if (lstIDLBytes.Count > 1) {
-                                    InstanceManager.InitializeOpeningsWith(null, lstIDLBytes);
+                                    InstanceManager.InitializeOpeningsWith(null, lstIDLBytes.GetRange(1, lstIDLBytes.Count - 1));
                                 }
                                 if (Config.Bool(Scts.OpenFolderInCurrentMonitor)) {
                                     pntScreen = pt.ToPoint();
