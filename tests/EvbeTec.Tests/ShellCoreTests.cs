@@ -48,6 +48,15 @@ namespace PritaNix.Tests {
         }
 
         [Fact]
+        public void ListRenameWithAnInvalidPatternReportsFailure() {
+            File.WriteAllText(Path.Combine(dir, "a.txt"), "a");
+            var command = new FileRenameCommand(FileRenameMode.List) {
+                FindString = "(", UseRegex = true, Names = new System.Collections.Generic.List<string> { "b.txt" }
+            };
+            Assert.False(new FileRenamer(null, null) { Path = dir }.RenameByList(command));
+        }
+
+        [Fact]
         public void RenameWindowPreviewsNumberedNamesAndReportsTheRename() {
             foreach(var name in new[] { "b.txt", "a.txt" }) {
                 File.WriteAllText(Path.Combine(dir, name), name);
