@@ -14,5 +14,14 @@ namespace PritaNix.Tests {
             names.Sort(new ShellFileNameComparer());
             Assert.Equal(new object[] { "", "file1", "File2", "file10" }, names);
         }
+
+        [Fact]
+        public unsafe void CopyStringToBuffer_EndsTheTextOverALongerOne() {
+            // The icon location of a command button file goes to the shell through this copy.
+            char* buffer = stackalloc char[8];
+            PritaNix.Interop.UnsafeMethods.CopyStringToBuffer(buffer, 8, "C:\\long.ico");
+            PritaNix.Interop.UnsafeMethods.CopyStringToBuffer(buffer, 8, "a.ico");
+            Assert.Equal("a.ico", new string(buffer));
+        }
     }
 }
