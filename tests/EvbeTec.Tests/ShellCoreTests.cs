@@ -86,6 +86,19 @@ namespace PritaNix.Tests {
         }
 
         [Fact]
+        public void NewFileFromABareNameIsMadeInTheCurrentFolder() {
+            string cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try {
+                Assert.Equal("new.txt", FileOperationHelper.CreateNewFileFromPath(null, "new.txt", true, true));
+                Assert.True(File.Exists(Path.Combine(dir, "new.txt")));
+            }
+            finally {
+                Environment.CurrentDirectory = cwd;
+            }
+        }
+
+        [Fact]
         public void FileHashOfAFile() {
             string path = Path.Combine(dir, "abc.bin");
             File.WriteAllBytes(path, Encoding.ASCII.GetBytes("abc"));
