@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using PritaNix;
@@ -112,6 +113,12 @@ namespace PritaNix.Tests {
             string path = Path.Combine(dir, "work" + QGroupOpener.EXT_QTG);
             File.WriteAllText(path, "Projects\r\n\r\n" + new string('x', 129) + "\r\nPhotos\r\n", Encoding.UTF8);
             Assert.Equal(new[] { "Projects", "Photos" }, QGroupOpener.ReadGroupFiles(new[] { path }, true, IntPtr.Zero));
+        }
+
+        [Fact]
+        public void ListRenameRangeTokenTakesATwoDigitGroupNumber() {
+            var command = new FileRenameCommand(FileRenameMode.List) { Regex = new Regex("(a)(b)(c)(d)(e)(f)(g)(h)(i)(j)(k)(l)") };
+            Assert.Equal("l", FileRenamer.CreateSubstitutedNameForList("abcdefghijkl", "$[1-12]", string.Empty, command));
         }
 
         private sealed class FolderView : CustomViewBase {
