@@ -121,6 +121,23 @@ namespace PritaNix.Tests {
             Assert.Equal("l", FileRenamer.CreateSubstitutedNameForList("abcdefghijkl", "$[1-12]", string.Empty, command));
         }
 
+        [Fact]
+        public void SavedGroupKeepsItsColor() {
+            var group = new GroupItemInfo("ShellCoreTests_" + Guid.NewGuid().ToString("N")) { Color = 0x3366CC };
+            group.Add(new byte[] { 2, 0, 0, 0 });
+            group.Save();
+            try {
+                using(var key = RegistryUtil.OpenUserRoot(@"Groups\" + group.Name, false)) {
+                    Assert.Equal(0x3366CC, GroupItemInfo.FromRegistryKey(key, group.Name).Color);
+                }
+            }
+            finally {
+                using(var groups = RegistryUtil.OpenUserRoot("Groups", true)) {
+                    groups.DeleteSubKeyTree(group.Name, false);
+                }
+            }
+        }
+
         private sealed class FolderView : CustomViewBase {
             public FolderView(string path) { Path = path; }
             public override bool ReleaseShellView => false;
