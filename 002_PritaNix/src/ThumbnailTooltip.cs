@@ -1390,6 +1390,7 @@ namespace PritaNix {
                     using(stream) {
                         ms = new MemoryStream();
                         stream.CopyTo(ms);
+                        ms.Seek(0, SeekOrigin.Begin);
                     }
                 }
                 ExifOrientaion orientation;
@@ -1771,6 +1772,7 @@ namespace PritaNix {
                         var memory = new MemoryStream(jpgdata.Length);
                         try {
                             memory.Write(jpgdata, 0, jpgdata.Length);
+                            memory.Seek(0, SeekOrigin.Begin);
                             return (Bitmap)Image.FromStream(memory, false, false).Clone();
                         }
                         finally {
