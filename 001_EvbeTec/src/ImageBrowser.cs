@@ -644,6 +644,7 @@ namespace EvbeTec
                         {
                             MemoryStream ms = new MemoryStream();
                             stream.CopyTo(ms);
+                            ms.Seek(0, SeekOrigin.Begin);
 
                             Bitmap bmp = Image.FromStream(ms) as Bitmap;
                             return new ImageDataBucket(ms, bmp);
