@@ -218,7 +218,7 @@ namespace PritaNix
                     return scriptObj.OpenWindow(arg0, ScriptingHelper.ParseEnum<ScriptingView>(arg1));
                 case ScriptingCommand.BrowseFolderAndOpenNew:
                     var script = new Scripting();
-                    return script.InvokeCommand(ScriptingCommand.BrowseFolderAndOpenNew, null, ScriptingHelper.ParseEnum<ScriptingView>(arg1));
+                    return script.InvokeCommand(ScriptingCommand.BrowseFolderAndOpenNew, arg0, ScriptingHelper.ParseEnum<ScriptingView>(arg1));
                 case ScriptingCommand.GetClipboard:
                     InvokeCore(info);
                     return RemoteObject.ReturnString;
