@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -135,6 +137,30 @@ namespace PritaNix.Tests {
                 using(var groups = RegistryUtil.OpenUserRoot("Groups", true)) {
                     groups.DeleteSubKeyTree(group.Name, false);
                 }
+            }
+        }
+
+        [Fact]
+        public void ScriptEqualsTakesEqualIntegersAsEqual() {
+            Assert.True(ScriptingHelper.Equals(1, 1));
+        }
+
+        [Fact]
+        public void DownKeyInRightToLeftTabTableSelectsTheNextItem() {
+            var culture = Thread.CurrentThread.CurrentUICulture;
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo("ar-SA");
+            try {
+                using(var form = new DpiAwareForm())
+                using(var table = new TableLayoutPanelEx { ParentForm = form }) {
+                    table.SuspendLayout();
+                    table.AddItem(new TableTabItem(new byte[2]));
+                    table.AddItem(new TableTabItem(new byte[2]));
+                    table.SelectedIndices = new List<int> { 0 };
+                    typeof(TableLayoutPanelEx).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(table, new object[] { new Message(), Keys.Down });
+                    Assert.Equal(new[] { 1 }, table.SelectedIndices);
+                }
+            } finally {
+                Thread.CurrentThread.CurrentUICulture = culture;
             }
         }
 
