@@ -164,6 +164,20 @@ namespace PritaNix.Tests {
             }
         }
 
+        [Fact]
+        public void NavigationArrowStaysInTheImageCacheAfterAHoverPaint() {
+            using(var menu = new DropDownMenuBase(null, false, false, true))
+            using(var canvas = new Bitmap(16, 16))
+            using(var g = Graphics.FromImage(canvas)) {
+                var item = new QMenuItem("Back") { MenuItemArguments = new MenuItemArguments(dir, null, null, 0, MenuGenre.None) { IsBack = true } };
+                menu.Items.Add(item);
+                item.Select();
+                typeof(Win7MenuRenderer).GetMethod("RenderItemImageCore", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(new Win7MenuRenderer(), new object[] { new ToolStripItemImageRenderEventArgs(g, item, new Rectangle(0, 0, 16, 16)), false });
+                Assert.True(ToolStripRendererHelper.ImageCache[BmpCacheKey.Back16].Width > 0);
+            }
+        }
+
         private sealed class FolderView : CustomViewBase {
             public FolderView(string path) { Path = path; }
             public override bool ReleaseShellView => false;
