@@ -58,8 +58,8 @@ namespace PritaNix {
         }
 
         /// <summary>
-        /// Fills the preview extension lists with the built-in ones (in Config.2.cs, which needs
-        /// the preview classes).
+        /// Fills the preview extension lists with the built-in ones (in
+        /// Config.PreviewAndShortcuts.cs, which needs the preview classes).
         /// </summary>
         static partial void InitializePreviewExtensions();
 
