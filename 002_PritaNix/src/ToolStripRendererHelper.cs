@@ -113,17 +113,17 @@ namespace PritaNix
                 ToolStrip toolStrip = item.Owner;
                 if (toolStrip != null)
                 {
-                    // flag: the caption is shown. flag2: the image is not shown, which leaves
+                    // fText: the caption is shown. fNoImage: the image is not shown, which leaves
                     // text-only or no content. Text is measured when either holds.
-                    bool flag = item.DisplayStyle.HasFlag(ToolStripItemDisplayStyle.Text);
-                    bool flag2 = !item.DisplayStyle.HasFlag(ToolStripItemDisplayStyle.Image);
+                    bool fText = item.DisplayStyle.HasFlag(ToolStripItemDisplayStyle.Text);
+                    bool fNoImage = !item.DisplayStyle.HasFlag(ToolStripItemDisplayStyle.Image);
                     var sdButton = item as ToolStripDropDownButtonSB;
                     // Extra length for the drop-down arrow part. It is added along the bar's long
                     // axis: to the height on vertical bars, to the width on horizontal ones.
-                    int num = (sdButton != null) ? sdButton.ExtraButtonSize : 0;
-                    Size s_ButtonSize = GetButtonSize(toolStrip);
-                    int width = s_ButtonSize.Width;
-                    int height = s_ButtonSize.Height;
+                    int extraSize = (sdButton != null) ? sdButton.ExtraButtonSize : 0;
+                    Size buttonSize = GetButtonSize(toolStrip);
+                    int width = buttonSize.Width;
+                    int height = buttonSize.Height;
                     TextFormatFlags textFlags = GetTextFlags(item.TextImageRelation, item.DisplayStyle, toolStrip.Orientation, toolStrip.ImageScalingSize.Width);
                     if (toolStrip.Orientation == Orientation.Vertical)
                     {
@@ -138,7 +138,7 @@ namespace PritaNix
                                 {
                                     int val = 0;
                                     Size proposedSize = Size.Empty;
-                                    if (flag | flag2)
+                                    if (fText | fNoImage)
                                     {
                                         fullTextWidth = TextRenderer.MeasureText(graphics, item.Text, item.Font).Width;
                                         proposedSize = TextRenderer.MeasureText(graphics, item.Text, item.Font, new Size(toolStrip.Width, CommandBarConstants.MaxTextHeight), textFlags);
@@ -146,7 +146,7 @@ namespace PritaNix
                                         // caption cannot make a vertical bar wider than that.
                                         val = Math.Min(CommandBarConstants.MaxTextWidth, proposedSize.Width);
                                     }
-                                    if (flag2)
+                                    if (fNoImage)
                                     {
                                         // With no image, the image slot is removed from the base
                                         // size and the text height replaces the image height. For
@@ -155,28 +155,28 @@ namespace PritaNix
                                         width -= toolStrip.ImageScalingSize.Width;
                                         height = height - toolStrip.ImageScalingSize.Height + proposedSize.Height;
                                     }
-                                    size = new Size(width + val, height + num);
+                                    size = new Size(width + val, height + extraSize);
                                 }
                             }
-                            else if (flag | flag2)
+                            else if (fText | fNoImage)
                             {
                                 fullTextWidth = TextRenderer.MeasureText(graphics, item.Text, item.Font).Width;
                                 Size proposedSize = TextRenderer.MeasureText(graphics, item.Text, item.Font, new Size(toolStrip.Width, CommandBarConstants.MaxTextHeight), textFlags);
-                                if (flag2)
+                                if (fNoImage)
                                 {
                                     height -= toolStrip.ImageScalingSize.Height;
                                 }
                                 // Width grows to fit the text; height stacks image area, text and
                                 // arrow part.
-                                size = new Size(Math.Max(width, proposedSize.Width), height + proposedSize.Height + num);
+                                size = new Size(Math.Max(width, proposedSize.Width), height + proposedSize.Height + extraSize);
                             }
                             else
                             {
-                                size = new Size(width, height + num);
+                                size = new Size(width, height + extraSize);
                             }
                         }
                     }
-                    else if (flag)
+                    else if (fText)
                     {
                         using (Graphics graphics2 = toolStrip.CreateGraphics())
                         {
@@ -186,24 +186,24 @@ namespace PritaNix
                             {
                                 if (textImageRelation == TextImageRelation.ImageBeforeText)
                                 {
-                                    if (flag2)
+                                    if (fNoImage)
                                     {
                                         width -= toolStrip.ImageScalingSize.Width;
                                     }
                                     // The caption sits beside the image, so its width is added to
                                     // the button width. The height stays at the bar's item height.
-                                    size = new Size(width + num + proposedSize2.Width, height);
+                                    size = new Size(width + extraSize + proposedSize2.Width, height);
                                 }
                             }
                             else
                             {
-                                size = new Size(Math.Max(width, proposedSize2.Width) + num, height);
+                                size = new Size(Math.Max(width, proposedSize2.Width) + extraSize, height);
                             }
                         }
                     }
                     else
                     {
-                        size = new Size(width + num, height);
+                        size = new Size(width + extraSize, height);
                     }
                 }
             }
@@ -221,15 +221,15 @@ namespace PritaNix
             {
                 return false;
             }
-            bool flag = item.DisplayStyle.HasFlag(ToolStripItemDisplayStyle.Text);
-            bool flag2 = !item.DisplayStyle.HasFlag(ToolStripItemDisplayStyle.Image);
-            bool flag3 = toolStrip.Orientation == Orientation.Vertical;
-            Size s_ButtonSize = GetButtonSize(toolStrip);
-            int num = s_ButtonSize.Width;
-            int num2 = s_ButtonSize.Height;
+            bool fText = item.DisplayStyle.HasFlag(ToolStripItemDisplayStyle.Text);
+            bool fNoImage = !item.DisplayStyle.HasFlag(ToolStripItemDisplayStyle.Image);
+            bool fVertical = toolStrip.Orientation == Orientation.Vertical;
+            Size buttonSize = GetButtonSize(toolStrip);
+            int buttonWidth = buttonSize.Width;
+            int buttonHeight = buttonSize.Height;
             var sdButton = item as ToolStripDropDownButtonSB;
             var sdButton2 = item as ToolStripSplitDropDownButtonSB;
-            int num5 = (sdButton != null) ? sdButton.ExtraButtonSize : 0;
+            int extraSize = (sdButton != null) ? sdButton.ExtraButtonSize : 0;
             ToolStripRenderer renderer = toolStrip.Renderer;
             var renderEventArgs = new ToolStripItemRenderEventArgs(e.Graphics, item);
             // A drag image gets no button background, so the bitmap shows only the icon and
@@ -238,12 +238,12 @@ namespace PritaNix
             {
                 if (sdButton2 != null)
                 {
-                    DrawSplitDropDownButton(e.Graphics, renderer, sdButton2, flag3,scaling);
+                    DrawSplitDropDownButton(e.Graphics, renderer, sdButton2, fVertical,scaling);
                 }
                 else if (sdButton != null)
                 {
                     renderer.DrawDropDownButtonBackground(renderEventArgs);
-                    Graphic.DrawArrow(e.Graphics, sdButton.ExtraBounds, MakeArrowDirection(flag3), MakeArrowColor(sdButton.Enabled), Graphic.GetArrowPixelSizeFromScaling(scaling), MakeDropDownButtonArrowOffset(sdButton.IconSize, flag3, scaling),scaling);
+                    Graphic.DrawArrow(e.Graphics, sdButton.ExtraBounds, MakeArrowDirection(fVertical), MakeArrowColor(sdButton.Enabled), Graphic.GetArrowPixelSizeFromScaling(scaling), MakeDropDownButtonArrowOffset(sdButton.IconSize, fVertical, scaling),scaling);
                 }
                 else
                 {
@@ -251,7 +251,7 @@ namespace PritaNix
                 }
             }
             Rectangle r = Rectangle.Empty;
-            if (!flag2 && item.Image != null)
+            if (!fNoImage && item.Image != null)
             {
                 Size imageScalingSize = toolStrip.ImageScalingSize;
                 TextImageRelation textImageRelation = item.TextImageRelation;
@@ -261,28 +261,28 @@ namespace PritaNix
                         {
                             // On horizontal bars the arrow part is excluded from the width, so the
                             // icon centres over the button part only.
-                            int num8 = MakeOffset(item.Width - (flag3 ? 0 : num5), imageScalingSize.Width);
-                            int num9 = MakeOffset(num2, imageScalingSize.Height);
-                            r = new Rectangle(num8, num9, imageScalingSize.Width, imageScalingSize.Height);
+                            int imageX = MakeOffset(item.Width - (fVertical ? 0 : extraSize), imageScalingSize.Width);
+                            int imageY = MakeOffset(buttonHeight, imageScalingSize.Height);
+                            r = new Rectangle(imageX, imageY, imageScalingSize.Width, imageScalingSize.Height);
                             break;
                         }
                     case TextImageRelation.ImageBeforeText:
-                        if (!flag3)
+                        if (!fVertical)
                         {
                             // The X offset is measured against item.Height, so a horizontal item
                             // is treated as square for icon placement. For example, height 40,
                             // image 24 and padding 8 give an X of 4 and a Y of 8.
-                            int num10 = MakeOffset(item.Height, imageScalingSize.Height + QExtensionMethods.GetItemPadding(toolStrip).Horizontal);
-                            int num11 = MakeOffset(item.Height, imageScalingSize.Height);
-                            r = new Rectangle(num10, num11, imageScalingSize.Width, imageScalingSize.Height);
+                            int imageX = MakeOffset(item.Height, imageScalingSize.Height + QExtensionMethods.GetItemPadding(toolStrip).Horizontal);
+                            int imageY = MakeOffset(item.Height, imageScalingSize.Height);
+                            r = new Rectangle(imageX, imageY, imageScalingSize.Width, imageScalingSize.Height);
                         }
                         else
                         {
                             // The arrow part lies below the button on vertical bars, so it is
                             // subtracted before centring.
-                            int num12 = MakeOffset(item.Height - num5, imageScalingSize.Height + toolStrip.Padding.Vertical);
-                            int num13 = MakeOffset(item.Height - num5, imageScalingSize.Height);
-                            r = new Rectangle(num12, num13, imageScalingSize.Width, imageScalingSize.Height);
+                            int imageX = MakeOffset(item.Height - extraSize, imageScalingSize.Height + toolStrip.Padding.Vertical);
+                            int imageY = MakeOffset(item.Height - extraSize, imageScalingSize.Height);
+                            r = new Rectangle(imageX, imageY, imageScalingSize.Width, imageScalingSize.Height);
                         }
                         if (QEnvironment.RightToLeft)
                         {
@@ -297,7 +297,7 @@ namespace PritaNix
                     renderer.DrawItemImage(itemImageRenderEventArgs);
                     // The drive letter is drawn only on image-only buttons that are being painted
                     // live. A caption would already name the drive.
-                    if (cbi.IsDrive && !flag && !fDragImage)
+                    if (cbi.IsDrive && !fText && !fDragImage)
                     {
                         try
                         {
@@ -306,13 +306,13 @@ namespace PritaNix
                             using (var font = new Font(item.Font.FontFamily, Math.Max(r.Width / 3f, 11), FontStyle.Regular, GraphicsUnit.Pixel))
                             {
                                 var textRectangle = new Rectangle(0, 0, item.Width, item.Height);
-                                if (flag3)
+                                if (fVertical)
                                 {
-                                    textRectangle.Height -= num5;
+                                    textRectangle.Height -= extraSize;
                                 }
                                 else
                                 {
-                                    textRectangle.Width -= num5;
+                                    textRectangle.Width -= extraSize;
                                 }
                                 if (QEnvironment.IsWindows10AndLater)
                                 {
@@ -332,62 +332,62 @@ namespace PritaNix
                     }
                 }
             }
-            if (flag | flag2)
+            if (fText | fNoImage)
             {
                 Rectangle bounds = Rectangle.Empty;
                 TextFormatFlags textFlags = GetTextFlags(item.TextImageRelation, item.DisplayStyle, toolStrip.Orientation, toolStrip.ImageScalingSize.Width);
-                bool flagT = !item.Enabled;
+                bool fGrayText = !item.Enabled;
                 if (sdButton2 != null)
                 {
                     // A split button greys its caption by the state of its button half, not by the
                     // whole item.
-                    flagT = !sdButton2.ButtonEnabled;
+                    fGrayText = !sdButton2.ButtonEnabled;
                 }
                 TextImageRelation textImageRelation = item.TextImageRelation;
                 switch (textImageRelation)
                 {
                     case TextImageRelation.ImageAboveText:
-                        if (flag3)
+                        if (fVertical)
                         {
                             // r is Empty when there is no image, so the text then starts at the
                             // top and fills the item.
-                            bounds = new Rectangle(0, r.Bottom, item.Width, item.Height - r.Bottom - num5);
+                            bounds = new Rectangle(0, r.Bottom, item.Width, item.Height - r.Bottom - extraSize);
                         }
                         else
                         {
-                            bounds = new Rectangle(0, r.Bottom, item.Width - num5, item.Height - r.Bottom);
+                            bounds = new Rectangle(0, r.Bottom, item.Width - extraSize, item.Height - r.Bottom);
                         }
                         break;
                     case TextImageRelation.ImageBeforeText:
-                        if (flag3)
+                        if (fVertical)
                         {
-                            int num17 = item.Width - r.Width;
+                            int textWidth = item.Width - r.Width;
                             if (QEnvironment.RightToLeft)
                             {
                                 // In right-to-left layouts the caption fills the space left of the
                                 // mirrored icon, less 2 px, and is right-aligned.
-                                bounds = new Rectangle(0, 0, num17 - 2, flag2 ? item.Height - num5 : num2);
+                                bounds = new Rectangle(0, 0, textWidth - 2, fNoImage ? item.Height - extraSize : buttonHeight);
                                 textFlags |= TextFormatFlags.Right | TextFormatFlags.RightToLeft;
                             }
                             else
                             {
-                                bounds = new Rectangle(r.Right, 0, num17, flag2 ? item.Height - num5 : num2);
+                                bounds = new Rectangle(r.Right, 0, textWidth, fNoImage ? item.Height - extraSize : buttonHeight);
                             }
                         }
                         else
                         {
                             // The caption width excludes the arrow part and, when an image is
                             // shown, the image slot.
-                            int num18 = item.Width - num5 - (flag2 ? 0 : num);
+                            int textWidth = item.Width - extraSize - (fNoImage ? 0 : buttonWidth);
                             if (QEnvironment.RightToLeft)
                             {
-                                bounds = new Rectangle(r.Left - num18, 0, num18, num2);
+                                bounds = new Rectangle(r.Left - textWidth, 0, textWidth, buttonHeight);
                                 textFlags |= TextFormatFlags.Right | TextFormatFlags.RightToLeft;
                             }
                             else
                             {
-                                bounds = new Rectangle(r.Right, 0, num18, num2);
-                                if (flag2)
+                                bounds = new Rectangle(r.Right, 0, textWidth, buttonHeight);
+                                if (fNoImage)
                                 {
                                     textFlags |= TextFormatFlags.HorizontalCenter;
                                 }
@@ -400,7 +400,7 @@ namespace PritaNix
                     // A drag image has no painted background, so an opaque back colour is given to
                     // keep ClearType text readable.
                     TextRenderer.DrawText(e.Graphics, item.Text, item.Font, bounds,
-                        flagT
+                        fGrayText
                             ? SystemColors.GrayText
                             : QEnvironment.InNightMode
                                 ? ShellColors.Text
@@ -409,7 +409,7 @@ namespace PritaNix
                 else
                 {
                     TextRenderer.DrawText(e.Graphics, item.Text, item.Font, bounds,
-                        flagT
+                        fGrayText
                             ? SystemColors.GrayText
                             : QEnvironment.InNightMode
                                 ? ShellColors.Text
@@ -512,16 +512,16 @@ namespace PritaNix
                     {
                         bounds.Inflate(0, -2);
                     }
-                    int num = bounds.Width / 2;
-                    e.Graphics.DrawLine(pen, num, bounds.Top, num, bounds.Bottom);
+                    int x = bounds.Width / 2;
+                    e.Graphics.DrawLine(pen, x, bounds.Top, x, bounds.Bottom);
                     return;
                 }
                 if (bounds.Width >= 4)
                 {
                     bounds.Inflate(-2, 0);
                 }
-                int num2 = bounds.Height / 2;
-                e.Graphics.DrawLine(pen, bounds.Left, num2, bounds.Right, num2);
+                int y = bounds.Height / 2;
+                e.Graphics.DrawLine(pen, bounds.Left, y, bounds.Right, y);
             }
         }
 
@@ -582,19 +582,19 @@ namespace PritaNix
         /// </summary>
         private static Size GetButtonSize(ToolStrip toolStrip)
         {
-            int num;
-            int num2;
+            int width;
+            int height;
             if (toolStrip.Orientation == Orientation.Horizontal)
             {
-                num2 = ItemHeight(toolStrip);
-                num = num2 - QExtensionMethods.GetItemPadding(toolStrip).Horizontal;
+                height = ItemHeight(toolStrip);
+                width = height - QExtensionMethods.GetItemPadding(toolStrip).Horizontal;
             }
             else
             {
-                num = ItemWidth(toolStrip);
-                num2 = num - QExtensionMethods.GetItemPadding(toolStrip).Vertical;
+                width = ItemWidth(toolStrip);
+                height = width - QExtensionMethods.GetItemPadding(toolStrip).Vertical;
             }
-            return new Size(num, num2);
+            return new Size(width, height);
         }
 
         private static int MakeOffset(int itemSize, int imageSize)
