@@ -53,15 +53,8 @@ namespace PritaNix
         {
             this.InitializeComponent();
             this.panelTargetFolders.ParentForm = this;
-            Label labelSourceInfo2 = this.labelSourceInfo;
-            Label labelSourceName2 = this.labelSourceName;
-            // Chained assignment: all four controls end up with UseCompatibleTextRendering =
-            // false.
-            bool flag = this.btnCancel.UseCompatibleTextRendering = (this.chbAll.UseCompatibleTextRendering = false);
-            bool useCompatibleTextRendering;
-            bool flag2 = useCompatibleTextRendering = flag;
-            labelSourceName2.UseCompatibleTextRendering = useCompatibleTextRendering;
-            labelSourceInfo2.UseCompatibleTextRendering = useCompatibleTextRendering;
+            this.btnCancel.UseCompatibleTextRendering = this.chbAll.UseCompatibleTextRendering = false;
+            this.labelSourceName.UseCompatibleTextRendering = this.labelSourceInfo.UseCompatibleTextRendering = false;
             this.Font = Graphic.CreateDefaultFont();
             this.pictureBoxSourceIcon.Size = new Size(48, 48);
             this.labelSourceName.Font = new Font(this.Font, FontStyle.Bold);
@@ -232,29 +225,29 @@ namespace PritaNix
                         idlsResult = new List<byte[]>();
                         foreach (byte[] array in idls)
                         {
-                            bool flag = false;
-                            IntPtr intPtr = Interop.ShellMethods.CreateIDL(array);
+                            bool fDuplicate = false;
+                            IntPtr pidlNew = Interop.ShellMethods.CreateIDL(array);
                             foreach (IntPtr pidl in list)
                             {
                                 // CompareIDs returns 0 for equal IDLs; each new IDL is compared
                                 // with every IDL kept so far, so the cost grows quadratically with
                                 // the number of entries.
-                                if (shellFolder.CompareIDs((IntPtr)SHCIDS_CANONICALONLY, pidl, intPtr) == 0)
+                                if (shellFolder.CompareIDs((IntPtr)SHCIDS_CANONICALONLY, pidl, pidlNew) == 0)
                                 {
-                                    flag = true;
+                                    fDuplicate = true;
                                     break;
                                 }
                             }
-                            if (flag)
+                            if (fDuplicate)
                             {
                                 // A duplicate is freed at once; kept IDLs stay in the list until
                                 // the finally block frees them.
-                                Marshal.FreeCoTaskMem(intPtr);
+                                Marshal.FreeCoTaskMem(pidlNew);
                             }
                             else
                             {
                                 idlsResult.Add(array);
-                                list.Add(intPtr);
+                                list.Add(pidlNew);
                             }
                         }
                     }
@@ -263,24 +256,24 @@ namespace PritaNix
                         tabsResult = new List<QTabItem>();
                         foreach (QTabItem qtabItem in tabs)
                         {
-                            bool flag2 = false;
-                            IntPtr intPtr2 = Interop.ShellMethods.CreateIDL(qtabItem.CurrentIDL);
-                            foreach (IntPtr pidl2 in list)
+                            bool fDuplicate = false;
+                            IntPtr pidlNew = Interop.ShellMethods.CreateIDL(qtabItem.CurrentIDL);
+                            foreach (IntPtr pidl in list)
                             {
-                                if (shellFolder.CompareIDs((IntPtr)SHCIDS_CANONICALONLY, pidl2, intPtr2) == 0)
+                                if (shellFolder.CompareIDs((IntPtr)SHCIDS_CANONICALONLY, pidl, pidlNew) == 0)
                                 {
-                                    flag2 = true;
+                                    fDuplicate = true;
                                     break;
                                 }
                             }
-                            if (flag2)
+                            if (fDuplicate)
                             {
-                                Marshal.FreeCoTaskMem(intPtr2);
+                                Marshal.FreeCoTaskMem(pidlNew);
                             }
                             else
                             {
                                 tabsResult.Add(qtabItem);
-                                list.Add(intPtr2);
+                                list.Add(pidlNew);
                             }
                         }
                     }
@@ -354,20 +347,20 @@ namespace PritaNix
             string text = StringResources.PluralizeWithFormat(StringResources.Global._Global[0], lstSourcePIDLs.Count);
             this.Text = this.strTitle + text;
             this.labelSourceName.Text = text;
-            string text2 = string.Empty;
-            string text3 = string.Empty;
+            string names = string.Empty;
+            string paths = string.Empty;
             foreach (IntPtr pidl in lstSourcePIDLs)
             {
-                using (ShellItem shellItem2 = new ShellItem(pidlCurrent, pidl))
+                using (ShellItem shellItem = new ShellItem(pidlCurrent, pidl))
                 {
                     // Names and paths are joined one per line and shown in the label and tooltips.
-                    text2 = text2 + shellItem2.DisplayName + "\r\n";
-                    text3 = text3 + shellItem2.Path + "\r\n";
+                    names = names + shellItem.DisplayName + "\r\n";
+                    paths = paths + shellItem.Path + "\r\n";
                 }
             }
-            this.labelSourceInfo.Text = text2;
-            this.toolTip.SetToolTip(this.pictureBoxSourceIcon, text3);
-            this.toolTip.SetToolTip(this.labelSourceInfo, text3);
+            this.labelSourceInfo.Text = names;
+            this.toolTip.SetToolTip(this.pictureBoxSourceIcon, paths);
+            this.toolTip.SetToolTip(this.labelSourceInfo, paths);
         }
 
         /// <summary>
