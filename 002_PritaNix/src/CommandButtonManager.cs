@@ -483,16 +483,15 @@ namespace PritaNix
             // For example, seed 3 with a random low half of 0x1234 gives 0x00031234. Because the
             // generator is seeded with the seed itself, the same seed always yields the same low
             // half.
-            int num2 = rnd.Next() & 0xFFFF;
-            int num3 = (seedValue << 16) | num2;
+            int id = (seedValue << 16) | (rnd.Next() & 0xFFFF);
             // -1 and -2 are mapped to -10, so a generated id never equals either of those two
             // values. A seed of 0xFFFF or above shifts into the sign bit, which makes negative
             // results possible.
-            if (num3 == -1 || num3 == -2)
+            if (id == -1 || id == -2)
             {
-                num3 = -10;
+                id = -10;
             }
-            return num3;
+            return id;
         }
 
         /// <summary>

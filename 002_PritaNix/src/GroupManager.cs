@@ -246,10 +246,7 @@ namespace PritaNix
             string newName2 = newName;
             while (dicGroups.ContainsKey(newName2))
             {
-                string text = newName;
-                string text2 = " (";
-                int num2 = num++;
-                newName2 = text + text2 + num2.ToString() + ")";
+                newName2 = newName + " (" + (num++).ToString() + ")";
             }
             newName = newName2;
             if (!string.IsNullOrEmpty(newName) && newName.Length <= 128)
