@@ -682,14 +682,14 @@ namespace PritaNix
         /// </summary>
         private void DoDragDropCheckedItems()
         {
-            List<byte[]> list = new List<byte[]>();
-            List<QMenuItem> list2 = new List<QMenuItem>();
-            if (DesktopTool.GetCheckedItems(this.contextMenu, list, list2))
+            List<byte[]> idls = new List<byte[]>();
+            List<QMenuItem> menuItems = new List<QMenuItem>();
+            if (DesktopTool.GetCheckedItems(this.contextMenu, idls, menuItems))
             {
-                if (list.Count > 0 && SubDirTip.IDLsShareParent(list))
+                if (idls.Count > 0 && SubDirTip.IDLsShareParent(idls))
                 {
-                    contextMenu.StartWatchingShellChange(list2);
-                    ShellMethods.DoDragDrop(list);
+                    contextMenu.StartWatchingShellChange(menuItems);
+                    ShellMethods.DoDragDrop(idls);
                     qmiDragged = null;
                     return;
                 }
@@ -705,15 +705,15 @@ namespace PritaNix
         /// </summary>
         private static bool GetCheckedItems(ToolStripDropDown tsdd, List<byte[]> lstCheckedIDLs, List<QMenuItem> lstCheckedItems)
         {
-            bool flag = false;
+            bool fFound = false;
             foreach (object item in tsdd.Items)
             {
-                QMenuItem qmenuItem = ((ToolStripItem)item) as QMenuItem;
+                QMenuItem qmenuItem = item as QMenuItem;
                 if (qmenuItem != null && MenuGenreIsDesktopContentsExTitles(qmenuItem.Genre))
                 {
                     if (qmenuItem.Checked)
                     {
-                        flag = true;
+                        fFound = true;
                         lstCheckedItems.Add(qmenuItem);
                         if (!ShellMethods.IsIDLNullOrEmpty(qmenuItem.IDL))
                         {
@@ -722,11 +722,11 @@ namespace PritaNix
                     }
                     else if (qmenuItem.HasDropDownItems && DesktopTool.GetCheckedItems(qmenuItem.DropDown, lstCheckedIDLs, lstCheckedItems))
                     {
-                        flag = true;
+                        fFound = true;
                     }
                 }
             }
-            return flag;
+            return fFound;
         }
 
         private void OnSkinChanged()
@@ -768,8 +768,8 @@ namespace PritaNix
                 this.lstGroupItems.Clear();
                 if (Config.Bool(Scts.Desktop_IncludeGroup) | fSingle)
                 {
-                    bool flag = Config.Bool(Scts.GroupExpandSubItems);
-                    bool flag2 = flag && Config.Bool(Scts.GroupFolderMenuForSubItems);
+                    bool fExpandSubItems = Config.Bool(Scts.GroupExpandSubItems);
+                    bool fFolderMenuForSubItems = fExpandSubItems && Config.Bool(Scts.GroupFolderMenuForSubItems);
                     if (this.epForGroupSubFolderMenu == null)
                     {
                         this.epForGroupSubFolderMenu = new EventPack(new Func<SubDirTip>(this.CreateSubDirTip), SubFolderTipSource.Desktop);
@@ -807,7 +807,7 @@ namespace PritaNix
                             // A sub-menu is attached when sub-item expansion is on and the group
                             // has two or more folders. It is always attached when the folder-menu
                             // option is on, because that option requires expansion.
-                            if ((flag && groupItemInfo.Items.Count > 1) | flag2)
+                            if ((fExpandSubItems && groupItemInfo.Items.Count > 1) | fFolderMenuForSubItems)
                             {
                                 DropDownMenuEx dropDownMenuEx = new DropDownMenuEx(null);
                                 dropDownMenuEx.Name = groupItemInfo.Name;

@@ -413,19 +413,19 @@ namespace PritaNix {
                                     }
                                 }
                             }
-                            string str2;
+                            string text;
                             string path;
                             switch(info.Command) {
                                 case BarCommand.ClipboardSelectionPaths:
                                 case BarCommand.ClipboardSelectionNames:
-                                    str2 = string.Empty;
-                                    foreach(string str3 in strs) {
-                                        str2 = str2 + str3 + "\n";
+                                    text = string.Empty;
+                                    foreach(string str in strs) {
+                                        text = text + str + "\n";
                                     }
                                     // Items are joined with "\n" and the trailing one is trimmed,
                                     // so "a\nb\n" becomes "a\nb". An empty selection sets an empty
                                     // string.
-                                    ShellMethods.SetStringClipboard(str2.TrimEnd(new char[] { '\n' }));
+                                    ShellMethods.SetStringClipboard(text.TrimEnd(new char[] { '\n' }));
                                     break;
 
                                 case BarCommand.ClipboardSelectionHashes:
@@ -445,9 +445,9 @@ namespace PritaNix {
                                     // The first existing directory in the selection is used,
                                     // otherwise the desktop folder. info.Str overrides both.
                                     path = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
-                                    foreach(string str5 in strs) {
-                                        if(Directory.Exists(str5)) {
-                                            path = str5;
+                                    foreach(string str in strs) {
+                                        if(Directory.Exists(str)) {
+                                            path = str;
                                             break;
                                         }
                                     }

@@ -122,12 +122,12 @@ namespace PritaNix {
             // All empty files are listed in a single dialog, one tab-indented file name per line.
             // The string resources must be loaded before the error text is indexed.
             if(fExplorer && (items.Count > 0)) {
-                string str2 = string.Empty;
-                foreach(string str3 in items) {
-                    str2 = str2 + "\t" + PathString.GetFileName(str3) + "\n";
+                string names = string.Empty;
+                foreach(string path in items) {
+                    names = names + "\t" + PathString.GetFileName(path) + "\n";
                 }
                 ShellExtHelper.InitializeStringResource();
-                ErrorDialog.Show(ErrorKind.EmptyGroupFile, hwndOwner, StringResources.Dialogs.Error[7] + "\n\n" + str2, PRODUCTNAME, null);
+                ErrorDialog.Show(ErrorKind.EmptyGroupFile, hwndOwner, StringResources.Dialogs.Error[7] + "\n\n" + names, PRODUCTNAME, null);
             }
             return list;
         }
@@ -306,10 +306,10 @@ namespace PritaNix {
         /// </summary>
         private static string makeInfoTipStr(IEnumerable<string> groupNames, bool fAllowSlow) {
             string str = string.Empty;
-            foreach(string str2 in groupNames) {
-                str = str + "        " + str2 + "\r\n";
+            foreach(string groupName in groupNames) {
+                str = str + "        " + groupName + "\r\n";
                 GroupItemInfo info;
-                if(fAllowSlow && TryGetGroupItemInfo(str2, out info) && (info.Items != null)) {
+                if(fAllowSlow && TryGetGroupItemInfo(groupName, out info) && (info.Items != null)) {
                     foreach(byte[] buffer in info.Items) {
                         using(ShellItem item = new ShellItem(buffer, false)) {
                             str = str + "                " + item.DisplayName + "\r\n";
@@ -327,8 +327,8 @@ namespace PritaNix {
         private static string makeInfoTipStrSingleLine(IList<string> groupNames) {
             string str = string.Empty;
             if(groupNames.Count > 0) {
-                foreach(string str2 in groupNames) {
-                    str = str + str2 + ", ";
+                foreach(string groupName in groupNames) {
+                    str = str + groupName + ", ";
                 }
                 str = str.TrimEnd(new char[] { ',', ' ' });
             }
