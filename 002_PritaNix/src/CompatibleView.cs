@@ -340,9 +340,9 @@ namespace PritaNix {
 			// fSendChangeUIState is false, only this window is updated.
 			if(!Config.Bool(Scts.NoOriginalFocusRectangle)) {
 				if(fSendChangeUIState) {
-					PInvoke.SendMessage(Handle, Msg.WM_CHANGEUISTATE, (IntPtr)MCR.MAKELONG((int)Pmsg.UIS_SET, (int)Ucs.UISF_HIDEFOCUS), IntPtr.Zero);
+					PInvoke.SendMessage(Handle, Msg.WM_CHANGEUISTATE, (IntPtr)MCR.MAKELONG((int)UIS.UIS_SET, (int)UISF.UISF_HIDEFOCUS), IntPtr.Zero);
 				}
-				PInvoke.SendMessage(Handle, Msg.WM_UPDATEUISTATE, (IntPtr)MCR.MAKELONG((int)Pmsg.UIS_SET, (int)Ucs.UISF_HIDEFOCUS), IntPtr.Zero);
+				PInvoke.SendMessage(Handle, Msg.WM_UPDATEUISTATE, (IntPtr)MCR.MAKELONG((int)UIS.UIS_SET, (int)UISF.UISF_HIDEFOCUS), IntPtr.Zero);
 			}
 		}
 

@@ -187,13 +187,13 @@ namespace PritaNix
         {
             if (QEnvironment.InNightMode)
             {
-                PInvoke.SendMessage(Handle, I.TVM_SETTEXTCOLOR, 0, ColorTranslator.ToWin32(fFore ? Config.FolderTreeForeColor : ShellColors.Text));
-                PInvoke.SendMessage(Handle, I.TVM_SETBKCOLOR, 0, ColorTranslator.ToWin32(fBack ? Config.FolderTreeBackColor : ShellColors.TreeViewBack));
+                PInvoke.SendMessage(Handle, TVM.TVM_SETTEXTCOLOR, 0, ColorTranslator.ToWin32(fFore ? Config.FolderTreeForeColor : ShellColors.Text));
+                PInvoke.SendMessage(Handle, TVM.TVM_SETBKCOLOR, 0, ColorTranslator.ToWin32(fBack ? Config.FolderTreeBackColor : ShellColors.TreeViewBack));
             }
             else
             {
-                PInvoke.SendMessage(Handle, I.TVM_SETTEXTCOLOR, 0, fFore ? ColorTranslator.ToWin32(Config.FolderTreeForeColor) : -1);
-                PInvoke.SendMessage(Handle, I.TVM_SETBKCOLOR, 0, fBack ? ColorTranslator.ToWin32(Config.FolderTreeBackColor) : -1);
+                PInvoke.SendMessage(Handle, TVM.TVM_SETTEXTCOLOR, 0, fFore ? ColorTranslator.ToWin32(Config.FolderTreeForeColor) : -1);
+                PInvoke.SendMessage(Handle, TVM.TVM_SETBKCOLOR, 0, fBack ? ColorTranslator.ToWin32(Config.FolderTreeBackColor) : -1);
             }
         }
     }

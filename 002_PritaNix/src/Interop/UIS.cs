@@ -2,7 +2,7 @@ namespace PritaNix.Interop {
     /// <summary>
     /// WM_CHANGEUISTATE actions.
     /// </summary>
-    internal enum Pmsg {
+    internal enum UIS {
         UIS_SET = 1,
     }
 }

@@ -2,7 +2,7 @@ namespace PritaNix.Interop {
     /// <summary>
     /// WM_CHANGEUISTATE elements.
     /// </summary>
-    internal enum Ucs {
+    internal enum UISF {
         UISF_HIDEFOCUS = 0x1,
     }
 }
