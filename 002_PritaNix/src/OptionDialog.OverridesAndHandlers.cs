@@ -898,7 +898,7 @@ namespace PritaNix
         {
             // Negative nCode values and all other mouse messages must be passed to the next hook
             // untouched.
-            if (nCode >= 0 && (int)wParam == 0x020A) // WM_MOUSEWHEEL
+            if (nCode >= 0 && (int)wParam == WM.MOUSEWHEEL)
             {
                 if (HandleMOUSEWHEEL(lParam))
                 {
@@ -926,7 +926,7 @@ namespace PritaNix
                 {
                     // The wheel is forwarded to the menu under the cursor. The delta goes in the
                     // high word of wParam and the screen point in lParam.
-                    PInvoke.SendMessage(mouseOver, 0x020A, // WM_MOUSEWHEEL
+                    PInvoke.SendMessage(mouseOver, WM.MOUSEWHEEL,
                         MCR.MAKELPARAM(0, mouseDelta), MCR.MAKELPARAM(mhe->mhs.pt.x, mhe->mhs.pt.y));
                 }
                 // The message is swallowed over any DropDownMenuEx, even one that cannot scroll.

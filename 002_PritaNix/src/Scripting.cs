@@ -631,7 +631,7 @@ namespace PritaNix {
                     if(hwndDesktopShellView != IntPtr.Zero) {
                         // The command enum value is sent as a WM_COMMAND id to the desktop view;
                         // nothing is sent when the desktop view is not found.
-                        PInvoke.SendMessage(hwndDesktopShellView, 0x0111 /* WM_COMMAND */, (int)command, 0);
+                        PInvoke.SendMessage(hwndDesktopShellView, WM.COMMAND, (int)command, 0);
                     }
                 }
                 break;
