@@ -284,7 +284,7 @@ namespace PritaNix {
                 IntPtr hwndEdit = PInvoke.SendMessage(lvNoCapture.Handle, 4096 + 24, IntPtr.Zero, IntPtr.Zero);
                 if(hwndEdit != IntPtr.Zero) {
                     IntPtr ptrStr = Marshal.StringToCoTaskMemUni(lvi.Name);
-                    PInvoke.SendMessage(hwndEdit, 0x000C /*WM_SETTEXT*/, IntPtr.Zero, ptrStr);
+                    PInvoke.SendMessage(hwndEdit, NativeConstants.WM_SETTEXT, IntPtr.Zero, ptrStr);
                     Marshal.FreeCoTaskMem(ptrStr);
                 }
             }
