@@ -140,20 +140,20 @@ namespace PritaNix {
             ICONINFO icon;
             if((hicon != IntPtr.Zero) && PInvoke.GetIconInfo(hicon, out icon)) {
                 if(icon.hbmColor != IntPtr.Zero) {
-                    IntPtr ptr = PInvoke.CreateCompatibleDC(IntPtr.Zero);
-                    IntPtr ptr2 = PInvoke.SelectObject(ptr, icon.hbmColor);
+                    IntPtr hdc = PInvoke.CreateCompatibleDC(IntPtr.Zero);
+                    IntPtr hbmOld = PInvoke.SelectObject(hdc, icon.hbmColor);
                     using(ResourceCache<BmpCacheKey, Bitmap> cache = new ResourceCache<BmpCacheKey, Bitmap>(KeyResourceConverters.ToBitmap, true)) {
-                        using(Graphics graphics = Graphics.FromHdc(ptr)) {
+                        using(Graphics graphics = Graphics.FromHdc(hdc)) {
                             // Badge size by icon size: 10 to 32 px gets a 10 px badge, up to 72 px
                             // a 16 px badge, larger icons a quarter-size badge. For example, at
                             // 256 px the badge is 64 px drawn at y=192. Below 10 px nothing is
                             // drawn, but the icon is still rebuilt.
                             if(nIconSize >= 10) {
                                 if(nIconSize <= 32) {
-                                    graphics.DrawImage(cache[BmpCacheKey.Qtg10], 0, (int)(nIconSize - 10), (int)10, (int)10);
+                                    graphics.DrawImage(cache[BmpCacheKey.Qtg10], 0, nIconSize - 10, 10, 10);
                                 }
                                 else if(nIconSize <= 72) {
-                                    graphics.DrawImage(cache[BmpCacheKey.Qtg16], 0, (int)(nIconSize - 0x10), (int)0x10, (int)0x10);
+                                    graphics.DrawImage(cache[BmpCacheKey.Qtg16], 0, nIconSize - 0x10, 0x10, 0x10);
                                 }
                                 else {
                                     graphics.DrawImage(cache[BmpCacheKey.Qtg64], 0, (nIconSize * 3) / 4, nIconSize / 4, nIconSize / 4);
@@ -163,14 +163,14 @@ namespace PritaNix {
                         // The same shape is painted into the mask so that the badge area is not
                         // left transparent by the old mask.
                         if(icon.hbmMask != IntPtr.Zero) {
-                            PInvoke.SelectObject(ptr, icon.hbmMask);
-                            using(Graphics graphics2 = Graphics.FromHdc(ptr)) {
+                            PInvoke.SelectObject(hdc, icon.hbmMask);
+                            using(Graphics graphics2 = Graphics.FromHdc(hdc)) {
                                 if(nIconSize >= 10) {
                                     if(nIconSize <= 32) {
-                                        graphics2.DrawImage(cache[BmpCacheKey.Qtg10], 0, (int)(nIconSize - 10), (int)10, (int)10);
+                                        graphics2.DrawImage(cache[BmpCacheKey.Qtg10], 0, nIconSize - 10, 10, 10);
                                     }
                                     else if(nIconSize <= 72) {
-                                        graphics2.DrawImage(cache[BmpCacheKey.Qtg16], 0, (int)(nIconSize - 0x10), (int)0x10, (int)0x10);
+                                        graphics2.DrawImage(cache[BmpCacheKey.Qtg16], 0, nIconSize - 0x10, 0x10, 0x10);
                                     }
                                     else {
                                         graphics2.DrawImage(cache[BmpCacheKey.Qtg64], 0, (nIconSize * 3) / 4, nIconSize / 4, nIconSize / 4);
@@ -181,8 +181,8 @@ namespace PritaNix {
                     }
                     // The original bitmap must be selected back into the DC before the DC is
                     // deleted.
-                    PInvoke.SelectObject(ptr, ptr2);
-                    PInvoke.DeleteDC(ptr);
+                    PInvoke.SelectObject(hdc, hbmOld);
+                    PInvoke.DeleteDC(hdc);
                     // The old icon is destroyed before the new one is built from the edited
                     // bitmaps. Those bitmaps belong to GetIconInfo, so they are freed below in
                     // every case.
