@@ -2750,10 +2750,10 @@ namespace PritaNix
             {
                 return OnViewBackgroundClick(EventClick.LeftDouble);
             }
-            bool flag;
-            using (var shellItem = new ShellItem(ActiveTab.View.GetPIDLFromMouseEvent(e.Message, out flag), true))
+            bool fBackground;
+            using (var shellItem = new ShellItem(ActiveTab.View.GetPIDLFromMouseEvent(e.Message, out fBackground), true))
             {
-                if (flag)
+                if (fBackground)
                 {
                     return OnViewBackgroundClick(EventClick.LeftDouble);
                 }
@@ -2787,10 +2787,10 @@ namespace PritaNix
             {
                 return OnViewBackgroundClick(EventClick.Middle);
             }
-            bool flag;
-            using (var shellItem = new ShellItem(ActiveTab.View.GetPIDLFromMouseEvent(e.Message, out flag), true))
+            bool fBackground;
+            using (var shellItem = new ShellItem(ActiveTab.View.GetPIDLFromMouseEvent(e.Message, out fBackground), true))
             {
-                if (flag || !shellItem.Available)
+                if (fBackground || !shellItem.Available)
                 {
                     return OnViewBackgroundClick(EventClick.Middle);
                 }
@@ -2817,11 +2817,11 @@ namespace PritaNix
             var interactiveValueFromClick = UserEvents.GetInteractiveValueFromClick(click, null, UserEvents.ViewIconMiddleClick, null, UserEvents.ViewIconDoubleClick, UserEvents.ViewEnterKey);
             // Decides whether the current selection is included in the action along with the
             // clicked item.
-            var flag = UserEvents.IncludeSelectionForViewItemClick(click);
+            var fIncludeSelection = UserEvents.IncludeSelectionForViewItemClick(click);
             if (UserEvents.IsIndexPersistentID(interactiveValueFromClick))
             {
                 UserEvents.Fire(interactiveValueFromClick, explorerManager,
-                    ShellUtils.AggregateIDLs(shellItem, flag ? ActiveTab.View.GetSelectionItemIDList(true) : null),
+                    ShellUtils.AggregateIDLs(shellItem, fIncludeSelection ? ActiveTab.View.GetSelectionItemIDList(true) : null),
                     UserEvents.MakeViewIconEventSource(click), TargetView);
                 return true;
             }
@@ -2874,7 +2874,7 @@ namespace PritaNix
                             if (explorerManager.Toolbars.IsTabBarVisible)
                             {
                                 explorerManager.Toolbars.TabBar.OnViewItemUserEvent(shellItem,
-                                    flag ? ActiveTab.View.GetSelectionItemIDList(true) : null, UserEvents.OptionFromConfig(interactiveValueFromClick));
+                                    fIncludeSelection ? ActiveTab.View.GetSelectionItemIDList(true) : null, UserEvents.OptionFromConfig(interactiveValueFromClick));
                             }
                             else if (shellItem.IsFolder)
                             {
@@ -2887,7 +2887,7 @@ namespace PritaNix
                             if (explorerManager.Toolbars.TryGetAvailableExtraViewBar(targetView, out theOtherExtraView))
                             {
                                 theOtherExtraView.OnViewItemUserEvent(shellItem,
-                                    flag ? ActiveTab.View.GetSelectionItemIDList(true) : null, UserEvents.OptionFromConfig(interactiveValueFromClick));
+                                    fIncludeSelection ? ActiveTab.View.GetSelectionItemIDList(true) : null, UserEvents.OptionFromConfig(interactiveValueFromClick));
                             }
                             else
                             {
@@ -2895,7 +2895,7 @@ namespace PritaNix
                                 // PendingFoldersExtraView and open when that bar's ShowDW shows
                                 // it.
                                 explorerManager.PendingFoldersExtraView =
-                                    ShellUtils.AggregateIDLs(shellItem, flag ? ActiveTab.View.GetSelectionItemIDList(true) : null);
+                                    ShellUtils.AggregateIDLs(shellItem, fIncludeSelection ? ActiveTab.View.GetSelectionItemIDList(true) : null);
                             }
                             explorerManager.Toolbars.ShowExtraView(targetView, true);
                         }
@@ -2904,18 +2904,18 @@ namespace PritaNix
                 case 12:
                     {
                         ExplorerOpener.Perform(ShellUtils.AggregateIDLs(shellItem,
-                            flag ? ActiveTab.View.GetSelectionItemIDList(true) : null), TargetView);
+                            fIncludeSelection ? ActiveTab.View.GetSelectionItemIDList(true) : null), TargetView);
                         return true;
                     }
                 case 13:
                 case 14:
                     {
                         // 14 cuts and 13 copies; the sound plays only if the clipboard was set.
-                        var flag2 = interactiveValueFromClick == 14;
+                        var fCut = interactiveValueFromClick == 14;
                         if (ShellMethods.SetClipboardFileDropPaths(ShellUtils.AggregateIDLs(shellItem,
-                            flag ? ActiveTab.View.GetSelectionItemIDList(true) : null), flag2, hwndExplorer))
+                            fIncludeSelection ? ActiveTab.View.GetSelectionItemIDList(true) : null), fCut, hwndExplorer))
                         {
-                            FileOperationSound.Play(flag2 ? OperationSound.Cut : OperationSound.Copy, false, false);
+                            FileOperationSound.Play(fCut ? OperationSound.Cut : OperationSound.Copy, false, false);
                         }
                         break;
                     }
@@ -2930,13 +2930,13 @@ namespace PritaNix
                 case 16:
                     {
                         ShellMethods.ShowProperties(ShellUtils.AggregateIDLs(shellItem,
-                            flag ? ActiveTab.View.GetSelectionItemIDList(true) : null), hwndExplorer);
+                            fIncludeSelection ? ActiveTab.View.GetSelectionItemIDList(true) : null), hwndExplorer);
                         break;
                     }
                 case 17:
                     {
                         ShellMethods.SetStringClipboard(
-                            ShellUtils.AggregateIDLs(shellItem, flag ? ActiveTab.View.GetSelectionItemIDList(true) : null)
+                            ShellUtils.AggregateIDLs(shellItem, fIncludeSelection ? ActiveTab.View.GetSelectionItemIDList(true) : null)
                                 .Select(idl => { using (var si = new ShellItem(idl, false)) { return si.Path; } })
                                 .Where(s => !string.IsNullOrEmpty(s)), true);
                         break;
@@ -2953,11 +2953,11 @@ namespace PritaNix
         private bool OnViewFileItemClick(ShellItem shellItem, EventClick click)
         {
             var interactiveValueFromClick = UserEvents.GetInteractiveValueFromClick(click, null, UserEvents.ViewFileIconMiddleClick, null, null, null);
-            bool flag = true;
+            bool fIncludeSelection = true;
             if (UserEvents.IsIndexPersistentID(interactiveValueFromClick))
             {
                 UserEvents.Fire(interactiveValueFromClick, explorerManager,
-                    ShellUtils.AggregateIDLs(shellItem, flag ? ActiveTab.View.GetSelectionItemIDList(true) : null),
+                    ShellUtils.AggregateIDLs(shellItem, fIncludeSelection ? ActiveTab.View.GetSelectionItemIDList(true) : null),
                     UserEvents.MakeViewFileIconEventSource(click), TargetView);
                 return true;
             }
@@ -2966,24 +2966,24 @@ namespace PritaNix
                 case 0:
                 case 1:
                     {
-                        var flag2 = interactiveValueFromClick == 1;
+                        var fCut = interactiveValueFromClick == 1;
                         if (ShellMethods.SetClipboardFileDropPaths(ShellUtils.AggregateIDLs(shellItem,
-                            flag ? ActiveTab.View.GetSelectionItemIDList(true) : null), flag2, hwndExplorer))
+                            fIncludeSelection ? ActiveTab.View.GetSelectionItemIDList(true) : null), fCut, hwndExplorer))
                         {
-                            FileOperationSound.Play(flag2 ? OperationSound.Cut : OperationSound.Copy, false, false);
+                            FileOperationSound.Play(fCut ? OperationSound.Cut : OperationSound.Copy, false, false);
                         }
                         break;
                     }
                 case 2:
                     {
                         ShellMethods.ShowProperties(ShellUtils.AggregateIDLs(shellItem,
-                            flag ? ActiveTab.View.GetSelectionItemIDList(true) : null), hwndExplorer);
+                            fIncludeSelection ? ActiveTab.View.GetSelectionItemIDList(true) : null), hwndExplorer);
                         break;
                     }
                 case 3:
                     {
                         ShellMethods.SetStringClipboard(
-                            ShellUtils.AggregateIDLs(shellItem, flag ? ActiveTab.View.GetSelectionItemIDList(true) : null)
+                            ShellUtils.AggregateIDLs(shellItem, fIncludeSelection ? ActiveTab.View.GetSelectionItemIDList(true) : null)
                                 .Select(idl => { using (var si = new ShellItem(idl, false)) { return si.Path; } })
                                 .Where(s => !string.IsNullOrEmpty(s)), true);
                         break;
@@ -4398,18 +4398,18 @@ namespace PritaNix
                 }
                 case BarCommand.Group:
                 {
-                    var flag = info.Options.HasFlag(BarCommandOptions.NoActivate);
-                    var flag2 = info.Options.HasFlag(BarCommandOptions.Window);
+                    var fNoActivate = info.Options.HasFlag(BarCommandOptions.NoActivate);
+                    var fNewWindow = info.Options.HasFlag(BarCommandOptions.Window);
                     if (!string.IsNullOrEmpty(info.Str))
                     {
                         OpenGroups(new[]
                         {
                             info.Str
-                        }, flag2, flag);
+                        }, fNewWindow, fNoActivate);
                     }
                     else
                     {
-                        OpenGroups(info.Strs, flag2, flag);
+                        OpenGroups(info.Strs, fNewWindow, fNoActivate);
                     }
                     if (!info.Options.HasFlag(BarCommandOptions.NoFocusView) && tabManager.IsActiveTabAvailable)
                     {
@@ -4455,7 +4455,7 @@ namespace PritaNix
                                     ErrorDialog.ShowOnDriveError(shellItem.Path, hwndExplorer);
                                     return false;
                                 }
-                                bool flag10 = !info.Options.HasFlag(BarCommandOptions.NoFocusView);
+                                bool fFocusView = !info.Options.HasFlag(BarCommandOptions.NoFocusView);
                                 var ignoreMouseButtons = info.Options.HasFlag(BarCommandOptions.IgnoreModKeys);
                                 // Ctrl, unless IgnoreModKeys is set, opens a new window instead;
                                 // ReturnInt32 is then -1.
@@ -4463,17 +4463,17 @@ namespace PritaNix
                                 {
                                     var activate = info.Options.HasFlag(BarCommandOptions.Activate);
                                     var forceNew = info.Options.HasFlag(BarCommandOptions.New);
-                                    var flag11 = info.Options.HasFlag(BarCommandOptions.NoActivate);
+                                    var fNoActivate = info.Options.HasFlag(BarCommandOptions.NoActivate);
                                     // Explorer is brought to the front only when the view is to be
                                     // focused and the first navigation has finished.
-                                    if (flag10 && fFirstNavigationComplete)
+                                    if (fFocusView && fFirstNavigationComplete)
                                     {
                                         WindowUtil.BringExplorerToFront(hwndExplorer);
                                     }
                                     // The tab opens in the background when NoActivate is set, or
                                     // when Shift is held without Activate or IgnoreModKeys.
                                     info.ReturnInt32 = tabManager.OpenNewTab(shellItem,
-                                        flag11 || (!ignoreMouseButtons
+                                        fNoActivate || (!ignoreMouseButtons
                                             && !activate && (Control.ModifierKeys & Keys.Shift) == Keys.Shift), 
                                         forceNew, info.Int, null);
                                     return false;
