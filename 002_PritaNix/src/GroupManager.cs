@@ -103,10 +103,10 @@ namespace PritaNix
             dicGroups.Clear();
             KeyboardShortcutManager.Clear(KeyboardShortcutType.Group);
 
-            int num = 1;
+            int separatorNumber = 1;
             foreach(GroupItemInfo item in groupItems) {
                 if(item.Items.Count == 0) {
-                    item.Name = SEPARATORNAME + (num++).ToString();
+                    item.Name = SEPARATORNAME + (separatorNumber++).ToString();
                 }
                 else if(item.KeyboardShortcut != 0) {
                     // ショートカット登録
@@ -242,13 +242,13 @@ namespace PritaNix
         /// </summary>
         public static string Rename(GroupItemInfo groupItemInfo, string newName)
         {
-            int num = 2;
-            string newName2 = newName;
-            while (dicGroups.ContainsKey(newName2))
+            int suffix = 2;
+            string freeName = newName;
+            while (dicGroups.ContainsKey(freeName))
             {
-                newName2 = newName + " (" + (num++).ToString() + ")";
+                freeName = newName + " (" + (suffix++).ToString() + ")";
             }
-            newName = newName2;
+            newName = freeName;
             if (!string.IsNullOrEmpty(newName) && newName.Length <= 128)
             {
                 // The dictionary is rebuilt so that the renamed group keeps its place in the order
@@ -295,9 +295,9 @@ namespace PritaNix
                 suggestedName = suggestedName.Substring(0, 128);
             }
             string newName = suggestedName;
-            int num = 2;
+            int suffix = 2;
             while(dicGroups.ContainsKey(newName)) {
-                newName = suggestedName + "_" + (num++).ToString();
+                newName = suggestedName + "_" + (suffix++).ToString();
             }
             return newName;
         }
@@ -315,13 +315,13 @@ namespace PritaNix
 
                     //-
 
-                    int num = 1;
+                    int separatorNumber = 1;
                     foreach(ToolStripItem mi in itemsList) {
                         // An item with empty text and no Tag is written as a separator; one with
                         // empty text and a Tag is dropped.
                         if(mi.Text.Length == 0) {
                             if(mi.Tag == null) {
-                                groupsKey.SetValue(SEPARATORNAME + (num++).ToString(), 0);
+                                groupsKey.SetValue(SEPARATORNAME + (separatorNumber++).ToString(), 0);
                             }
                         }
                         else {
@@ -356,7 +356,7 @@ namespace PritaNix
                         groupsKey.DeleteAllValues();
                         groupsKey.DeleteAllSubKeyTrees();
 
-                        int num = 1;
+                        int separatorNumber = 1;
                         // 順番を保持しながらバックアップ
                         foreach(GroupItemInfo gi in Items) {
                             if(gi.Items.Count > 0) {
@@ -386,7 +386,7 @@ namespace PritaNix
                             }
                             else {
                                 // 区切り線
-                                groupsKey.SetValue(SEPARATORNAME + (num++).ToString(), string.Empty);
+                                groupsKey.SetValue(SEPARATORNAME + (separatorNumber++).ToString(), string.Empty);
                             }
                         }
                     }

@@ -234,11 +234,11 @@ namespace PritaNix {
             bool fRenamed = false;
             LogData current = NavigationLog.Current;
             foreach(var log in NavigationLog.GetLogBack().Concat(NavigationLog.GetLogForward())) {
-                bool flag = renameHistoryCore(pidlOld, pidlNew, log);
+                bool fLogRenamed = renameHistoryCore(pidlOld, pidlNew, log);
                 if(log == current) {
-                    fCurrentRenamed = flag;
+                    fCurrentRenamed = fLogRenamed;
                 }
-                fRenamed |= flag;
+                fRenamed |= fLogRenamed;
             }
             if(fCurrentRenamed) {
                 OnPathChanged();
