@@ -452,14 +452,14 @@ namespace PritaNix {
         /// <remarks>The root of server, eg. \\Server\Share</remarks>
         public static bool IsNetworkRootFolder(string path) {
             if(path != null && path.StartsWith(INDICATOR_NETWORK)) {
-                string str = path.Substring(2);
-                int n = str.IndexOf(Path.DirectorySeparatorChar);
+                string server = path.Substring(2);
+                int n = server.IndexOf(Path.DirectorySeparatorChar);
                 // Needs a non-empty share segment with no further separator, so "\\server\" and
                 // "\\server\share\sub" both return false.
                 if(n != -1) {
-                    string str2 = str.Substring(n + 1);
-                    if(str2.Length > 0)
-                        return (str2.IndexOf(Path.DirectorySeparatorChar) == -1);
+                    string share = server.Substring(n + 1);
+                    if(share.Length > 0)
+                        return (share.IndexOf(Path.DirectorySeparatorChar) == -1);
                 }
             }
             return false;

@@ -35,27 +35,27 @@ namespace PritaNix {
             if(RightToLeft == RightToLeft.Yes && fShowItemToolTIps && rtlToolTipHelper != null) {
                 rtlToolTipHelper.OnMouseMove(mea.Location);
             }
-            bool flag = false;
-            ToolStripItem item2 = null;
+            bool fEntered = false;
+            ToolStripItem itemAtMouse = null;
             IToolStripControlHostMouseEvents events = null;
             // The hit test is done only when at least one hosted item implementing
             // IToolStripControlHostMouseEvents has been added; the counter is kept by OnItemAdded
             // and OnItemRemoved.
             if(controlHostCount > 0) {
-                item2 = GetItemAt(mea.Location);
-                events = item2 as IToolStripControlHostMouseEvents;
+                itemAtMouse = GetItemAt(mea.Location);
+                events = itemAtMouse as IToolStripControlHostMouseEvents;
                 if(events != null) {
                     // The comparison is taken before base.OnMouseMove because the base call may
                     // update the last mouse-active item itself.
-                    flag = ReflectionUtil.GetLastMouseActiveItem(this) != item2;
+                    fEntered = ReflectionUtil.GetLastMouseActiveItem(this) != itemAtMouse;
                 }
             }
             base.OnMouseMove(mea);
             // Mouse enter is raised by hand for hosted items, and the last active item is then
             // recorded so it fires once per entry rather than on every move.
-            if(flag) {
+            if(fEntered) {
                 events.RaiseMouseEnter();
-                ReflectionUtil.SetLastMouseActiveItem(this, item2);
+                ReflectionUtil.SetLastMouseActiveItem(this, itemAtMouse);
             }
             if(MouseMoveForStatusbar != null) {
                 MouseMoveForStatusbar(this, mea);
@@ -339,9 +339,9 @@ namespace PritaNix {
             ToolStripItem item = SelectedItem;
             if(item == null) {
                 if(DisplayedItems.Count > 0) {
-                    ToolStripItem item2 = GetFirstEnabledItem(fBack ? DisplayedItems.Count - 1 : 0, fBack);
-                    if(item2 != null) {
-                        item2.Select();
+                    ToolStripItem itemFirst = GetFirstEnabledItem(fBack ? DisplayedItems.Count - 1 : 0, fBack);
+                    if(itemFirst != null) {
+                        itemFirst.Select();
                         return true;
                     }
                 }
@@ -349,9 +349,9 @@ namespace PritaNix {
             else {
                 int indexStart = DisplayedItems.IndexOf(item);
                 if(indexStart != -1) {
-                    ToolStripItem item3 = GetFirstEnabledItem(fBack ? indexStart - 1 : indexStart + 1, fBack);
-                    if(item3 != null) {
-                        item3.Select();
+                    ToolStripItem itemNext = GetFirstEnabledItem(fBack ? indexStart - 1 : indexStart + 1, fBack);
+                    if(itemNext != null) {
+                        itemNext.Select();
                         return true;
                     }
                 }

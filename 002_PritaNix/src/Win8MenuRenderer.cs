@@ -22,9 +22,9 @@ namespace PritaNix {
         }
 
         protected override void OnRenderMenuItemBackground(ToolStripItemRenderEventArgs e) {
-            QMenuItem item3 = e.Item as QMenuItem;
+            QMenuItem qmi = e.Item as QMenuItem;
             // Special colors are painted first so the selection image is drawn over them.
-            ToolStripRendererHelper.RenderItemSpecialColors(item3, e, scaling);
+            ToolStripRendererHelper.RenderItemSpecialColors(qmi, e, scaling);
             ToolStripMenuItem item = e.Item as ToolStripMenuItem;
             int x = Graphic.ScaleBy(scaling, 4);
             bool isRTL = e.ToolStrip.RightToLeft == RightToLeft.Yes;
@@ -42,7 +42,7 @@ namespace PritaNix {
             }
             // Dead links get a 4x4 red arrow, 15 px from the right edge (11 px from the left in
             // RTL). These offsets are not scaled.
-            if(item3 != null && item3.IsDeadLink) {
+            if(qmi != null && qmi.IsDeadLink) {
                 OnRenderArrow(new ToolStripArrowRenderEventArgs(e.Graphics, e.Item,
                     new Rectangle(isRTL ? 11 : e.Item.Width - 15, (e.Item.Height / 2) - 3, 4, 4), Color.Red,
                                                                 isRTL ? ArrowDirection.Left : ArrowDirection.Right));
