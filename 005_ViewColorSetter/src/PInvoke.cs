@@ -143,7 +143,7 @@ namespace ViewColorSetter {
 		}
 
 		private static IntPtr getHIcon(String path, SHIL imageSize) {
-			SHFILEINFO shinfo2 = new SHFILEINFO();
+			SHFILEINFO shinfo = new SHFILEINFO();
 			Int32 cbSizeFileInfo = Marshal.SizeOf(typeof(SHFILEINFO));
 			SHGFI flags = SHGFI.LARGEICON;
 			if(imageSize == SHIL.SMALL) {
@@ -152,20 +152,20 @@ namespace ViewColorSetter {
 			// With SYSICONINDEX the return value is the system image list and iIcon the index into
 			// it. Only LARGE and SMALL map to flags; other sizes reuse the index with a list from
 			// SHGetImageList.
-			IntPtr retVal = PInvoke.SHGetFileInfo(path, 0, ref shinfo2, cbSizeFileInfo, SHGFI.SYSICONINDEX | flags);
+			IntPtr retVal = PInvoke.SHGetFileInfo(path, 0, ref shinfo, cbSizeFileInfo, SHGFI.SYSICONINDEX | flags);
 			if(retVal != IntPtr.Zero) {
 				if(imageSize == SHIL.LARGE || imageSize == SHIL.SMALL) {
-					return PInvoke.ImageList_GetIcon(retVal, shinfo2.iIcon, 0);
+					return PInvoke.ImageList_GetIcon(retVal, shinfo.iIcon, 0);
 				} else {
-					IntPtr ptr2;
-					if(PInvoke.SUCCEEDED(PInvoke.SHGetImageList(imageSize, PInvoke.IID_IImageList, out ptr2))) {
-						if(ptr2 != IntPtr.Zero) {
+					IntPtr himl;
+					if(PInvoke.SUCCEEDED(PInvoke.SHGetImageList(imageSize, PInvoke.IID_IImageList, out himl))) {
+						if(himl != IntPtr.Zero) {
 							try {
-								return PInvoke.ImageList_GetIcon(ptr2, shinfo2.iIcon, 0);
+								return PInvoke.ImageList_GetIcon(himl, shinfo.iIcon, 0);
 							}finally {
 								// SHGetImageList handed out a COM reference that is released once
 								// the icon has been copied out.
-								Marshal.Release(ptr2);
+								Marshal.Release(himl);
 							}
 						}
 					}
