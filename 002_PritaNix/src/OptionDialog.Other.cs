@@ -782,24 +782,24 @@ internal sealed partial class OptionDialog : DpiAwareForm
             {
                 // Each value is a binary ID list. A missing or non-binary value reads as null and
                 // is skipped.
-                byte[] array = registryKey.GetValue("DefaultTabLocationExtra2nd") as byte[];
-                byte[] array2 = registryKey.GetValue("DefaultTabLocationExtra3rd") as byte[];
-                if (!ShellMethods.IsIDLNullOrEmpty(array))
+                byte[] idlBottom = registryKey.GetValue("DefaultTabLocationExtra2nd") as byte[];
+                byte[] idlLeft = registryKey.GetValue("DefaultTabLocationExtra3rd") as byte[];
+                if (!ShellMethods.IsIDLNullOrEmpty(idlBottom))
                 {
-                    using ShellItem shellItem = new ShellItem(array, false);
+                    using ShellItem itemBottom = new ShellItem(idlBottom, false);
                     // Locations that no longer resolve are ignored and fall back to the root
                     // below.
-                    if (shellItem.Available)
+                    if (itemBottom.Available)
                     {
-                        tbDefaultLocExtraViewBottom.InitializeLocation((ItemIDList)shellItem);
+                        tbDefaultLocExtraViewBottom.InitializeLocation((ItemIDList)itemBottom);
                     }
                 }
-                if (!ShellMethods.IsIDLNullOrEmpty(array2))
+                if (!ShellMethods.IsIDLNullOrEmpty(idlLeft))
                 {
-                    using ShellItem shellItem2 = new ShellItem(array2, false);
-                    if (shellItem2.Available)
+                    using ShellItem itemLeft = new ShellItem(idlLeft, false);
+                    if (itemLeft.Available)
                     {
-                        tbDefaultLocExtraViewLeft.InitializeLocation((ItemIDList)shellItem2);
+                        tbDefaultLocExtraViewLeft.InitializeLocation((ItemIDList)itemLeft);
                     }
                 }
             }
