@@ -456,16 +456,16 @@ namespace PritaNix
                 {
                     if (rk != null)
                     {
-                        int num = RegistryUtil.GetValueSafe(rk, "PersistentIDSeed", 1);
+                        int seed = RegistryUtil.GetValueSafe(rk, "PersistentIDSeed", 1);
                         // A stored seed of 0 is treated as 1. The next value written is always one
                         // more than the value returned, so repeated calls hand out increasing
                         // seeds until the int wraps.
-                        if (num == 0)
+                        if (seed == 0)
                         {
-                            num = 1;
+                            seed = 1;
                         }
-                        rk.SetValue("PersistentIDSeed", num + 1);
-                        return num;
+                        rk.SetValue("PersistentIDSeed", seed + 1);
+                        return seed;
                     }
                 }
             }

@@ -58,8 +58,8 @@ namespace PritaNix
             tssbPreviewStopMedia.DropDownButtonEnabled = !tssbPreviewStopMedia.Checked;
             // The command is sent only when the check state differs from the stored setting.
             // Setting Checked to match the stored value therefore sends nothing.
-            bool flag = (tssbPreviewStopMedia.Checked != Config.Bool(Scts.PreviewStop));
-            if (flag)
+            bool fChanged = (tssbPreviewStopMedia.Checked != Config.Bool(Scts.PreviewStop));
+            if (fChanged)
             {
                 explorerManager.InvokeCommand(new CommandInfo(BarCommand.PreviewStopFor)
                 {
@@ -153,9 +153,9 @@ namespace PritaNix
             {
                 // Whether the item has a sub-menu is read before the command runs. When it does,
                 // the whole menu chain is closed explicitly after the command.
-                bool flag = qmi.HasDropDownItems;
+                bool fHasSubMenu = qmi.HasDropDownItems;
                 this.InvokeCommand(qmi.ButtonInfo, qmi, MouseButtons.Left, PopupMenuCommand.InvokedAsRoot);
-                if (flag)
+                if (fHasSubMenu)
                 {
                     qmi.GetRootDropDown().Close(ToolStripDropDownCloseReason.ItemClicked);
                 }
@@ -775,20 +775,20 @@ namespace PritaNix
                     if (rk != null)
                     {
                         rk.DeleteAllValues();
-                        bool flag = false;
+                        bool fDroppedWritten = false;
                         int separatorIndex = 1;
                         string[] arrEmpty = new string[4] { string.Empty, string.Empty, string.Empty, string.Empty };
                         for (int i = 0; i < dropDown.Items.Count; i++)
                         {
                             // Dropped entries go in just before the item at e.Index. The flag
                             // makes sure they are written only once.
-                            if ((i == e.Index) && !flag)
+                            if ((i == e.Index) && !fDroppedWritten)
                             {
                                 // The name list is taken from the existing items before the new
                                 // names are added, so dropped entries get names that do not clash
                                 // with them.
                                 writeRegDroppedNewAppLaunchers(pidls, rk, dropDown.Items.OfType<ToolStripItem>().Select(tsi => tsi.Name));
-                                flag = true;
+                                fDroppedWritten = true;
                             }
                             ToolStripItem toolItem = dropDown.Items[i];
                             if (toolItem is ToolStripSeparator)
@@ -822,7 +822,7 @@ namespace PritaNix
                         }
                         // If e.Index is not less than the item count, no slot matched inside the
                         // loop, so the dropped entries are appended at the end.
-                        if (!flag)
+                        if (!fDroppedWritten)
                         {
                             writeRegDroppedNewAppLaunchers(pidls, rk, dropDown.Items.OfType<ToolStripItem>().Select(tsi => tsi.Name));
                         }
