@@ -4456,10 +4456,10 @@ namespace PritaNix
                                     return false;
                                 }
                                 bool fFocusView = !info.Options.HasFlag(BarCommandOptions.NoFocusView);
-                                var ignoreMouseButtons = info.Options.HasFlag(BarCommandOptions.IgnoreModKeys);
+                                var ignoreModKeys = info.Options.HasFlag(BarCommandOptions.IgnoreModKeys);
                                 // Ctrl, unless IgnoreModKeys is set, opens a new window instead;
                                 // ReturnInt32 is then -1.
-                                if (ignoreMouseButtons || (Control.ModifierKeys & Keys.Control) == Keys.None)
+                                if (ignoreModKeys || (Control.ModifierKeys & Keys.Control) == Keys.None)
                                 {
                                     var activate = info.Options.HasFlag(BarCommandOptions.Activate);
                                     var forceNew = info.Options.HasFlag(BarCommandOptions.New);
@@ -4473,7 +4473,7 @@ namespace PritaNix
                                     // The tab opens in the background when NoActivate is set, or
                                     // when Shift is held without Activate or IgnoreModKeys.
                                     info.ReturnInt32 = tabManager.OpenNewTab(shellItem,
-                                        fNoActivate || (!ignoreMouseButtons
+                                        fNoActivate || (!ignoreModKeys
                                             && !activate && (Control.ModifierKeys & Keys.Shift) == Keys.Shift), 
                                         forceNew, info.Int, null);
                                     return false;
