@@ -146,7 +146,7 @@ namespace PritaNix {
             toolStrip.ImeMode = ImeMode.Disable;
             toolStrip.LayoutStyle = this.IsVertical ? ToolStripLayoutStyle.VerticalStackWithOverflow : ToolStripLayoutStyle.HorizontalStackWithOverflow;
             toolStrip.NotifyMouseWheel = true;
-            toolStrip.Padding = this.IsVertical ? new Padding(3, 0, 0, 0) : new Padding(0, 0, 0, 2);
+            toolStrip.Padding = this.IsVertical ? CommandBarConstants.BarPaddingV : CommandBarConstants.BarPadding;
             toolStrip.Renderer = new ToolbarRenderer();
             toolStrip.ItemClicked += new ToolStripItemClickedEventHandler(toolStrip_ItemClicked);
             toolStrip.GotFocus += new EventHandler(toolStrip_GotFocus);
