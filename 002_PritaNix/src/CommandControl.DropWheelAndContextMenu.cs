@@ -297,7 +297,7 @@ namespace PritaNix
                 // Only these five formats are handled. Anything else is ignored, but the finally
                 // block still ends the drag state.
                 if (e.Data.QueryDataFormats(new ushort[] { ClipboardFormats.CommandButtonInfo, ClipboardFormats.ShellIDList,
-                    15 /* CF_HDROP */, ClipboardFormats.Tab, ClipboardFormats.CommandOptionItemInfo }, out cfNativeFormat))
+                    ClipboardFormats.CF_HDROP, ClipboardFormats.Tab, ClipboardFormats.CommandOptionItemInfo }, out cfNativeFormat))
                 {
                     if (cfNativeFormat == ClipboardFormats.CommandButtonInfo)
                     {

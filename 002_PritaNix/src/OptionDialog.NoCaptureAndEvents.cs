@@ -368,7 +368,7 @@ namespace PritaNix {
                 // After a tab drop, a zeroed 4-byte block (GHND = moveable | zero-init) is written
                 // back under the TabCancel format. This happens even when the tab couldn't be
                 // deserialized.
-                IntPtr hData = PInvoke.GlobalAlloc(0x0040 | 0x0002 /*GHND*/, (IntPtr)4);
+                IntPtr hData = PInvoke.GlobalAlloc(PInvoke.GHND, (IntPtr)4);
                 if(hData != IntPtr.Zero) {
                     FORMATETC format = ClipboardFormats.CreateDefaultFormat(ClipboardFormats.TabCancel, TYMED.TYMED_HGLOBAL);
                     STGMEDIUM medium = new STGMEDIUM();

@@ -336,7 +336,7 @@ namespace PritaNix {
         public static string[] LoadMenuString(string path, int id, int index = -1) {
             // Suppresses system error boxes while loading the module; the previous mode is
             // restored in the outer finally.
-            int prv = PInvoke.SetErrorMode(1/*SEM_FAILCRITICALERRORS*/);
+            int prv = PInvoke.SetErrorMode(PInvoke.SEM_FAILCRITICALERRORS);
             try {
                 // Mapped as a data and image resource so no code in the module is run.
                 IntPtr hMod = PInvoke.LoadLibraryEx(path, IntPtr.Zero, 0x20/*LOAD_LIBRARY_AS_IMAGE_RESOURCE*/| 0x2/*LOAD_LIBRARY_AS_DATAFILE*/);
@@ -405,7 +405,7 @@ namespace PritaNix {
         /// </summary>
         public static unsafe string[] LoadDialogResource(string path, int index, out string caption) {
             caption = null;
-            int prv = PInvoke.SetErrorMode(1/*SEM_FAILCRITICALERRORS*/);
+            int prv = PInvoke.SetErrorMode(PInvoke.SEM_FAILCRITICALERRORS);
             try {
                 var hMod = PInvoke.LoadLibraryEx(PathString.ExpandEnvironmentVariables(path), IntPtr.Zero, 0x20/*LOAD_LIBRARY_AS_IMAGE_RESOURCE*/| 0x2/*LOAD_LIBRARY_AS_DATAFILE*/);
                 if(hMod != IntPtr.Zero) {
