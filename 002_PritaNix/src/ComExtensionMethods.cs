@@ -1050,7 +1050,7 @@ namespace PritaNix
         /// IDataObjectからパスのリストを取得します。
         /// </summary>
         public static IList<string> ExtractToPaths(this IDataObject dataObject) {
-            using(var hGlobal = dataObject.Extract(15)) { // 15 = CF_HDROP
+            using(var hGlobal = dataObject.Extract(ClipboardFormats.CF_HDROP)) {
                 if(hGlobal != null) {
                     // Passing uint.MaxValue as the index makes DragQueryFile return the number of
                     // files, not a name.

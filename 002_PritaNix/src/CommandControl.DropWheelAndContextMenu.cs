@@ -316,7 +316,7 @@ namespace PritaNix
                                 AddDroppedItemsFromID(id, e.Effect);
                         }
                     }
-                    else if (cfNativeFormat == ClipboardFormats.ShellIDList || cfNativeFormat == 15)
+                    else if (cfNativeFormat == ClipboardFormats.ShellIDList || cfNativeFormat == ClipboardFormats.CF_HDROP)
                     {
                         List<nint> lstPIDLs = e.Data.ExtractToPidl();
                         if (lstPIDLs != null && lstPIDLs.Count > 0)

@@ -616,7 +616,7 @@ namespace PritaNix {
             e.Effect = DragDropEffects.None;
             e.Continue = true;
             ushort[] formats;
-            if(e.Data.QueryAllDataFormats(new ushort[] { ClipboardFormats.CommandButtonInfo, ClipboardFormats.ShellIDList, 15, ClipboardFormats.Tab, ClipboardFormats.CommandOptionItemInfo }, out formats)) {
+            if(e.Data.QueryAllDataFormats(new ushort[] { ClipboardFormats.CommandButtonInfo, ClipboardFormats.ShellIDList, ClipboardFormats.CF_HDROP, ClipboardFormats.Tab, ClipboardFormats.CommandOptionItemInfo }, out formats)) {
                 fAllowedDropFormat = true;
                 if(formats.Contains(ClipboardFormats.CommandButtonInfo)) {
                     using(var gmo = e.Data.Extract(ClipboardFormats.CommandButtonInfo)) {
@@ -668,7 +668,7 @@ namespace PritaNix {
                 }
             }
             // File content is signalled by either the shell ID list or format 15.
-            fDataSourceContainsFile = formats.Contains(ClipboardFormats.ShellIDList) || formats.Contains((ushort)15);
+            fDataSourceContainsFile = formats.Contains(ClipboardFormats.ShellIDList) || formats.Contains(ClipboardFormats.CF_HDROP);
         }
 
 

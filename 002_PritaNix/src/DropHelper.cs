@@ -82,7 +82,7 @@ namespace PritaNix {
             ushort format;
             // The drag is accepted only when the data offers at least one of these formats;
             // otherwise e.Continue is false and the panel stays in its hot state until DragLeave.
-            e.Continue = e.Data.QueryDataFormats(new ushort[] { ClipboardFormats.ShellIDList, 15, ClipboardFormats.Tab, ClipboardFormats.TabInternal }, out format);
+            e.Continue = e.Data.QueryDataFormats(new ushort[] { ClipboardFormats.ShellIDList, ClipboardFormats.CF_HDROP, ClipboardFormats.Tab, ClipboardFormats.TabInternal }, out format);
         }
 
         private void dropTarget_DragOver(object sender, QDragEventArgs e) {

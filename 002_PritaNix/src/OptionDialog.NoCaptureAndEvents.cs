@@ -339,10 +339,10 @@ namespace PritaNix {
             RemoveSelectedNoCaptureItems();
         }
         private void dropTargetNoCapture_DragEnter(object sender, QDragEventArgs e) {
-            // 15 is CF_HDROP. The matched format is kept in cfNocapture for the Drop handler. Only
+            // The matched format is kept in cfNocapture for the Drop handler. Only
             // Link is offered, because the folder is referenced and nothing is moved or copied.
             if(e.Data.QueryDataFormats(new ushort[] {
-                ClipboardFormats.ShellIDList, 15, ClipboardFormats.Tab
+                ClipboardFormats.ShellIDList, ClipboardFormats.CF_HDROP, ClipboardFormats.Tab
             }, out cfNocapture)) {
                 e.Effect = DragDropEffects.Link;
             } else {
@@ -351,7 +351,7 @@ namespace PritaNix {
         }
         private void dropTargetNoCapture_Drop(object sender, QDragEventArgs e) {
             // CF_HDROP data is converted to PIDLs the same way as a shell ID list.
-            if(cfNocapture == ClipboardFormats.ShellIDList || cfNocapture == 15) {
+            if(cfNocapture == ClipboardFormats.ShellIDList || cfNocapture == ClipboardFormats.CF_HDROP) {
                 CreateNoCaptureItems(e.Data.ExtractToPidl());
             } else if(cfNocapture == ClipboardFormats.Tab) {
                 using(GlobalMemoryObject gmo = e.Data.Extract(ClipboardFormats.Tab)) {
