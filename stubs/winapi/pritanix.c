@@ -1,5 +1,5 @@
 /*
- * Stand-in for the Windows functions that 002_PritaNix reaches under Mono (see winstub.c for the
+ * Stand-in for the Windows functions that PritaNix reaches under Mono (see winstub.c for the
  * rules every stand-in here keeps). The functions here are pure computation and do it as
  * Windows does.
  */

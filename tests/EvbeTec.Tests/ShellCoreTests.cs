@@ -15,7 +15,7 @@ using Xunit;
 
 namespace PritaNix.Tests {
     /// <summary>
-    /// Needs 002_PritaNix built with FileRenamer and its window (FileRenameCommand, FileRenameTargetInfo,
+    /// Needs PritaNix built with FileRenamer and its window (FileRenameCommand, FileRenameTargetInfo,
     /// ComparableObject, FileTypeCache, RegexLib), QHash with FileHashComputer and HashAlgorithms,
     /// and QGroupOpener (Resources_String for its texts), and ExplorerManager with its extra view bar.
     /// </summary>
