@@ -668,15 +668,7 @@ namespace PritaNix
 							}
 						}
 
-						// The tip is created on first use, so its event handlers are attached only
-						// once.
-						if(subDirTip == null) {
-							this.subDirTip = new SubDirTip(hwndListView, new RegexProvider());
-							subDirTip.MenuItemClicked += this.subDirTip_MenuItemClicked;
-							subDirTip.MenuItemRightClicked += this.subDirTip_MenuItemRightClicked;
-							subDirTip.MouseLeaving += this.subDirTip_MouseLeaving;
-							subDirTip.MenuClosed += this.subDirTip_MenuClosed;
-						}
+						CreateListViewSubDirTip();
 						subDirTip.ShowSubDirTip(bytes, p, g, SubFolderTipSource.Desktop, TargetView.Default);
 						return true;
 					}
@@ -684,6 +676,20 @@ namespace PritaNix
 				catch(Exception) { }
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// The list view's tip is created on first use, so its event handlers are attached only
+		/// once.
+		/// </summary>
+		private void CreateListViewSubDirTip() {
+			if(subDirTip == null) {
+				this.subDirTip = new SubDirTip(hwndListView, new RegexProvider());
+				subDirTip.MenuItemClicked += this.subDirTip_MenuItemClicked;
+				subDirTip.MenuItemRightClicked += this.subDirTip_MenuItemRightClicked;
+				subDirTip.MouseLeaving += this.subDirTip_MouseLeaving;
+				subDirTip.MenuClosed += this.subDirTip_MenuClosed;
+			}
 		}
 
 		private void ShowSubDirTipForDesktopItems(object obj) {
@@ -745,13 +751,7 @@ namespace PritaNix
 
 		private void ghostTip_Click(object sender, EventArgs e) {
 			this.HideSubDirTip();
-			if(subDirTip == null) {
-				this.subDirTip = new SubDirTip(hwndListView, new RegexProvider());
-				subDirTip.MenuItemClicked += this.subDirTip_MenuItemClicked;
-				subDirTip.MenuItemRightClicked += this.subDirTip_MenuItemRightClicked;
-				subDirTip.MouseLeaving += this.subDirTip_MouseLeaving;
-				subDirTip.MenuClosed += this.subDirTip_MenuClosed;
-			}
+			CreateListViewSubDirTip();
 			subDirTip.ShowSubDirTip(ghostTip.IDL, ghostTip.Location, ghostTip.QTG, SubFolderTipSource.FolderView, TargetView.Default);
 			subDirTip.PerformClickByKey();
 			// subDirIndex is assigned last because HideSubDirTip above resets it to -1 whenever
