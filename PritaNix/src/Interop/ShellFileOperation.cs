@@ -79,7 +79,7 @@ namespace PritaNix.Interop {
     internal static class ShellFileOperation {
         private const Int32 THRESHOLD_PLAYSOUND_SECOND = 6;
         private const Int64 THRESHOLD_SHOWFORM = 52428800L;
-        private static readonly StaTaskScheduler staScheduler = new StaTaskScheduler(Environment.ProcessorCount);
+        private static readonly Lazy<StaTaskScheduler> staScheduler = new Lazy<StaTaskScheduler>(() => new StaTaskScheduler(Environment.ProcessorCount));
 
         /// <summary>
         /// Copies or moves items asynchronously and returns before the operation begins; failures
@@ -160,7 +160,7 @@ namespace PritaNix.Interop {
                     }
                 }
             }, CancellationToken.None,
-               TaskCreationOptions.None, staScheduler);
+               TaskCreationOptions.None, staScheduler.Value);
         }
 
         public static Boolean Link(System.Runtime.InteropServices.ComTypes.IDataObject dataObject, ShellItem siTarget) {
