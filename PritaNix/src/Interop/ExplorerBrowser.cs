@@ -255,9 +255,7 @@ namespace PritaNix.Interop {
         public NavigationLog NavigationLog { get; private set; }
         public IShellBrowser ShellBrowser {
             get {
-                // Creates the COM object on demand so callers get a shell browser even before the
-                // window is initialized.
-                CreateBrowser();
+                // Null until InitializeBrowser has created and initialized the browser.
                 return explorerBrowserCore as IShellBrowser;
             }
         }

@@ -54,7 +54,7 @@ internal sealed class ExtraView : CustomViewBase {
 
     public override IShellBrowser ShellBrowser {
         get {
-            // The browser's shell browser is fetched once and cached; later changes in
+            // The browser's shell browser is fetched once it exists and cached; later changes in
             // explorerBrowser are not picked up.
             shellBrowser ??= explorerBrowser.ShellBrowser;
             return shellBrowser;
