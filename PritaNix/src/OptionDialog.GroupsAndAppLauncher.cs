@@ -96,11 +96,11 @@ namespace PritaNix {
 				}
 				if( tn.Tag is MenuItemArguments args ) {
 					if( chbGroupKey.Checked ) {
-						// Keys.Control in KeyShortcut is the shortcut's enabled flag. The key
+						// APPKEY_WITHWIN_FLAG in KeyShortcut is the shortcut's enabled flag. The key
 						// itself stays in the other bits.
-						args.KeyShortcut |= (int) Keys.Control;
+						args.KeyShortcut |= APPKEY_WITHWIN_FLAG;
 					} else {
-						args.KeyShortcut &= ~(int) Keys.Control;
+						args.KeyShortcut &= ~APPKEY_WITHWIN_FLAG;
 					}
 					tbGroupKey.Enabled = chbGroupKey.Checked;
 				}
@@ -115,7 +115,7 @@ namespace PritaNix {
 				}
 				if( tnCurrent.Tag is MenuItemArguments args ) {
 					if( !KeyShortcuts.IsInvalid( e.KeyCode, e.Modifiers ) ) {
-						int modify = chbGroupKey.Checked ? (int) Keys.Control : 0;
+						int modify = chbGroupKey.Checked ? APPKEY_WITHWIN_FLAG : 0;
 						if( e.KeyCode == Keys.Escape ) {
 							tbGroupKey.Text = string.Empty;
 							// Escape clears the key but keeps the enabled flag taken from the
@@ -475,9 +475,9 @@ namespace PritaNix {
 		private bool CheckKeyExistence_AppLauncher( Keys keys, TreeNode tnRoot, TreeNode tnCurrent ) {
 			foreach( TreeNode tnChild in tnRoot.Nodes ) {
 				if( tnChild != tnCurrent && tnChild.Tag is MenuItemArguments args ) {
-					// The Control bit is the enabled flag, not part of the key, so it is masked
+					// APPKEY_WITHWIN_FLAG is the enabled flag, not part of the key, so it is masked
 					// off before comparing.
-					if( ( args.KeyShortcut & ~(int) Keys.Control ) == (int) keys ) {
+					if( ( args.KeyShortcut & ~APPKEY_WITHWIN_FLAG ) == (int) keys ) {
 						string message = string.Format( StringResources.Option.KeyShortcut[12], KeyShortcuts.ToString( keys ), tnChild.Text );
 						// OK clears the other node's shortcut and lets the new key through. Cancel
 						// rejects the new key. Only the first match is reported.
@@ -542,8 +542,8 @@ namespace PritaNix {
 				tbPath.Text = itemArgs.Path;
 				tbArgs.Text = itemArgs.Argument;
 				tbWorking.Text = itemArgs.WorkingDirectory;
-				tbApplicationKey.Text = KeyShortcuts.ToString( (Keys) ( itemArgs.KeyShortcut & ~(int) Keys.Control ) );
-				chbApplicationKey.Checked = ( itemArgs.KeyShortcut & (int) Keys.Control ) != 0;
+				tbApplicationKey.Text = KeyShortcuts.ToString( (Keys) ( itemArgs.KeyShortcut & ~APPKEY_WITHWIN_FLAG ) );
+				chbApplicationKey.Checked = ( itemArgs.KeyShortcut & APPKEY_WITHWIN_FLAG ) != 0;
 				btnSelectApplicationFile.Enabled = btnBrowseApplicationFolder.Enabled = btnAddToken_Arg.Enabled = btnAddToken_Wrk.Enabled = tbPath.Enabled = tbArgs.Enabled = tbWorking.Enabled = chbApplicationKey.Enabled = btnAppSetIcon.Enabled = true;
 				btnAppClearIcon.Enabled = !string.IsNullOrEmpty( itemArgs.IconResource );
 				tbApplicationKey.Enabled = chbApplicationKey.Checked;

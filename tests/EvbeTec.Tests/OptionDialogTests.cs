@@ -28,7 +28,8 @@ namespace PritaNix.Tests {
         /// <summary>
         /// The option dialog built over the default settings opens and shows each of its pages
         /// once; a flag, a number, a launcher entry and a shortcut changed in it are saved by
-        /// Apply.
+        /// Apply. A launcher item or group shortcut with Ctrl keeps its Ctrl when shown and when
+        /// the group's shortcut box is unticked.
         /// </summary>
         [Fact]
         public void OptionDialogShowsEachPageAndAppliesItsSettings() {
@@ -58,6 +59,25 @@ namespace PritaNix.Tests {
                 treeViewAppLauncher.SelectedNode.EndEdit(false);
                 treeViewAppLauncher.SelectedNode.Text = "Editor";
                 Field<TextBox>("tbPath").Text = "/usr/bin/editor";
+                TreeNode app = treeViewAppLauncher.SelectedNode;
+                ((MenuItemArguments)app.Tag).KeyShortcut = (int)(Keys.Control | Keys.A) | 0x100000;
+                treeViewAppLauncher.SelectedNode = app.Parent;
+                treeViewAppLauncher.SelectedNode = app;
+                Assert.Equal(KeyShortcuts.ToString(Keys.Control | Keys.A), Field<TextBox>("tbApplicationKey").Text);
+                Assert.True(Field<CheckBox>("chbApplicationKey").Checked);
+
+                var treeViewGroup = Field<TreeView>("treeViewGroup");
+                optionControl.SelectedIndex = optionControl.Items.FindIndex(item => item.Contains(treeViewGroup));
+                Application.DoEvents();
+                Field<Button>("btnNewGroupItem").PerformClick();
+                TreeNode group = treeViewGroup.SelectedNode;
+                group.EndEdit(false);
+                ((MenuItemArguments)group.Tag).KeyShortcut = (int)(Keys.Control | Keys.A) | 0x100000;
+                treeViewGroup.SelectedNode = group.Parent;
+                treeViewGroup.SelectedNode = group;
+                Field<CheckBox>("chbGroupKey").Checked = false;
+                Assert.Equal((int)(Keys.Control | Keys.A), ((MenuItemArguments)group.Tag).KeyShortcut);
+                group.Remove();
 
                 // As the key is pressed on the first row of the shortcut list.
                 var listViewKeyboard = Field<ListView>("listViewKeyboard");
