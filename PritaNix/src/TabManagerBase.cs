@@ -78,11 +78,11 @@ namespace PritaNix {
             try {
                 if(order == 3) { // ReverseOrder
                     if(tabControl.TabCount > 1) {
-                        // Walks i up from the front and j down from the back, doing two swaps per
-                        // step. With fewer than two tabs the loop is skipped by the guard above.
+                        // Walks i up from the front and j down from the back, swapping the two
+                        // tabs at each step. With fewer than two tabs the loop is skipped by the
+                        // guard above.
                         for(int i = 0, j = (tabControl.TabCount - 1); i < j; i++, j--) {
                             tabControl.Tabs.Swap(i, j);
-                            tabControl.Tabs.Swap(j - 1, i);
                         }
                     }
                     return;
