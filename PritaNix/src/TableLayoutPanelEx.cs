@@ -214,9 +214,8 @@ namespace PritaNix {
 					}
 				} else {
 					flag |= item.Selected;
-					// The event action reflects only the last item checked: Selected if it ended
-					// selected, otherwise Deselecting.
-					focus = false;
+					// An item left unselected does not change the event action: it is Selected if
+					// any index given was selected, otherwise Deselecting.
 					item.SelectedInternal = false;
 				}
 			}

@@ -165,6 +165,21 @@ namespace PritaNix.Tests {
         }
 
         [Fact]
+        public void SelectingTheFirstOfThreeTabTableItemsIsReportedAsSelected() {
+            using(var form = new DpiAwareForm())
+            using(var table = new TableLayoutPanelEx { ParentForm = form }) {
+                table.SuspendLayout();
+                for(int i = 0; i < 3; i++) {
+                    table.AddItem(new TableTabItem(new byte[2]));
+                }
+                var actions = new List<TabControlAction>();
+                table.SelectedItemChanged += (sender, e) => actions.Add(e.Action);
+                table.SelectedIndices = new List<int> { 0 };
+                Assert.Equal(TabControlAction.Selected, Assert.Single(actions));
+            }
+        }
+
+        [Fact]
         public void NavigationArrowStaysInTheImageCacheAfterAHoverPaint() {
             using(var menu = new DropDownMenuBase(null, false, false, true))
             using(var canvas = new Bitmap(16, 16))
