@@ -45,10 +45,10 @@ namespace PritaNix {
                         // This is a copy of the file bitmap. Once the using block disposes the
                         // loaded bitmap, the file is no longer held open.
                         this.bmpRebar = new Bitmap(image, image.Size);
-                        this.textureBrushRebar = new TextureBrush(this.bmpRebar);
                         if(string.Equals(PathString.GetExtension(Config.Path_RebarImage), ".bmp", StringComparison.OrdinalIgnoreCase)) {
                             this.bmpRebar.MakeTransparent(Color.Magenta);
                         }
+                        this.textureBrushRebar = new TextureBrush(this.bmpRebar);
                     }
                 }
             }

@@ -193,6 +193,41 @@ namespace PritaNix.Tests {
             }
         }
 
+        /// <summary>
+        /// A .bmp toolbar background tiled over white: its magenta half is transparent, so white
+        /// shows there.
+        /// </summary>
+        [Fact]
+        public void TiledBmpToolbarImageShowsTheBackColorWhereMagenta() {
+            string path = Path.Combine(dir, "toolbar.bmp");
+            using(var image = new Bitmap(4, 4)) {
+                using(var g = Graphics.FromImage(image)) {
+                    g.Clear(Color.Magenta);
+                    g.FillRectangle(Brushes.Blue, 0, 0, 2, 4);
+                }
+                image.Save(path, System.Drawing.Imaging.ImageFormat.Bmp);
+            }
+            Config.Initialize(false);
+            string pathBefore = Config.Path_RebarImage;
+            int modeBefore = Config.Get(Scts.RebarBackgroundImageMode);
+            try {
+                Config.Path_RebarImage = path;
+                Config.Set(Scts.RebarBackgroundImageMode, 0);
+                var msg = new Message();
+                using(var helper = new ToolbarImageHelper())
+                using(var canvas = new Bitmap(8, 8)) {
+                    using(var g = Graphics.FromImage(canvas)) {
+                        Assert.True(helper.Draw(g, new Rectangle(0, 0, 8, 8), ref msg, null, Color.White));
+                    }
+                    Assert.Equal(Color.Blue.ToArgb(), canvas.GetPixel(5, 5).ToArgb());
+                    Assert.Equal(Color.White.ToArgb(), canvas.GetPixel(7, 5).ToArgb());
+                }
+            } finally {
+                Config.Path_RebarImage = pathBefore;
+                Config.Set(Scts.RebarBackgroundImageMode, modeBefore);
+            }
+        }
+
         private sealed class FolderView : CustomViewBase {
             public FolderView(string path) { Path = path; }
             public override bool ReleaseShellView => false;
