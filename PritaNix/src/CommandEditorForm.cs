@@ -811,11 +811,12 @@ namespace PritaNix {
                     }
                     // The command-button shortcuts are cleared and rebuilt from the cloned map,
                     // which is why the map must hold every surviving command-button key at this
-                    // point.
+                    // point; buttons in removedKeysInNode are skipped, since a deleted sub-item's
+                    // key is still in the map.
                     KeyboardShortcutManager.Clear(KeyboardShortcutType.CommandButton);
                     var count = 0;
                     foreach(var kv in keyItemsSubsetClone) {
-                        if(kv.Value.CommandButtonInfo is CommandButtonInfo info) {
+                        if(kv.Value.CommandButtonInfo is CommandButtonInfo info && !removedKeysInNode.Exists(removed => removed.IsIdentical(info))) {
                             CommandButtonManager.RefreshCommandButtonInfoKey(info, ref count);
                         }
                     }

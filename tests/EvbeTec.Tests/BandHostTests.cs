@@ -89,6 +89,33 @@ namespace PritaNix.Tests {
             }
         }
 
+        /// <summary>
+        /// A sub item deleted in the command editor leaves no shortcut registered once the editor
+        /// is closed with OK.
+        /// </summary>
+        [Fact]
+        public void DeletedSubItemLeavesNoShortcutAfterOK() {
+            CommandButtonManager.Initialize();
+            const int key = (int)(Keys.Control | Keys.Alt | Keys.F11);
+            var cbi = new CommandButtonInfo { Type = CommandType.Group, GroupNames = new[] { "Work" }, DisplayText = "Work" };
+            cbi.SubItems = new List<CommandButtonInfo> { new CommandButtonInfo(cbi, 0) { KeyboardShortcut = key | 0x100000 } };
+            var count = 0;
+            CommandButtonManager.RefreshCommandButtonInfoKey(cbi, ref count);
+            try {
+                using(var editor = new CommandEditorForm(cbi, null, false, null, null, null, true)) {
+                    editor.Show();
+                    editor.tabControl.SelectedTab = editor.tabPageSubItems;
+                    editor.lbSubItems.SelectedIndex = 0;
+                    editor.btnDeleteSubItem.PerformClick();
+                    editor.btnOK.PerformClick();
+                }
+                Assert.False(KeyboardShortcutManager.TryGetItemIncludingDisabled(key, out _));
+            }
+            finally {
+                CommandButtonManager.Initialize();
+            }
+        }
+
         private sealed class InvokerWindow : ICommandInvokerWindow {
             public readonly List<CommandInfo> Infos = new List<CommandInfo>();
             public bool InvokeCommand(CommandInfo info) { Infos.Add(info); return true; }
