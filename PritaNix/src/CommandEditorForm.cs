@@ -929,7 +929,7 @@ namespace PritaNix {
             if(lbSubItems.SelectedItems.Count == 1) {
                 var selectedIndex = lbSubItems.SelectedIndex;
                 var info = ((TupleInfoBitmap)lbSubItems.SelectedItems[0]).Info;
-                if(info.KeyboardShortcut != 0) {
+                if(info.KeyboardShortcut != 0 || info.TemporaryKeyboardShortcut != 0) {
                     // 新規に作成したショートカットを削除したときは、
                     // 変更とはみなさない。
                     if(info.KeyChanged == false

@@ -91,25 +91,37 @@ namespace PritaNix.Tests {
 
         /// <summary>
         /// A sub item deleted in the command editor leaves no shortcut registered once the editor
-        /// is closed with OK.
+        /// is closed with OK, whether the key was stored or just given in the sub item's editor.
         /// </summary>
         [Fact]
         public void DeletedSubItemLeavesNoShortcutAfterOK() {
             CommandButtonManager.Initialize();
-            const int key = (int)(Keys.Control | Keys.Alt | Keys.F11);
+            const int key = (int)(Keys.Control | Keys.Alt | Keys.F11), newKey = (int)(Keys.Control | Keys.Alt | Keys.F12);
             var cbi = new CommandButtonInfo { Type = CommandType.Group, GroupNames = new[] { "Work" }, DisplayText = "Work" };
-            cbi.SubItems = new List<CommandButtonInfo> { new CommandButtonInfo(cbi, 0) { KeyboardShortcut = key | 0x100000 } };
+            cbi.SubItems = new List<CommandButtonInfo> { new CommandButtonInfo(cbi, 0) { KeyboardShortcut = key | 0x100000 }, new CommandButtonInfo(cbi, 0) };
             var count = 0;
             CommandButtonManager.RefreshCommandButtonInfoKey(cbi, ref count);
             try {
                 using(var editor = new CommandEditorForm(cbi, null, false, null, null, null, true)) {
                     editor.Show();
                     editor.tabControl.SelectedTab = editor.tabPageSubItems;
+                    // The second sub item gets newKey in a child editor made as EditSubItem makes it.
+                    object Field(string name) => typeof(CommandEditorForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+                    var info = ((CommandButtonInfo)Field("temporaryInfo")).SubItems[1];
+                    using(var child = (CommandEditorForm)Activator.CreateInstance(typeof(CommandEditorForm), info, editor, false, null, Field("overwriteKeyShortcutHandler"), Field("keyItemsSubsetClone"), true)) {
+                        child.Show();
+                        typeof(CommandEditorForm).GetMethod("tbKeyshortcut_PreviewKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(child, new object[] { child.tbKeyshortcut, new PreviewKeyDownEventArgs((Keys)newKey) });
+                        child.btnOK.PerformClick();
+                        typeof(CommandEditorForm).GetMethod("OnSubItemEditorApplied", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, new object[] { child });
+                    }
+                    editor.lbSubItems.SelectedIndex = 1;
+                    editor.btnDeleteSubItem.PerformClick();
                     editor.lbSubItems.SelectedIndex = 0;
                     editor.btnDeleteSubItem.PerformClick();
                     editor.btnOK.PerformClick();
                 }
                 Assert.False(KeyboardShortcutManager.TryGetItemIncludingDisabled(key, out _));
+                Assert.False(KeyboardShortcutManager.TryGetItemIncludingDisabled(newKey, out _));
             }
             finally {
                 CommandButtonManager.Initialize();
