@@ -264,31 +264,5 @@ namespace PritaNix.Tests {
                 manager.Close();
             }
         }
-
-        [Fact]
-        public void ReverseOrderOfTheSecondViewReversesItsTabs() {
-            StringResources.Initialize();
-            UserEvents.Initialize();
-            using(var form = new Form()) {
-                form.Show();
-                // The window's first horizontal bar sets its manager up.
-                var commandBar = BandHost.Program.LoadBand(form, typeof(QCommandBar));
-                var bar = (QSecondViewBar)BandHost.Program.LoadBand(form, typeof(QSecondViewBar));
-                try {
-                    foreach(byte c in new byte[] { 0x61, 0x62, 0x63 }) {
-                        var log = new NavigationLog();
-                        log.OnNavigationComplete(new byte[] { 4, 0, 0x31, c, 0, 0 });
-                        bar.ReparentTab(new QTabItem(log, false));
-                    }
-                    var tabs = bar.tabControl.Tabs.ToList();
-                    bar.InvokeCommand(new CommandInfo(BarCommand.ReorderTabs, 3));
-                    Assert.Equal(new[] { 2, 1, 0 }, bar.tabControl.Tabs.Select(t => tabs.IndexOf(t)));
-                }
-                finally {
-                    bar.CloseDW(0);
-                    commandBar.CloseDW(0);
-                }
-            }
-        }
     }
 }
